@@ -1,0 +1,12 @@
+namespace Common.Helpers
+{
+    public class AudioPlayingParams
+    {
+        public bool IsSoundSupport { get; }
+
+        public AudioPlayingParams(bool isSoundSupport)
+        {
+            IsSoundSupport = isSoundSupport;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Common.Helpers
+{
+    public interface IReferencedData : IDisposable
+    {
+        IReferencedData CreateReferencedCopy();
+    }
+}

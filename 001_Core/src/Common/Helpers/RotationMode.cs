@@ -1,0 +1,10 @@
+namespace Common.Helpers
+{
+    public enum RotationMode
+    {
+        None,
+        By90ClockwiseDegree,
+        By90AntiClockwiseDegree,
+        By180Degree
+    }
+}

@@ -1,0 +1,10 @@
+namespace Common.Helpers
+{
+    public enum StreamType
+    {
+        NotSelected,
+        Mobile,
+        Main,
+        Alternative
+    }
+}

@@ -1,0 +1,12 @@
+namespace Common.Helpers
+{
+    public enum VideoModeTypes
+    {
+        NotSelected,
+        MultiPictureRT,
+        FullScreenRT,
+        Archive,
+        Ptz,
+        RealTimeMiniature
+    }
+}

@@ -1,0 +1,8 @@
+namespace Common.Util
+{
+    public enum GBitOrder
+    {
+        LittleEndian,
+        BigEndian
+    }
+}

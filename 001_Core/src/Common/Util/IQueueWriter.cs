@@ -1,0 +1,8 @@
+namespace Common.Util
+{
+    public interface IQueueWriter<T>
+    {
+        void Enqueue(T data);
+        bool IsDisposed { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Core.Helpers.ArchiveTimeline.Model
+{
+    public enum LoadingIndicatorState
+    {
+        Hidden,
+        Loading
+    }
+}

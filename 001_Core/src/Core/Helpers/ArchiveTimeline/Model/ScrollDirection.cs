@@ -1,0 +1,8 @@
+namespace Core.Helpers.ArchiveTimeline.Model
+{
+    public enum ScrollDirection
+    {
+        ScrolledToLeft,
+        ScrolledToRight
+    }
+}

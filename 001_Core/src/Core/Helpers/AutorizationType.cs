@@ -1,0 +1,8 @@
+namespace Core.Helpers
+{
+    public enum AutorizationType
+    {
+        Brirarel = 0,
+        ActiveDirectory
+    }
+}

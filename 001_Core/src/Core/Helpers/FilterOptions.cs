@@ -1,0 +1,8 @@
+namespace Core.Helpers
+{
+    public enum FilterOptions
+    {
+        None,
+        Today,
+    }
+}

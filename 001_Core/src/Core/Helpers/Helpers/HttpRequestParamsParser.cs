@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+
+namespace Core.Helpers.Helpers
+{
+    public static class HttpRequestParamsParser
+    {
+        private static string ProcessParam(string val)
+        {
+            var origin = val;
+            try
+            {
+                val = val.Replace("+", " ");
+
+                return Uri.UnescapeDataString(val).Trim().Replace("\"", "");
+            }
+            catch (Exception)
+            {
+                return origin;
+            }
+        }
+
+        /// <summary>
+        /// Радикальный и самый быстрый способ парсинга строки запроса
+        /// </summary>
+        public static Dictionary<string, string> ParseQuery(string query)
+        {
+            var r = new Dictionary<string, string>();
+            try
+            {
+                var index = query.IndexOf('?');
+                if (index == -1)
+                {
+                    return r;
+                }
+                query = query.Substring(index + 1, query.Length - index - 1);
+                if (string.IsNullOrEmpty(query))
+                {
+                    return r;
+                }
+
+                if (query.Contains("&") || query.Contains("="))
+                {
+                    var parts = query.Split('&');
+                    foreach (var part in parts)
+                    {
+                        if (part.Contains("="))
+                        {
+                            var p = part.Split('=');
+                            var key = ProcessParam(p[0]).ToLowerInvariant();
+                            if (!r.ContainsKey(key))
+                            {
+                                string val = null;
+                                if (p.Length > 1)
+                                    val = ProcessParam(p[1]);
+                                r.Add(key, val);
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    r.Add(ProcessParam(query), null);
+                }
+            }
+            catch (Exception)
+            {
+
+            }
+            return r;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Core.Helpers.Helpers
+{
+    public enum ProportionMode
+    {
+        Save,
+        NotSave,
+        Auto
+    }
+}

@@ -1,0 +1,9 @@
+namespace Core.Helpers
+{
+    public enum MakeScreenshotStatus
+    {
+        Success,
+        AccessToPhotoLibraryDenied,
+        Failed
+    }
+}

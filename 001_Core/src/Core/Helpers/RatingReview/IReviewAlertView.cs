@@ -1,0 +1,7 @@
+namespace Core.Helpers.RatingReview
+{
+    public interface IReviewAlertView
+    {
+        void Show();
+    }
+}

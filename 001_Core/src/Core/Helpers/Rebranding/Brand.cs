@@ -1,0 +1,9 @@
+namespace Core.Helpers.Rebranding
+{
+    public enum Brand
+    {
+        Brirarel,
+        Lornelio,
+        CALLEVEL
+    }
+}

@@ -1,0 +1,9 @@
+namespace Core.Helpers.Util
+{
+    public interface INalUnitDataProvider
+    {
+        H264NalUnit GetNalUnit();
+
+        void ClearNalUnitQueue();
+    }
+}

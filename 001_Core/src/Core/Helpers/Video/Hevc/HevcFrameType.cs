@@ -1,0 +1,9 @@
+namespace Core.Helpers.Video.Hevc
+{
+    public enum HevcFrameType
+    {
+        IFrame,
+        PFrame,
+        Unknown
+    }
+}

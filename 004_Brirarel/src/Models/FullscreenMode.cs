@@ -1,0 +1,10 @@
+namespace Brirarel.Models
+{
+    /// <summary>
+    /// Whether fullscreen shows live or archive video.
+    /// </summary>
+    public enum FullscreenMode
+    {
+        Realtime, Archive
+    }
+}

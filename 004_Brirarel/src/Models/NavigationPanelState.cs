@@ -1,0 +1,11 @@
+namespace Brirarel.Models
+{
+    /// <summary>
+    /// Which list the navigation panel shows.
+    /// </summary>
+    public enum NavigationPanelState
+    {
+        DisplayNavigationItems,
+        DisplayServers
+    }
+}

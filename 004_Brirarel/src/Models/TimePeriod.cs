@@ -1,0 +1,12 @@
+namespace Brirarel.Models
+{
+	/// <summary>
+	/// Grouping of items by age.
+	/// </summary>
+	public enum TimePeriod
+	{
+		Today,
+		Yesterday,
+		Earlier
+	}
+}

@@ -1,0 +1,10 @@
+namespace Brirarel.Models
+{
+    /// <summary>
+    /// Mode to switch into.
+    /// </summary>
+    public enum TransitionType
+    {
+        Realtime, Archive
+    }
+}

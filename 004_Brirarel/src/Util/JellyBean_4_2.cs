@@ -1,0 +1,16 @@
+namespace Brirarel.Util
+{
+    public class JellyBean_4_2 : AndroidOSVersion
+    {
+        /// <summary>
+        /// Profile for 4.2; same flags as 4.1, matched by exact version.
+        /// </summary>
+        public JellyBean_4_2()
+        {
+            Version = new FirmwareVersion(4,2,0);
+            SupportHoloTheme = true;
+            SupportH264Codec = true;
+            DecodeH264VideoMore2Mpx = false;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Brirarel.Util
+{
+    public class UserSessionHelper
+    {
+        public static Guid DeviceId;
+
+        public UserSessionHelper()
+        {
+        }
+    }
+}
