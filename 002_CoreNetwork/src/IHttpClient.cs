@@ -5,13 +5,16 @@ using System.Threading.Tasks;
 namespace Core.Network
 {
     /// <summary>
-    /// NotSpecified is last, so default(MimeType) is Json, not NotSpecified.
+    /// NotSpecified is not first, so default(MimeType) is Json, not NotSpecified.
     /// </summary>
     public enum MimeType
     {
         Json,
         Xml,
-        NotSpecified
+        NotSpecified,
+        Html,
+        XmlApplicationOctetStream,
+        ApplicationJson = Json
     }
 
 	public interface IHttpClient

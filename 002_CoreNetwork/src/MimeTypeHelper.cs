@@ -13,7 +13,9 @@ namespace Core.Network
 		{
 			{ MimeType.NotSpecified, string.Empty },
 			{ MimeType.Json, "application/json" },
-			{ MimeType.Xml, "application/xml" }
+			{ MimeType.Xml, "application/xml" },
+			{ MimeType.Html, "text/html" },
+			{ MimeType.XmlApplicationOctetStream, "application/xml, application/octet-stream" }
 		};
 
 		public static string GetStringRepresentation(MimeType mimeType)

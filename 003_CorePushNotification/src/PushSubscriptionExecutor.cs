@@ -11,7 +11,8 @@ namespace Core.PushNotification
 		Unknown,
 		NoDeviceToken,
 		Fail,
-		Success
+		Success,
+		EmptyResult = Unknown, Error = Fail, LoginFailed = NoDeviceToken
 	}
 
 	public enum SubscriptionCommandType

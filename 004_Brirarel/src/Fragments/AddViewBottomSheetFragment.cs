@@ -3,7 +3,7 @@ using Android.OS;
 using Android.Support.Design.Widget;
 using Android.Views;
 using Android.Widget;
-using Localization.CustomLocalization;
+using static Localization.CustomLocalization;
 
 namespace Brirarel.Fragments
 {

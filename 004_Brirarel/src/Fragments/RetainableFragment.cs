@@ -1,6 +1,6 @@
 using Android.OS;
 using Android.Support.V4.App;
-using Localization.CustomLocalization;
+using Localization;
 
 namespace Brirarel.Fragments
 {

@@ -8,14 +8,15 @@ using Android.Support.V7.App;
 using Android.Support.V7.Preferences;
 using Android.Support.V7.Widget;
 using Android.Views;
-using Core.Helpers.SharedLogic;
+using static Core.Helpers.SharedLogic;
 using Localization;
 using Brirarel.Controllers;
-using Brirarel.Manager;
+using Manager;
 using Brirarel.Storage;
 using Brirarel.UIControls.CustomPreferences;
 using Brirarel.UIControls.Dialogs;
 using Brirarel.Util;
+using Environment = System.Environment;
 
 namespace Brirarel.Fragments
 {

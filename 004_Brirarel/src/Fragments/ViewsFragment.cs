@@ -20,7 +20,7 @@ using Brirarel.UIControls.Helpers;
 using Brirarel.Util;
 using Manager;
 using Brirarel.Interfaces;
-using Localization.CustomLocalization;
+using static Localization.CustomLocalization;
 using Core.Helpers.Helpers;
 
 namespace Brirarel.Fragments

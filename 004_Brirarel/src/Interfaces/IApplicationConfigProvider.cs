@@ -1,5 +1,6 @@
 using Common.Helpers;
 using Core.Helpers;
+using Helpers = Core.Helpers.Helpers;
 using Localization;
 using System;
 

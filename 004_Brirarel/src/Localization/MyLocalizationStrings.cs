@@ -15,19 +15,11 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Hardware;
 using Android.Database;
-using MyConnection;
-using MyServerDB;
-using MyToolBar;
-using MyImageController;
-using MyFavouritesList;
 using Android.Views.InputMethods;
-using MyCameraTreeList;
 using Android.Net.Wifi;
 using System.Security.Cryptography;
 using Android.Support.V4.Content;
 using Android.Support.Design.Widget;
-using MyCameraTreeList.Adapter;
-using MyCameraTreeList.POCO;
 
 namespace Localization
 {

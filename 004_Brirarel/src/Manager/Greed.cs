@@ -14,6 +14,9 @@ namespace Manager
         Eight = 8,
         EightCustom = 108,
         Fifteen = 15,
-        List = int.MaxValue
+        List = int.MaxValue,
+        Nine = 9,
+        Four_v3_2_2 = Four,
+        Six_v1_2_3 = Six
     }
 }

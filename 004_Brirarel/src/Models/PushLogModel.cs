@@ -5,16 +5,6 @@ using Brirarel.Storage;
 namespace Brirarel.Models
 {
     /// <summary>
-    /// Kind of change reported to log subscribers.
-    /// </summary>
-    public enum ChangeType
-    {
-        MessageDeleted,
-        MessageAdded,
-        ContentChanged
-    }
-
-    /// <summary>
     /// Process-wide push notification log, kept newest first in memory and saved in full after
     /// every change.
     /// </summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Localization.CustomLocalization;
+using static Localization.CustomLocalization;
 using Brirarel.Interfaces;
 using Brirarel.UIControls.ViewHolders;
 

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Common.Helpers;
 using Core.Helpers;
-using Core.Helpers.SharedLogic;
+using static Core.Helpers.SharedLogic;
 using Brirarel.Util;
 using Manager;
 using Newtonsoft.Json.Linq;

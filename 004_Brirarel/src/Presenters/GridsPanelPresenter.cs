@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Android.OS;
 using Brirarel.Interfaces;
 using Brirarel.Models;
-using Brirarel.Presenters.Interfaces;
 using Manager;
 
 namespace Brirarel.Presenters

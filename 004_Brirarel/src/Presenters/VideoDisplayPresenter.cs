@@ -1,6 +1,5 @@
 using Common.Helpers;
 using Brirarel.Interfaces;
-using Brirarel.Presenters.Interfaces;
 using Manager;
 
 namespace Brirarel.Presenters

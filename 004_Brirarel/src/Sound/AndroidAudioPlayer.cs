@@ -141,7 +141,7 @@ namespace Brirarel.Sound
             }
         }
 
-        private void ProcessSoundFrame(Common.Helpers.RawFrame soundFrame)
+        private void ProcessSoundFrame(global::Common.Helpers.RawFrame soundFrame)
         {
             try
             {
@@ -161,7 +161,7 @@ namespace Brirarel.Sound
             }
         }
 
-        private void WriteAudioData(Common.Helpers.RawFrame audioData)
+        private void WriteAudioData(global::Common.Helpers.RawFrame audioData)
         {
             StartAudioTrackIfNeeded();
 

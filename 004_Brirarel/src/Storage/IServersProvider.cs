@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Brirarel.Storage
 {
     /// <summary>
-    /// A separate server storage contract in another namespace that uses SaveServer.
+    /// Server storage contract that uses SaveServer.
     /// </summary>
     public interface IServersProvider
     {

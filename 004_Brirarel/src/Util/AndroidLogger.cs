@@ -10,7 +10,7 @@ namespace Brirarel.Util
 {
     public sealed class EmailIntent : Android.Content.Intent
     {
-        public EmailIntent(string receipent, string subject, string message, bool shouldAttachLogs)
+        public EmailIntent(string receipent, string subject, string message, bool shouldAttachLogs = false)
             : base(ActionSendto)
         {
             Uri uri = Uri.Parse("mailto:" + receipent);

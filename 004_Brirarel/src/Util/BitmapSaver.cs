@@ -6,7 +6,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using Android.Support.V4.Content;
-using Localization.CustomLocalization;
+using static Localization.CustomLocalization;
 using Brirarel.Util.UIHelpers;
 using Manager;
 

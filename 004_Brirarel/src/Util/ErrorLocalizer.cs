@@ -1,5 +1,5 @@
 using Core.Helpers.Servers;
-using Localization.CustomLocalization;
+using static Localization.CustomLocalization;
 
 namespace Brirarel.Util
 {

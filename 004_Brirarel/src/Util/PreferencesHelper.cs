@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using Android.Content;
 using Android.Support.V7.Preferences;
 using Core.Helpers;
+using Helpers = Core.Helpers.Helpers;
+using Rebranding = Core.Helpers.Rebranding;
 
 namespace Brirarel.Util
 {
@@ -116,7 +118,7 @@ namespace Brirarel.Util
         /// An unknown stored id such as 7 yields KeepProportion rather than throwing from the
         /// dictionary lookup.
         /// </summary>
-        public static Helpers.ProportionMode GetProporionsMode(Context c)
+        public static Helpers.ProportionMode GetProporionsMode(this Context c)
         {
             int id = GetIntValue(c, PrefProportionKey, DefaultProportions);
             return !ProportionsModes.ContainsKey(id) ? Helpers.ProportionMode.KeepProportion : ProportionsModes[id];

@@ -6,7 +6,7 @@ using Core.Helpers.Video;
 using Core.Helpers.Video.Hevc;
 using Core.Helpers.VideoPlayer;
 using Brirarel.Interfaces;
-using Brirarel.Manager;
+using Manager;
 using Brirarel.Models;
 using Brirarel.Util;
 using Brirarel.Util.Hevc;

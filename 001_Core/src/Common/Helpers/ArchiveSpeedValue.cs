@@ -9,6 +9,7 @@ namespace Common.Helpers
         Speed2,
         Speed5,
         Speed10,
-        Speed20
+        Speed20,
+        Normal = Speed1
     }
 }

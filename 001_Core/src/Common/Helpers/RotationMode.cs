@@ -5,6 +5,7 @@ namespace Common.Helpers
         None,
         By90ClockwiseDegree,
         By90AntiClockwiseDegree,
-        By180Degree
+        By180Degree,
+        Original = None, Rotation0 = None
     }
 }

@@ -5,6 +5,10 @@ namespace Common.Helpers
         NotSelected,
         Mobile,
         Main,
-        Alternative
+        Alternative,
+        Primary = Main, Video = Main,
+        Secondary = Alternative, Alt = Alternative,
+        Jpeg = Mobile, SubForTied = Mobile,
+        Unknown = NotSelected
     }
 }

@@ -7,6 +7,9 @@ namespace Common.Helpers
         FullScreenRT,
         Archive,
         Ptz,
-        RealTimeMiniature
+        RealTimeMiniature,
+        BasedOnChannelSettings,
+        Live = FullScreenRT, Realtime = FullScreenRT,
+        Multipicture = MultiPictureRT
     }
 }

@@ -7,6 +7,10 @@ namespace Common.Helpers
         H264,
         HLS,
         Hevc,
-        MPEG4_Part2
+        MPEG4_Part2,
+        NotSuported,
+        Mjpeg = MJPEG, MJpeg = MJPEG, JPEG = MJPEG, Jpeg = MJPEG,
+        H265 = Hevc,
+        Unknown = NotSelected
     }
 }

@@ -44,7 +44,7 @@ namespace Common.Util
 			}
         }
 
-        public void LogError(Exception ex, string typeId, string info, bool criticalError = false)
+        public void LogError(Exception ex, string typeId, string info = null, bool criticalError = false)
         {
             lock (_lockObj)
             {

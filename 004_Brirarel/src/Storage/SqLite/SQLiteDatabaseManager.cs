@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Android.Content;
 using Android.Database;
 using Android.Database.Sqlite;
-using Core.Helpers.SharedLogic;
+using static Core.Helpers.SharedLogic;
 using Core.PushNotification;
 using Manager;
 using Brirarel.Interfaces;

@@ -7,7 +7,6 @@ using Android.Support.V7.Widget;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Core.Helpers.PersistentStorage;
 
 namespace Brirarel.UIControls.CustomPreferences
 {

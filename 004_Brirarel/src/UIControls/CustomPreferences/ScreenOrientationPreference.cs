@@ -1,6 +1,6 @@
 using Android.Content;
 using Android.Runtime;
-using Localization.CustomLocalization;
+using static Localization.CustomLocalization;
 using System.Collections.Generic;
 
 namespace Brirarel.UIControls.CustomPreferences

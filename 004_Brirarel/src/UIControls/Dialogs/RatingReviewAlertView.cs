@@ -4,7 +4,7 @@ using Core.Helpers.RatingReview;
 namespace Brirarel.UIControls.Dialogs
 {
     /// <summary>
-    /// Only stores its arguments; this class has no behaviour of its own.
+    /// Shows the rating dialog and passes its events to the presenter.
     /// </summary>
     internal class RatingReviewAlertView : IReviewAlertView
     {
@@ -18,6 +18,16 @@ namespace Brirarel.UIControls.Dialogs
             _isAutoFeedback = isAutoFeedback;
             _presenter = presenter;
             _parentView = parentView;
+        }
+
+        public void Show()
+        {
+            var dialog = RatingReviewAlertDialogFragment.NewInstance(_isAutoFeedback);
+            dialog.RatingChanged += _presenter.UserChangeRating;
+            dialog.NeverAskAgainValueChanged += _presenter.UserChangeNeverAskAgainValue;
+            dialog.RateOfAppCanceled += _presenter.UserHideAppRateDialog;
+            dialog.AppRated += _presenter.UserRateApp;
+            dialog.Show(_parentView.FragmentManager, "tag");
         }
     }
 }

@@ -9,7 +9,6 @@ using Android.Widget;
 using Common.Helpers;
 using Core.Common.ScenariosClasses;
 using Core.Common.UserScenarios;
-using Core.Helpers.ChannelItems;
 using Core.Helpers.Helpers;
 using Core.Helpers.Servers;
 using Brirarel.Storage;

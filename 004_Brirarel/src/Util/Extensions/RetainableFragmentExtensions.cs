@@ -5,7 +5,7 @@ using Android.Support.Design.Widget;
 using Android.Support.V4.Content;
 using Android.Widget;
 using Brirarel.Fragments;
-using static Localization.CustomLocalization.Strings;
+using static Localization.CustomLocalization;
 
 namespace Brirarel.Util.Extensions
 {
@@ -22,9 +22,9 @@ namespace Brirarel.Util.Extensions
 				return;
 			}
 
-			var text = $"{ChangesAreProhibited}\n{CurrentViewIsServerView}";
+			var text = $"{Strings.ChangesAreProhibited}\n{Strings.CurrentViewIsServerView}";
 			var snackBar = Snackbar.Make(fragment.View, text, Snackbar.LengthIndefinite);
-			snackBar.SetAction(Alright, (action) =>
+			snackBar.SetAction(Strings.Alright, (action) =>
 			{
 				PreferencesHelper.SetIsServerViewWarningShown(Application.Context, true);
 			});

@@ -43,5 +43,19 @@ namespace Brirarel.Util.Extensions
 				view.Dict = dict;
 			}
 		}
+
+		/// <summary>
+		/// Drops the profile's cells whose camera is not among the server's cameras.
+		/// </summary>
+		public static void RemoveMissingCamerasFromGrids(this Core.Helpers.Profiles.Profile profile, Core.Helpers.Helpers.IServer server)
+		{
+			var cameraIds = server.Cameras?.Select(camera => camera.CameraId).ToList();
+			if (cameraIds == null)
+			{
+				return;
+			}
+
+			profile.Cameras = profile.Cameras.Where(kvp => cameraIds.Contains(kvp.Value)).ToDictionary(kvp => kvp.Key, kvp => kvp.Value);
+		}
 	}
 }

@@ -3,7 +3,7 @@ using Android.Runtime;
 using Common.Helpers;
 using Common.Util;
 using Core.Helpers.Util;
-using Brirarel.Manager;
+using Manager;
 using System;
 using System.Threading;
 
@@ -29,7 +29,7 @@ namespace Brirarel.Util.H264
         {
             _bufferInfo = new MediaCodec.BufferInfo();
             _decoderStatictics = new DecoderStatictics();
-            _frameInfo = new OutputFrameInfo(VideoStreamFormat.H254);
+            _frameInfo = new OutputFrameInfo(VideoStreamFormat.H264);
 
             var frameHeight = mediaFormat.GetInteger(MediaFormat.KeyHeight);
             var frameWidth = mediaFormat.GetInteger(MediaFormat.KeyWidth);

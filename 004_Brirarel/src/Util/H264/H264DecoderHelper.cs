@@ -2,7 +2,7 @@ using Android.Media;
 using Common.Helpers;
 using Common.Util;
 using Core.Helpers.Util;
-using Brirarel.Manager;
+using Manager;
 using System;
 using System.Drawing;
 using System.Timers;

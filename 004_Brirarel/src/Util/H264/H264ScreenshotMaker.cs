@@ -1,6 +1,6 @@
 using Android.Graphics;
 using Common.Helpers;
-using Brirarel.Manager;
+using Manager;
 using System;
 using System.Text;
 using System.Threading.Tasks;

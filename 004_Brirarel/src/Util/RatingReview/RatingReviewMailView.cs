@@ -1,8 +1,8 @@
 using System;
 using Android.Content;
-using Localization.CustomLocalization;
+using static Localization.CustomLocalization;
 using Core.Helpers.RatingReview;
-using Core.Helpers.SharedLogic;
+using static Core.Helpers.SharedLogic;
 using Manager;
 using Brirarel.UIControls.Dialogs;
 using Activity = Android.App.Activity;

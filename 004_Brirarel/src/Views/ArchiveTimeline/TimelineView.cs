@@ -9,7 +9,7 @@ using Core.Helpers.ArchiveTimeline.ArchiveFragments;
 using Core.Helpers.ArchiveTimeline.Model;
 using Core.Helpers.ArchiveTimeline.View;
 using Core.Helpers.Logger;
-using Brirarel.Manager;
+using Manager;
 
 namespace Brirarel.Views.ArchiveTimeline
 {

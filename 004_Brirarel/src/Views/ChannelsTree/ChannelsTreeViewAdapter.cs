@@ -18,7 +18,7 @@ using Android.Support.V7.Widget.Helper;
 using Android.Views;
 using Android.Widget;
 using Core.Helpers.ChannelsTree;
-using Brirarel.Localization;
+using Localization;
 using Brirarel.Views.ChannelsTree.Adapters;
 using Brirarel.Views.ChannelsTree.AlertDialogs;
 using Brirarel.Views.ChannelsTree.ViewHolders;
@@ -230,11 +230,6 @@ namespace Brirarel.Views.ChannelsTree
 
             outRect.Left = (int) (step * depth);
         }
-    }
-
-    public class GridClickedEventArgs : EventArgs
-    {
-        public Greed GridType { get; set; }
     }
 
     public class GridDescription

@@ -1,7 +1,7 @@
 using Android.Views;
 using Android.Graphics;
 using Core.Helpers;
-using Brirarel.Manager;
+using Manager;
 using Brirarel.Views.Zoom;
 
 namespace Brirarel.Views.VideoPlayer

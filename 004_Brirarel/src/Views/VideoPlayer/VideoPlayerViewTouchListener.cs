@@ -6,9 +6,8 @@ using System;
 
 namespace Brirarel.Views.VideoPlayer
 {
-    using Brirarel.Manager;
+    using Manager;
     using Brirarel.Views.Zoom;
-    using MonoLog.Realization;
 
     /// <summary>
     /// Routes each touch first to the tap detector and, only when that does not take it, to the

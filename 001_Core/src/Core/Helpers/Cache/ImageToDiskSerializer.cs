@@ -51,6 +51,7 @@ namespace Core.Helpers.Cache
             return images;
         }
 
+        public abstract void Delete(string key);
         protected abstract string GetAbsolutePath(string fileName);
         protected abstract void SerializeData(string filePath, byte[] data);
         protected abstract IImageWrapper<TImage> DeserializeData(string filePath);

@@ -4,6 +4,8 @@ namespace Core.Helpers.Helpers
     {
         Save,
         NotSave,
-        Auto
+        Auto,
+        KeepProportion = Save,
+        NoScale = NotSave, Stretch = NotSave, ProportinalScaleToFillScreen = NotSave
     }
 }

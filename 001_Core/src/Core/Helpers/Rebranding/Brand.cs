@@ -4,6 +4,9 @@ namespace Core.Helpers.Rebranding
     {
         Brirarel,
         Lornelio,
-        CALLEVEL
+        CALLEVEL,
+        LornelioCloud,
+        GarroRex,
+        GarreRex
     }
 }

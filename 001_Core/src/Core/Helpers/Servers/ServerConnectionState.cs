@@ -6,7 +6,6 @@ namespace Core.Helpers.Servers
     {
         /// <summary>
         /// The order sets the numeric values, which native code reads; add values only at the end.
-        /// The first twelve match Core.Helpers.Util.ServerConnectionState, from 0 to 11.
         /// </summary>
         Success,
         UnknownError,
@@ -26,6 +25,21 @@ namespace Core.Helpers.Servers
         ConfigurationUploadError,
         RetreiveConfigurationError,
         UserBlocked,
-        HttpsNotSupported
+        HttpsNotSupported,
+        UnknownRequest,
+        ConnectionError,
+        Successfully = Success,
+        Unknown = UnknownError,
+        IncorrectLoginOrPassword = AuthenticationError,
+        NotConfigured = ServerNotConfigured, ServerIsNotConfigured = ServerNotConfigured,
+        WrongPort = ErrorPort,
+        Forbidden = AccessDenied,
+        NotAuthenticated = NoRightsToConnect, NotTranscoderUser = NoRightsToConnect,
+        SessionLimitExceeded = SessionLimitExcess, SessionLimitReached = SessionLimitExcess,
+        SessionTimePeriodBanned = SessionTimePeriodBan, SessionBanned = SessionTimePeriodBan,
+        MobilServerOff = MobileDevicesAreNotAllowed,
+        ErrorParsingConfiguration = ConfigurationUploadError, ErrorConfigurationParsing = ConfigurationUploadError,
+        ErrorDownloadingConfiguration = RetreiveConfigurationError, ErrorConfigurationRetreiving = RetreiveConfigurationError,
+        HttpsNotSupport = HttpsNotSupported
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Manager;
+using Brirarel.Models;
 using Brirarel.Views.ChannelsTree.ViewHolders;
 using Common.Helpers;
 

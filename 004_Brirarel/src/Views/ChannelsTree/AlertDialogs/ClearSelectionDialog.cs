@@ -4,7 +4,7 @@ using Android.Content;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Brirarel.Localization;
+using Localization;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 
 namespace Brirarel.Views.ChannelsTree.AlertDialogs

@@ -1,7 +1,7 @@
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using Brirarel.VideoView;
+using Brirarel.Models;
 using Manager;
 using System;
 

@@ -3,6 +3,7 @@ namespace Core.Helpers.ArchiveTimeline.Model
     public enum LoadingIndicatorState
     {
         Hidden,
-        Loading
+        Loading,
+        NotShowing = Hidden
     }
 }

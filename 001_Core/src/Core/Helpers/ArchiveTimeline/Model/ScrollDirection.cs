@@ -3,6 +3,8 @@ namespace Core.Helpers.ArchiveTimeline.Model
     public enum ScrollDirection
     {
         ScrolledToLeft,
-        ScrolledToRight
+        ScrolledToRight,
+        Left = ScrolledToLeft, TimescaleBorderMin = ScrolledToLeft,
+        TimescaleBorderMax = ScrolledToRight
     }
 }

@@ -1,8 +1,0 @@
-namespace Common.Util
-{
-    public interface IQueueWriter<T>
-    {
-        void Enqueue(T data);
-        bool IsDisposed { get; }
-    }
-}

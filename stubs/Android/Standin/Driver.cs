@@ -1,0 +1,206 @@
+// Stand-in support (not an Android type): the host's hands on the phone. Views are named by their id name
+// (Resource.Id); each action runs the UI queue's due work afterwards. Touches go through DispatchTouchEvent.
+using System;
+using System.Linq;
+using System.Text;
+using Android.App;
+using Android.Support.V7.Widget;
+using Android.Views;
+using Android.Widget;
+
+namespace Standin
+{
+    public static class Driver
+    {
+        static long time;
+
+        /// <summary>The screen as the host prints it: top activity (title, menu), its view tree, dialogs, popups, toasts.</summary>
+        public static string Screen()
+        {
+            Looper.RunPending();
+            ActivityStack.LayoutTop();
+            var sb = new StringBuilder();
+            var top = ActivityStack.Top;
+            if (top == null) return "(no activity)\n";
+            var bar = (top as Android.Support.V7.App.AppCompatActivity)?.SupportActionBar;
+            sb.Append("Activity ").Append(top.GetType().Name).Append(" \"").Append(bar?.Title ?? top.Title).Append('"');
+            if (bar?.Subtitle != null) sb.Append(" / \"").Append(bar.Subtitle).Append('"');
+            sb.AppendLine();
+            var menu = top.OptionsMenu?.Items.Where(i => i.IsVisible).Select(i => (ViewDump.IdName(i.ItemId) ?? i.Title) + (i.IsCheckable ? (i.IsChecked ? "[x]" : "[ ]") : ""));
+            if (menu != null && menu.Any()) sb.AppendLine("Menu: " + string.Join(", ", menu));
+            sb.Append(ViewDump.Print(top.Window.DecorView));
+            foreach (var d in UiLog.Dialogs.ToList()) sb.AppendLine("Dialog " + d.GetType().Name + (d.TitleText != null ? " \"" + d.TitleText + "\"" : "")).Append(ViewDump.Print(d.Decor));
+            foreach (var p in UiLog.Popups.ToList()) sb.AppendLine("Popup: " + string.Join(", ", ((Menu)p.Menu).Items.Where(i => i.IsVisible).Select(i => i.Title)));
+            lock (UiLog.Toasts) foreach (var t in UiLog.Toasts) sb.AppendLine("Toast: " + t);
+            lock (UiLog.Snackbars) foreach (var t in UiLog.Snackbars) sb.AppendLine("Snackbar: " + t);
+            lock (UiLog.Toasts) UiLog.Toasts.Clear();
+            lock (UiLog.Snackbars) UiLog.Snackbars.Clear();
+            return sb.ToString();
+        }
+
+        /// <summary>The view with an id name, in the top dialog first, then in the top activity.</summary>
+        public static View Find(string idName)
+        {
+            ActivityStack.LayoutTop();
+            int id = ResourceTable.GetId("id", idName);
+            if (id == 0 && idName.StartsWith("0x")) id = Convert.ToInt32(idName.Substring(2), 16);
+            if (id == 0) throw new ArgumentException("no id named " + idName);
+            var view = UiLog.TopDialog?.Decor?.FindViewById(id) ?? ActivityStack.Top?.FindViewById(id);
+            return view ?? throw new ArgumentException("no view #" + idName + " on the screen");
+        }
+
+        static MotionEvent Event(MotionEventActions action, float[] x, float[] y, long down) =>
+            MotionEvent.Obtain(down, time, action, x, y);
+
+        static void Touch(View v, MotionEventActions action, float x, float y, long down) =>
+            v.DispatchTouchEvent(Event(action, new[] { x }, new[] { y }, down));
+
+        static void Pass(long ms) { time = Math.Max(time, Looper.Now) + ms; Looper.RunFor(ms); }
+
+        static View Shown(View v) => v.IsShown ? v : throw new InvalidOperationException(ViewDump.Describe(v) + " is not shown");
+
+        /// <summary>A tap in the middle of a view.</summary>
+        public static void Tap(View v)
+        {
+            Shown(v);
+            time = Looper.Now;
+            float x = Math.Max(1, v.Width) / 2f, y = Math.Max(1, v.Height) / 2f;
+            long down = time;
+            Touch(v, MotionEventActions.Down, x, y, down);
+            Pass(50);
+            Touch(v, MotionEventActions.Up, x, y, down);
+            Looper.RunPending();
+        }
+
+        public static void Tap(string idName) => Tap(Find(idName));
+
+        /// <summary>A finger held on a view for 700 ms.</summary>
+        public static void LongTap(string idName)
+        {
+            var v = Shown(Find(idName));
+            time = Looper.Now;
+            float x = Math.Max(1, v.Width) / 2f, y = Math.Max(1, v.Height) / 2f;
+            long down = time;
+            Touch(v, MotionEventActions.Down, x, y, down);
+            Pass(700);
+            Touch(v, MotionEventActions.Up, x, y, down);
+            Looper.RunPending();
+        }
+
+        /// <summary>Types text into a text field (replacing it), a search view's query or a number picker's value.</summary>
+        public static void Type(string idName, string text)
+        {
+            switch (Shown(Find(idName)))
+            {
+                case SearchView s: s.SetQuery(text, false); break;
+                case NumberPicker n: n.Pick(int.Parse(text)); break;
+                case TextView t: t.Text = text; break;
+                default: throw new InvalidOperationException(idName + " takes no text");
+            }
+            Looper.RunPending();
+        }
+
+        /// <summary>Taps item N of a list (RecyclerView, ListView, Spinner, ViewPager page, search suggestion).</summary>
+        public static void Item(string idName, int n)
+        {
+            switch (Shown(Find(idName)))
+            {
+                case RecyclerView r: Tap(r.FindViewHolderForLayoutPosition(n)?.ItemView ?? throw new ArgumentOutOfRangeException(nameof(n))); break;
+                case AbsSpinner s: s.SetSelection(n); break;
+                case AdapterView a: a.PerformItemClick(a.GetChildAt(n), n, a.RawAdapter.GetItemId(n)); break;
+                case Android.Support.V4.View.ViewPager p: p.SetCurrentItem(n, true); break;
+                case SearchView s: s.ClickSuggestion(n); break;
+                case ViewGroup g: Tap(g.GetChildAt(n)); break;
+                default: throw new InvalidOperationException(idName + " is no list");
+            }
+            Looper.RunPending();
+        }
+
+        /// <summary>Drags item <paramref name="from"/> of a RecyclerView to position <paramref name="to"/> (its ItemTouchHelper).</summary>
+        public static void DragItem(string idName, int from, int to)
+        {
+            var r = (RecyclerView)Find(idName);
+            (Android.Support.V7.Widget.Helper.ItemTouchHelper.Of(r) ?? throw new InvalidOperationException(idName + " has no ItemTouchHelper")).Drag(from, to);
+            Looper.RunPending();
+        }
+
+        /// <summary>A finger moved across a view from (x1, y1) to (x2, y2) in view coordinates, in 10 steps of 16 ms.</summary>
+        public static void Drag(string idName, float x1, float y1, float x2, float y2)
+        {
+            var v = Shown(Find(idName));
+            time = Looper.Now;
+            long down = time;
+            Touch(v, MotionEventActions.Down, x1, y1, down);
+            for (int i = 1; i <= 10; i++)
+            {
+                Pass(16);
+                Touch(v, MotionEventActions.Move, x1 + (x2 - x1) * i / 10, y1 + (y2 - y1) * i / 10, down);
+            }
+            Touch(v, MotionEventActions.Up, x2, y2, down);
+            Looper.RunPending();
+        }
+
+        /// <summary>Two fingers around the middle of a view moving apart (factor &gt; 1) or together.</summary>
+        public static void Pinch(string idName, float factor)
+        {
+            var v = Shown(Find(idName));
+            time = Looper.Now;
+            long down = time;
+            float cx = Math.Max(2, v.Width) / 2f, cy = Math.Max(2, v.Height) / 2f, span = Math.Max(40, Math.Min(v.Width, v.Height) / 4f);
+            float[] Xs(float s) => new[] { cx - s / 2, cx + s / 2 };
+            float[] Ys() => new[] { cy, cy };
+            v.DispatchTouchEvent(Event(MotionEventActions.Down, new[] { cx - span / 2 }, new[] { cy }, down));
+            Pass(16);
+            v.DispatchTouchEvent(Event((MotionEventActions)(5 | 1 << 8), Xs(span), Ys(), down));
+            for (int i = 1; i <= 10; i++)
+            {
+                Pass(16);
+                v.DispatchTouchEvent(Event(MotionEventActions.Move, Xs(span * (1 + (factor - 1) * i / 10)), Ys(), down));
+            }
+            v.DispatchTouchEvent(Event((MotionEventActions)(6 | 1 << 8), Xs(span * factor), Ys(), down));
+            v.DispatchTouchEvent(Event(MotionEventActions.Up, new[] { cx - span * factor / 2 }, new[] { cy }, down));
+            Looper.RunPending();
+        }
+
+        /// <summary>Presses an item (id name or title) of the shown popup menu, else of the top activity's options menu
+        /// ("home" is the action bar's up button).</summary>
+        public static void Menu(string item)
+        {
+            bool Match(MenuItem i) => ViewDump.IdName(i.ItemId) == item || i.Title == item;
+            var popup = UiLog.Popups.LastOrDefault();
+            if (popup != null)
+            {
+                var pi = ((Menu)popup.Menu).Items.FirstOrDefault(Match) ?? throw new ArgumentException("no popup item " + item);
+                popup.PerformItemClick(pi);
+            }
+            else
+            {
+                var top = ActivityStack.Top ?? throw new InvalidOperationException("no activity");
+                top.CreateOptionsMenu();
+                IMenuItem mi = item == "home" ? new Menu(top).Add(0, ActivityStack.HomeId, 0, "home") : top.OptionsMenu.Items.FirstOrDefault(i => Match(i) && i.IsVisible);
+                if (mi == null) throw new ArgumentException("no menu item " + item);
+                if (mi.ItemId == ActivityStack.HomeId && ViewDump.Walk(top.Window.DecorView).OfType<Toolbar>().Any(t => t.PerformNavigationClick())) { }
+                else if (mi.IsEnabled) top.SelectOptionsItem(mi);
+            }
+            Looper.RunPending();
+        }
+
+        /// <summary>Presses a button of the top dialog: "positive", "negative", "neutral" or the button's text; or the
+        /// current snackbar's action ("snackbar").</summary>
+        public static void DialogButton(string which)
+        {
+            if (which == "snackbar")
+            {
+                var bar = Android.Support.Design.Widget.Snackbar.Current ?? throw new InvalidOperationException("no snackbar");
+                Tap(ViewDump.Walk(bar.View).OfType<Button>().First());
+                return;
+            }
+            var d = UiLog.TopDialog ?? throw new InvalidOperationException("no dialog");
+            int code = which == "positive" ? -1 : which == "negative" ? -2 : which == "neutral" ? -3 : 0;
+            var button = code != 0 ? AlertContent.GetButton(d, code) : ViewDump.Walk(d.Decor).OfType<Button>().FirstOrDefault(b => b.Text == which);
+            Tap(button ?? throw new ArgumentException("no dialog button " + which));
+        }
+
+        public static void Back() { ActivityStack.Back(); Looper.RunPending(); }
+    }
+}
