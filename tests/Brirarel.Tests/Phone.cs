@@ -1,7 +1,13 @@
 using System;
 using System.IO;
+using Android.App;
+using Android.Content;
 using Android.Runtime;
 using Standin;
+using Xunit;
+
+// The stand-in's phone (UI queue, activity stack, app object) is one per process: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Brirarel.Tests
 {
@@ -19,5 +25,21 @@ namespace Brirarel.Tests
         });
 
         public static BrirarelApp Start() => App.Value;
+
+        /// <summary>Starts an activity of the app as the launcher or another app would, and runs the UI queue a while.</summary>
+        public static T Open<T>(Intent intent = null, int ms = 300) where T : Activity
+        {
+            Start();
+            var activity = (T)ActivityStack.Start(typeof(T), intent);
+            Looper.RunFor(ms);
+            return activity;
+        }
+
+        /// <summary>Closes every activity, as if the app's task were removed.</summary>
+        public static void CloseAll()
+        {
+            foreach (var a in ActivityStack.Activities) a.Finish();
+            Looper.RunFor(50);
+        }
     }
 }

@@ -90,6 +90,14 @@ namespace Brirarel.Fragments
 
                 Localize();                                
 
+                ((CustomSwitchTextPreference)FindPreference(Resources.GetString(Resource.String.pref_third_party_software_access_authorization_without_asking))).SwitchToggled += isOn =>
+                {
+                    if (isOn)
+                        AgreementDialog.Show(Context, this);
+                    else
+                        YandexMetricaReporter.IsEnabled = false;
+                };
+
                 FindPreference(Resources.GetString(Resource.String.pref_feedback)).PreferenceClick +=
                     ConnectToMailService;
 
@@ -280,6 +288,9 @@ namespace Brirarel.Fragments
                      pref.Summary = valueMappings[prefAsList.CurrentValue];
             }
 
+            pref = FindPreference("pref_screen_orient");
+            pref.Title = strings.Orientation;
+
             pref = (Preference)FindPreference("pref_hide_bar");
             pref.Title = strings.PrefHideBarTitle;
             pref.Summary = strings.PrefHideBarSummary;
@@ -299,6 +310,10 @@ namespace Brirarel.Fragments
             // assumed to sit in that category.
             if (!_isLanguageSettingsAvailable)
                 category.RemovePreference(pref);
+
+            pref = FindPreference(Resources.GetString(Resource.String.pref_third_party_software_access_authorization_without_asking));
+            pref.Title = strings.PrefMetricaTitle;
+            pref.Summary = strings.PrefMetricaSummary;
 
             pref = (Preference)FindPreference("pref_feedback");
             pref.Title = strings.PrefFeedbackTitle;

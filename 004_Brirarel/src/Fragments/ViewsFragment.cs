@@ -374,7 +374,10 @@ namespace Brirarel.Fragments
         private void FabOnClick(object sender, EventArgs eventArgs)
         {
             // Guid.Empty tells the edit screen to create a new layout instead of editing one.
-            StartEditGridActivity(Guid.Empty);
+            var sheet = new AddViewBottomSheetFragment();
+            sheet.AddNewViewButtonClicked += (s, e) => StartEditGridActivity(Guid.Empty);
+            sheet.ImportProfilesButtonClicked += (s, e) => StartActivityForResult(new Intent(Context, typeof(ProfilesImportActivity)), 0);
+            sheet.Show(ChildFragmentManager, null);
         }
 
         private void StartEditGridActivity(Guid editingGridId)

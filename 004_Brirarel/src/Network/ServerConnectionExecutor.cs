@@ -38,7 +38,7 @@ namespace Brirarel.Network
                     Core.Helpers.SharedLogic.HttpClient.SetAuthorizationHeader(server.User, server.PasswordNotHesh);
                     // This call returns the assigned server address that the configuration is then
                     // loaded from.
-                    var connectionMethodResult = await Core.Helpers.SharedLogic.HttpClient.GetAsync("https://cloud.videoservice.example/api/v1/connection", null);
+                    var connectionMethodResult = await Core.Helpers.SharedLogic.HttpClient.GetAsync(PreferencesHelper.GetAddress(Android.App.Application.Context, "pref_cloud_connection_url", "https://cloud.videoservice.example/api/v1/connection"), null);
                     if (!connectionMethodResult.IsSuccessStatusCode)
                     {
                         // Only 401 is reported as bad credentials; every other failure status
@@ -75,6 +75,7 @@ namespace Brirarel.Network
                 {
                     ApplicationManager.Log.LogError(e, "CBAC6574-479B-4319-9F96-734D0A7F87F5",
                         "Couldn't to connect to the brirarel cloud server");
+                    RaiseFinishedLoadingConfig(new ServerConnectionEventArgs(Core.Helpers.Servers.ServerConnectionState.ConnectionError, server));
                 }
             }, tokenSource.Token);
         }

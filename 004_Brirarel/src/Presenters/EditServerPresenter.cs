@@ -129,11 +129,10 @@ namespace Brirarel.Presenters
 
         private string CreatePassword()
         {
-            // An untouched field keeps the stored Password value, which then goes through
-            // GetMd5Password again.
+            // An untouched field keeps the stored plain password.
             if (!_passwordChanged)
             {
-                return _edittingServer.Password;
+                return _edittingServer.PasswordNotHesh;
             }
 
             return _view.Password;

@@ -299,6 +299,21 @@ namespace Brirarel.Util
             }
         }
 
+        /// <summary>
+        /// An address the code names as a literal: the setting of that key, else the literal.
+        /// </summary>
+        public static string GetAddress(Context c, string key, string defaultAddress)
+        {
+            try
+            {
+                return GetPreferences(c).GetString(key, defaultAddress);
+            }
+            catch (Exception)
+            {
+                return defaultAddress;
+            }
+        }
+
         private static int GetIntValue(Context c, string prefName, int defaultValue)
         {
             try

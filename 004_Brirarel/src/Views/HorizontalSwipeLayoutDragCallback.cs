@@ -46,7 +46,6 @@ namespace Brirarel.Views
         {
             _layout.DraggingBorderPosition = left;
             _layout.IsOpen = left == _layout.HorizontalMoveRange;
-            _layout.IsCollapsed = left == 0;
         }
 
         public override void OnViewReleased(View releasedChild, float xvel, float yvel)

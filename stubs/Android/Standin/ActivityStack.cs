@@ -33,7 +33,10 @@ namespace Standin
             var context = Android.App.Application.Context;
             intent ??= new Intent(context, activityType);
             if (intent.Component == null) intent.Component = new ComponentName(context?.PackageName, activityType);
-            return Start(context, intent, -1);
+            Activity started = null;
+            Looper.Post(() => started = Start(context, intent, -1));
+            Looper.RunPending();
+            return started;
         }
 
         static Activity Start(Context from, Intent intent, int requestCode)

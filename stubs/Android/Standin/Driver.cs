@@ -14,7 +14,8 @@ namespace Standin
     {
         static long time;
 
-        /// <summary>The screen as the host prints it: top activity (title, menu), its view tree, dialogs, popups, toasts.</summary>
+        /// <summary>The screen as the host prints it: top activity (title, menu, open search and its suggestions), its view tree, dialogs,
+        /// popups, toasts.</summary>
         public static string Screen()
         {
             Looper.RunPending();
@@ -28,24 +29,27 @@ namespace Standin
             sb.AppendLine();
             var menu = top.OptionsMenu?.Items.Where(i => i.IsVisible).Select(i => (ViewDump.IdName(i.ItemId) ?? i.Title) + (i.IsCheckable ? (i.IsChecked ? "[x]" : "[ ]") : ""));
             if (menu != null && menu.Any()) sb.AppendLine("Menu: " + string.Join(", ", menu));
+            foreach (var s in top.OptionsMenu?.Items.Where(i => i.IsActionViewExpanded).Select(i => i.ActionView).OfType<SearchView>() ?? Enumerable.Empty<SearchView>())
+                sb.AppendLine("Search \"" + s.Query + "\": " + string.Join(" | ", Enumerable.Range(0, s.SuggestionsAdapter?.Count ?? 0).Select(n => ViewDump.Texts(s.SuggestionsAdapter.GetView(n, null, s)))));
             sb.Append(ViewDump.Print(top.Window.DecorView));
             foreach (var d in UiLog.Dialogs.ToList()) sb.AppendLine("Dialog " + d.GetType().Name + (d.TitleText != null ? " \"" + d.TitleText + "\"" : "")).Append(ViewDump.Print(d.Decor));
             foreach (var p in UiLog.Popups.ToList()) sb.AppendLine("Popup: " + string.Join(", ", ((Menu)p.Menu).Items.Where(i => i.IsVisible).Select(i => i.Title)));
             lock (UiLog.Toasts) foreach (var t in UiLog.Toasts) sb.AppendLine("Toast: " + t);
             lock (UiLog.Snackbars) foreach (var t in UiLog.Snackbars) sb.AppendLine("Snackbar: " + t);
+            if (AudioOutput.BytesPlayed > 0) sb.AppendLine("Audio: " + AudioOutput.BytesPlayed + " PCM bytes played");
             lock (UiLog.Toasts) UiLog.Toasts.Clear();
             lock (UiLog.Snackbars) UiLog.Snackbars.Clear();
             return sb.ToString();
         }
 
-        /// <summary>The view with an id name, in the top dialog first, then in the top activity.</summary>
+        /// <summary>The view with an id name, in the top dialog first, then in the top activity (with its menu's action views).</summary>
         public static View Find(string idName)
         {
             ActivityStack.LayoutTop();
             int id = ResourceTable.GetId("id", idName);
             if (id == 0 && idName.StartsWith("0x")) id = Convert.ToInt32(idName.Substring(2), 16);
             if (id == 0) throw new ArgumentException("no id named " + idName);
-            var view = UiLog.TopDialog?.Decor?.FindViewById(id) ?? ActivityStack.Top?.FindViewById(id);
+            var view = UiLog.TopDialog?.Decor?.FindViewById(id) ?? ActivityStack.Top?.FindViewById(id) ?? ActivityStack.Top?.OptionsMenu?.FindItem(id)?.ActionView;
             return view ?? throw new ArgumentException("no view #" + idName + " on the screen");
         }
 
@@ -87,13 +91,16 @@ namespace Standin
             Looper.RunPending();
         }
 
-        /// <summary>Types text into a text field (replacing it), a search view's query or a number picker's value.</summary>
+        /// <summary>Types text into a text field (replacing it), a search view's query, a number picker's value or a
+        /// date (yyyy-MM-dd) or time (HH:mm) picker's value.</summary>
         public static void Type(string idName, string text)
         {
             switch (Shown(Find(idName)))
             {
                 case SearchView s: s.SetQuery(text, false); break;
                 case NumberPicker n: n.Pick(int.Parse(text)); break;
+                case DatePicker d: var date = DateTime.Parse(text, System.Globalization.CultureInfo.InvariantCulture); d.UpdateDate(date.Year, date.Month - 1, date.Day); break;
+                case TimePicker p: var hm = TimeSpan.Parse(text, System.Globalization.CultureInfo.InvariantCulture); p.Hour = hm.Hours; p.Minute = hm.Minutes; break;
                 case TextView t: t.Text = text; break;
                 default: throw new InvalidOperationException(idName + " takes no text");
             }
@@ -107,6 +114,7 @@ namespace Standin
             {
                 case RecyclerView r: Tap(r.FindViewHolderForLayoutPosition(n)?.ItemView ?? throw new ArgumentOutOfRangeException(nameof(n))); break;
                 case AbsSpinner s: s.SetSelection(n); break;
+                case AdapterView a when a.GetChildAt(n)?.Clickable == true: Tap(a.GetChildAt(n)); break; // a clickable row (a radio button) takes the tap itself
                 case AdapterView a: a.PerformItemClick(a.GetChildAt(n), n, a.RawAdapter.GetItemId(n)); break;
                 case Android.Support.V4.View.ViewPager p: p.SetCurrentItem(n, true); break;
                 case SearchView s: s.ClickSuggestion(n); break;
@@ -163,7 +171,7 @@ namespace Standin
         }
 
         /// <summary>Presses an item (id name or title) of the shown popup menu, else of the top activity's options menu
-        /// ("home" is the action bar's up button).</summary>
+        /// ("home" is the action bar's up button; an item the activity leaves unhandled expands its action view).</summary>
         public static void Menu(string item)
         {
             bool Match(MenuItem i) => ViewDump.IdName(i.ItemId) == item || i.Title == item;
@@ -180,7 +188,7 @@ namespace Standin
                 IMenuItem mi = item == "home" ? new Menu(top).Add(0, ActivityStack.HomeId, 0, "home") : top.OptionsMenu.Items.FirstOrDefault(i => Match(i) && i.IsVisible);
                 if (mi == null) throw new ArgumentException("no menu item " + item);
                 if (mi.ItemId == ActivityStack.HomeId && ViewDump.Walk(top.Window.DecorView).OfType<Toolbar>().Any(t => t.PerformNavigationClick())) { }
-                else if (mi.IsEnabled) top.SelectOptionsItem(mi);
+                else if (mi.IsEnabled && !top.SelectOptionsItem(mi) && mi.ActionView != null) mi.ExpandActionView();
             }
             Looper.RunPending();
         }

@@ -37,8 +37,23 @@ namespace Standin
 
         public static bool IsUiThread => UiThread == null || Thread.CurrentThread == UiThread;
 
-        /// <summary>Runs what is due now and what comes due within <paramref name="ms"/> milliseconds, on the calling thread.</summary>
+        /// <summary>Runs what is due now and what comes due within <paramref name="ms"/> milliseconds, on the calling thread;
+        /// meanwhile that thread's SynchronizationContext posts here, so awaits on the UI thread resume on it (as on Android).</summary>
         public static void RunFor(long ms)
+        {
+            var outer = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(UiContext.Instance);
+            try { Pump(ms); } finally { SynchronizationContext.SetSynchronizationContext(outer); }
+        }
+
+        sealed class UiContext : SynchronizationContext
+        {
+            public static readonly UiContext Instance = new UiContext();
+            public override void Post(SendOrPostCallback d, object state) => Looper.Post(() => d(state));
+            public override SynchronizationContext CreateCopy() => this;
+        }
+
+        static void Pump(long ms)
         {
             UiThread = Thread.CurrentThread;
             long end = Now + ms;

@@ -12,11 +12,16 @@ namespace Standin
 
         static string dataDir;
 
-        /// <summary>The app's data folder (shared preferences, files, cache, databases); the host's setting, default ./data.</summary>
+        /// <summary>The app's data folder (shared preferences, files, cache, databases); the host's setting, default ./data.
+        /// Its files folder is also Environment.SpecialFolder.Personal, as on Android.</summary>
         public static string DataDir
         {
-            get => dataDir ??= Path.GetFullPath(Environment.GetEnvironmentVariable("BRIRAREL_DATA") ?? "data");
-            set => dataDir = Path.GetFullPath(value);
+            get => dataDir ?? (DataDir = Environment.GetEnvironmentVariable("BRIRAREL_DATA") ?? "data");
+            set
+            {
+                dataDir = Path.GetFullPath(value);
+                Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Directory.CreateDirectory(Path.Combine(dataDir, "files")).FullName);
+            }
         }
 
         /// <summary>The app's package name (Context.PackageName); see <see cref="LoadManifest"/>.</summary>

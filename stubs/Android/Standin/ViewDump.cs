@@ -1,8 +1,10 @@
-// Stand-in support (not an Android type): walks a view tree and prints it (type, id name, text, checked, visible),
+// Stand-in support (not an Android type): walks a view tree and prints it (type, id name, text, bitmap size and count, decoded video size and frames, checked,
+// the rectangles a self-drawing view draws, visible),
 // as the host's `screen` command shows it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Android.Views;
 using Android.Widget;
@@ -41,7 +43,15 @@ namespace Standin
             if (id != null) sb.Append(" #").Append(id);
             if (v is TextView t && !string.IsNullOrEmpty(t.Text)) sb.Append(" \"").Append(t.Text.Replace("\n", "\\n")).Append('"');
             if (v is TextView h && string.IsNullOrEmpty(h.Text) && !string.IsNullOrEmpty(h.Hint)) sb.Append(" hint=\"").Append(h.Hint).Append('"');
+            if (v is ImageView iv && iv.ImageBitmap != null) sb.Append(" bitmap ").Append(iv.ImageBitmap.Width).Append('x').Append(iv.ImageBitmap.Height).Append(" #").Append(iv.BitmapsSet);
             if (v is CompoundButton c) sb.Append(c.Checked ? " [x]" : " [ ]");
+            if (v is SurfaceView s && s.Holder.Surface is Surface f && f.FramesRendered > 0) sb.Append(" video ").Append(f.FrameWidth).Append('x').Append(f.FrameHeight).Append(", ").Append(f.FramesRendered).Append(" frames");
+            if (v.GetType().GetMethod("OnDraw", BindingFlags.Instance | BindingFlags.NonPublic)?.DeclaringType?.Assembly != typeof(View).Assembly)
+            {
+                var canvas = new Android.Graphics.Canvas(new SkiaSharp.SKNoDrawCanvas(Math.Max(1, v.Width), Math.Max(1, v.Height)));
+                v.Draw(canvas);
+                sb.Append(" drew ").Append(canvas.FilledRects).Append(" rects");
+            }
             if (v.Visibility != ViewStates.Visible) sb.Append(' ').Append(v.Visibility.ToString().ToLowerInvariant());
             if (!v.Enabled) sb.Append(" disabled");
             return sb.ToString();

@@ -200,7 +200,7 @@ namespace Brirarel.Storage.SqLite
                 var transportDemoServer = new Server
                 {
                     ServerName = $"{(global::Localization.CustomLocalization.Strings.DemoServerName)} #2",
-                    Address = "http://203.0.113.51:8080",
+                    Address = Brirarel.Util.PreferencesHelper.GetAddress(Android.App.Application.Context, "pref_demo_server_2_address", "http://203.0.113.51:8080"),
                     UserName = "root",
                     Password = string.Empty,
                     FindServ = Guid.NewGuid(),
@@ -214,7 +214,7 @@ namespace Brirarel.Storage.SqLite
             var server = new Server
             {
                 ServerName = $"{(global::Localization.CustomLocalization.Strings.DemoServerName)} #1",
-                Address = "http://demo.videoserver.example",
+                Address = Brirarel.Util.PreferencesHelper.GetAddress(Android.App.Application.Context, "pref_demo_server_address", "http://demo.videoserver.example"),
                 UserName = "root",
                 Password = string.Empty,
                 FindServ = Guid.NewGuid(),

@@ -129,6 +129,7 @@ namespace Android.App
         public void SetResult(Result resultCode) => SetResult(resultCode, null);
         public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
         public virtual void Finish() => Standin.ActivityStack.Finish(this);
+        public bool IsTaskRoot => Standin.ActivityStack.Activities.Count > 0 && Standin.ActivityStack.Activities[0] == this;
         public void FinishAffinity() { foreach (var a in Standin.ActivityStack.Activities) Standin.ActivityStack.Finish(a); }
 
         public override void StartActivity(Intent intent) => Standin.Platform.StartActivityHandler?.Invoke(this, intent, -1);

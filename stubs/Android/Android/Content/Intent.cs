@@ -37,6 +37,9 @@ namespace Android.Content
         public Intent PutExtra(string name, Bundle value) { Put(name, value); return this; }
         public Intent PutExtra(string name, IParcelable value) { Put(name, value); return this; }
 
+        public Intent PutExtras(Bundle extras) { if (extras != null) (Extras ??= new Bundle()).PutAll(extras); return this; }
+        public bool HasExtra(string name) => Extras?.ContainsKey(name) == true;
+
         public string GetStringExtra(string name) => Extras?.GetString(name);
         public int GetIntExtra(string name, int defaultValue) => Extras == null ? defaultValue : Extras.GetInt(name, defaultValue);
         public long GetLongExtra(string name, long defaultValue) => Extras == null ? defaultValue : Extras.GetLong(name, defaultValue);

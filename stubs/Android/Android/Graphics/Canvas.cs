@@ -28,8 +28,12 @@ namespace Android.Graphics
             native.Flush();
         }
 
+        /// <summary>Stand-in: the rectangles of some area drawn so far, for the host's screen.</summary>
+        internal int FilledRects;
+
         public void DrawRect(Rect r, Paint paint)
         {
+            if (r.Width() > 0 && r.Height() > 0) FilledRects++;
             using (var p = paint.ToNative()) native.DrawRect(SKRect.Create(r.Left, r.Top, r.Width(), r.Height()), p);
             native.Flush();
         }

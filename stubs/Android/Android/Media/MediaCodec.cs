@@ -18,6 +18,7 @@ namespace Android.Media
         Java.Nio.ByteBuffer[] inputBuffers, outputBuffers;
         bool[] inputFree, outputFree;
         MediaFormat format;
+        Android.Views.Surface surface;
         bool started, released, formatReported;
 
         MediaCodec(string mime) { this.mime = mime; }
@@ -35,6 +36,7 @@ namespace Android.Media
             {
                 if (released || started) throw new Java.Lang.IllegalStateException();
                 this.format = new MediaFormat(format);
+                this.surface = surface;
                 int inputSize = format.ContainsKey(MediaFormat.KeyMaxInputSize) ? format.GetInteger(MediaFormat.KeyMaxInputSize)
                     : IsVideo ? Math.Max(65536, format.GetInteger(MediaFormat.KeyWidth) * format.GetInteger(MediaFormat.KeyHeight) * 3 / 2) : 65536;
                 inputBuffers = Buffers(inputSize);
@@ -141,6 +143,7 @@ namespace Android.Media
                 Check();
                 if (outputFree[index]) throw new Java.Lang.IllegalStateException("Buffer " + index + " was not dequeued");
                 outputFree[index] = true;
+                if (render && surface != null) { surface.FrameWidth = Width; surface.FrameHeight = Height; surface.FramesRendered++; }
                 Monitor.PulseAll(this);
             }
         }

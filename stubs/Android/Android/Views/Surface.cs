@@ -15,6 +15,10 @@ namespace Android.Views
         protected Surface(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public bool IsValid { get; internal set; } = true;
         public void Release() => IsValid = false;
+
+        /// <summary>Stand-in: the size of the frames a decoder rendered here and their count (for the screen dump).</summary>
+        internal int FrameWidth, FrameHeight;
+        internal long FramesRendered;
     }
 
     public interface ISurfaceHolder : IJavaObject

@@ -1,4 +1,4 @@
-// Stand-in for Android.Widget's two-state buttons (CompoundButton, CheckBox, RadioButton, Switch) and RadioGroup:
+// Stand-in for Android.Widget's two-state buttons (CompoundButton, CheckBox, RadioButton, Switch, ToggleButton) and RadioGroup:
 // setting Checked raises CheckedChange on a real change; a click toggles.
 using System;
 using Android.Content;
@@ -81,6 +81,17 @@ namespace Android.Widget
         public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public Switch(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected Switch(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+    }
+
+    public class ToggleButton : CompoundButton
+    {
+        public ToggleButton(Context context) : base(context) { }
+        public ToggleButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
+        protected ToggleButton(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
+
+        public string TextOn { get; set; }
+        public string TextOff { get; set; }
+        public override bool Checked { get => base.Checked; set { Text = value ? TextOn : TextOff; base.Checked = value; } }
     }
 
     public class RadioGroup : LinearLayout

@@ -28,7 +28,10 @@ namespace Android.Widget
         public bool AdjustViewBounds { get; private set; }
         ScaleType scaleType = ScaleType.FitCenter;
 
-        public virtual void SetImageBitmap(Bitmap bm) { ImageBitmap = bm; Drawable = bm == null ? null : new BitmapDrawable(Resources, bm); ImageResource = 0; }
+        /// <summary>Stand-in: how many bitmaps were set (the host shows it, so a stream of frames is seen).</summary>
+        public int BitmapsSet { get; private set; }
+
+        public virtual void SetImageBitmap(Bitmap bm) { BitmapsSet++; ImageBitmap = bm; Drawable = bm == null ? null : new BitmapDrawable(Resources, bm); ImageResource = 0; }
         public virtual void SetImageDrawable(Drawable drawable) { Drawable = drawable; ImageBitmap = null; ImageResource = 0; }
         public virtual void SetImageResource(int resId) { ImageResource = resId; ImageBitmap = null; Drawable = null; }
         public void SetColorFilter(Color color) => ColorFilter = color;

@@ -47,7 +47,7 @@ namespace Core.Helpers.RatingReview
                 var lastVersionWithFeedback = _feedbackDialogPropertiesProvider.GetLastVersionWithFeedback();
                 // A first launch with no stored record only sets up the default flags; the prompt
                 // appears on a later launch.
-                if (lastVersionWithFeedback == null)
+                if (string.IsNullOrEmpty(lastVersionWithFeedback))
                 {
                     SetDefaultFlags();
                     return false;

@@ -53,6 +53,7 @@ namespace Android.Support.V7.App
         public void SetHomeButtonEnabled(bool enabled) { }
         public void SetDisplayShowHomeEnabled(bool showHome) { }
         public void SetDisplayShowTitleEnabled(bool showTitle) { }
+        public void SetDisplayUseLogoEnabled(bool useLogo) { }
         public void SetDisplayShowCustomEnabled(bool showCustom) { }
         public void SetHomeAsUpIndicator(int resId) { }
         public void SetHomeAsUpIndicator(Drawable indicator) { }

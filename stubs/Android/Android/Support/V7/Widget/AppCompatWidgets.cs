@@ -107,7 +107,8 @@ namespace Android.Support.V7.Widget
         public Android.Graphics.Drawables.Drawable NavigationIcon { get; set; }
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
         public void SetNavigationIcon(int resId) { }
-        public void SetNavigationOnClickListener(Android.Views.View.IOnClickListener listener) => NavigationClick += (s, e) => listener.OnClick(this);
+        /// <summary>Replaces the navigation button's handlers, as Android's one listener does.</summary>
+        public void SetNavigationOnClickListener(Android.Views.View.IOnClickListener listener) { NavigationClick = null; NavigationClick += (s, e) => listener.OnClick(this); }
         public void SetTitleTextColor(Android.Graphics.Color color) { }
         public void SetSubtitleTextColor(Android.Graphics.Color color) { }
 

@@ -1,0 +1,114 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+using Brirarel.Controllers;
+using Brirarel.Network;
+using Brirarel.Storage;
+using Brirarel.Views;
+using Manager;
+using Standin;
+using Xunit;
+using static Localization.CustomLocalization;
+
+namespace Brirarel.Tests
+{
+    public class FullscreenTests : IDisposable
+    {
+        public FullscreenTests() => Phone.Start();
+
+        public void Dispose() => Phone.CloseAll();
+
+        /// <summary>The stand-in's server as the only stored server, as after connecting to it.</summary>
+        internal static async Task<Server> ConnectAsync()
+        {
+            var server = (Server)await new ServerConfigLoader(new AndroidHttpClient()).GetAsync(ServerStandin.Url, "admin", ServerStandin.Md5("admin123"));
+            var repository = new ServersRepository();
+            repository.DeleteAll();
+            repository.Save(server);
+            return server;
+        }
+
+        /// <summary>Fullscreen of a camera as a grid cell opens it (no view: the pages are all cameras), run a while.</summary>
+        internal static FullscreenActivity Open(Server server, string camera, int ms = 2500)
+        {
+            var intent = new Intent(Application.Context, typeof(FullscreenActivity));
+            intent.PutExtra(FullscreenActivity.ServerIdBundleKey, server.Id.ToString());
+            intent.PutExtra(FullscreenActivity.CameraIdBundleKey, Channel(server, camera));
+            return Phone.Open<FullscreenActivity>(intent, ms);
+        }
+
+        internal static string Channel(Server server, string camera) => server.ActiveChannels.First(c => c.Name == camera).Id.ToString();
+
+        /// <summary>The last stream request the server stand-in saw for a camera.</summary>
+        internal static string LastStreamRequest(Server server, string camera)
+        {
+            var request = ServerStandin.Instance.Requests.Last(r => r.Query.Contains("channelid=" + Channel(server, camera)));
+            return request.Path + "?" + request.Query;
+        }
+
+        /// <summary>The page the pager shows (laid out at its left edge).</summary>
+        internal static VideoPlayerView CurrentPage(Activity activity)
+        {
+            Driver.Screen();
+            return ViewDump.Walk(activity.Window.DecorView).OfType<VideoPlayerView>().Single(p => p.Left == 0);
+        }
+
+        [Theory]
+        [InlineData("Entrance", "H264SurfaceView video 1280x720")]
+        [InlineData("Lobby", "H264SurfaceView video 1920x1080")]
+        [InlineData("Parking", "ImageView bitmap 1920x1080")]
+        public async Task EachFormatPlaysFullscreenAtTheStreamsSize(string camera, string shown)
+        {
+            var server = await ConnectAsync();
+
+            var activity = Open(server, camera);
+
+            var page = CurrentPage(activity);
+            Assert.Contains(ViewDump.Walk(page).Where(v => v.Visibility == ViewStates.Visible), v => ViewDump.Describe(v).StartsWith(shown));
+            Assert.Equal(camera, activity.SupportActionBar.Title);
+            Assert.StartsWith("/video", LastStreamRequest(server, camera));
+            if (camera != "Parking")
+                Assert.Equal(float.Parse(shown.Split(' ', 'x')[2]) / float.Parse(shown.Split(' ', 'x')[3]), page.ZoomableView.InitialWidth / page.ZoomableView.InitialHeight, 2);
+        }
+
+        [Fact]
+        public async Task SwipingMovesToTheNextCameraAndPinchZoomBlocksIt()
+        {
+            var server = await ConnectAsync();
+            var activity = Open(server, "Entrance");
+
+            Driver.Pinch("fullscreen_pager", 2);
+            Driver.Drag("fullscreen_pager", 900, 500, 100, 500);
+            Assert.True(CurrentPage(activity).IsZoomingActive);
+            Assert.Equal("Entrance", activity.SupportActionBar.Title);
+
+            Driver.Pinch("fullscreen_pager", 0.3f);
+            Driver.Drag("fullscreen_pager", 900, 500, 100, 500);
+            Looper.RunFor(1500);
+            Assert.False(CurrentPage(activity).IsZoomingActive);
+            Assert.Equal("Parking", activity.SupportActionBar.Title);
+            Assert.DoesNotContain("sound=on", LastStreamRequest(server, "Parking"));
+            Assert.Contains(ViewDump.Walk(CurrentPage(activity)), v => ViewDump.Describe(v).StartsWith("ImageView bitmap"));
+        }
+
+        [Fact]
+        public async Task LowQualityAsksForTranscodedMjpegAtTheServersLowSize()
+        {
+            var server = await ConnectAsync();
+            var activity = Open(server, "Entrance", 500);
+
+            Driver.Menu("fullscreen_menu_stream");
+            Driver.Tap(ViewDump.Walk(UiLog.TopDialog.Window.DecorView).OfType<RadioButton>().Single(b => b.Text == Strings.MobileStream));
+            Looper.RunFor(1500);
+
+            Assert.StartsWith("/mobile", LastStreamRequest(server, "Entrance"));
+            Assert.Contains("resolutionX=176&resolutionY=144", LastStreamRequest(server, "Entrance"));
+            Assert.Equal(Strings.MobileStream, activity.SupportActionBar.Subtitle);
+            Assert.Contains(ViewDump.Walk(CurrentPage(activity)), v => ViewDump.Describe(v).StartsWith("ImageView bitmap 176x144"));
+        }
+    }
+}

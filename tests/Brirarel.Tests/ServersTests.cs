@@ -1,0 +1,156 @@
+using System;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Preferences;
+using Brirarel.Controllers;
+using Brirarel.Storage;
+using Brirarel.Util;
+using Localization;
+using Manager;
+using Standin;
+using Xunit;
+
+namespace Brirarel.Tests
+{
+    /// <summary>The servers list, the account form, connecting through the cloud call, the demo servers.</summary>
+    public class ServersTests : IDisposable
+    {
+        readonly ServersRepository _repository;
+
+        public ServersTests()
+        {
+            Phone.Start();
+            CustomLocalization.SetStrings(new MyLocalizationStringsEn());
+            SetAddress("pref_cloud_connection_url", ServerStandin.Url + "/api/v1/connection");
+            PreferencesHelper.SetDemoServersAlreadyCreatedFlag(Application.Context, true);
+            _repository = new ServersRepository();
+            _repository.DeleteAll();
+        }
+
+        public void Dispose()
+        {
+            UiLog.Dialogs.Clear();
+            UiLog.Popups.Clear();
+            Phone.CloseAll();
+        }
+
+        static void SetAddress(string key, string url) =>
+            PreferenceManager.GetDefaultSharedPreferences(Application.Context).Edit().PutString(key, url).Commit();
+
+        static void WaitFor(Func<bool> done)
+        {
+            for (var i = 0; i < 100 && !done(); i++) Looper.RunFor(100);
+        }
+
+        Server Stored(string login, string password)
+        {
+            var server = new Server { FindServ = Guid.NewGuid(), ServerName = "CloudServer", Address = "cloud.vms.example", UserName = login,
+                PasswordNotHesh = password, Password = ServerStandin.Md5(password), UseSsl = true, UseActiveDirectory = false };
+            _repository.Save(server);
+            return server;
+        }
+
+        static void Connect(Server server)
+        {
+            Phone.Open<ServerConnectionActivity>(new Intent().PutExtra(IntentExtrasKeys.SelectServer, server.FindServ.ToString()));
+            WaitFor(() => ActivityStack.Top is MainActivity || UiLog.TopDialog is Android.Support.V7.App.AlertDialog);
+        }
+
+        [Fact]
+        public void AddedServerIsListedWithAutoconnectAfterARestart()
+        {
+            Phone.Open<ServersActivity>();
+            Driver.Tap("add_server_button");
+            Looper.RunFor(100);
+            Driver.Type("edit_server_login", "admin");
+            Driver.Type("edit_server_password", "admin123");
+            Driver.Tap("edit_server_ok");
+            Phone.CloseAll();
+
+            var stored = SerializationUtil.ReadServers().Single();
+            Assert.Equal(("admin", ServerStandin.Md5("admin123")), (stored.UserName, stored.Password));
+            Assert.Equal(stored.FindServ, ApplicationManager.ConfigStorage.GetAutoconnectingServerId());
+            Phone.Open<ServersActivity>();
+            Assert.Contains("#serverTitle \"CloudServer\"", Driver.Screen());
+            Assert.Contains("#app_bar_title \"A\"", Driver.Screen());
+        }
+
+        [Fact]
+        public void ConnectingLoadsTheConfigurationThroughTheCloudCall()
+        {
+            var server = Stored("admin", "admin123");
+            ServerStandin.Instance.ClearRequests();
+
+            Connect(server);
+
+            Assert.IsType<MainActivity>(ActivityStack.Top);
+            var connected = _repository.Get(server.FindServ);
+            Assert.Equal(ServerStandin.Url, connected.Address);
+            Assert.Equal(new[] { "Entrance", "Parking", "Lobby" }, connected.ActiveChannels.Select(c => c.Name));
+            Assert.Equal(new[] { "/api/v1/connection", "/configex" }, ServerStandin.Instance.Requests.Take(2).Select(r => r.Path));
+        }
+
+        [Fact]
+        public void WrongPasswordOrNoCloudGivesTheErrorDialogAndTheList()
+        {
+            Connect(Stored("admin", "wrong"));
+            Assert.Contains(CustomLocalization.Strings.AuthenticationError, Driver.Screen());
+
+            SetAddress("pref_cloud_connection_url", "http://127.0.0.1:1/api/v1/connection");
+            UiLog.Dialogs.Clear();
+            Connect(Stored("admin", "admin123"));
+            Assert.Contains(CustomLocalization.Strings.ConnectionServerError2, Driver.Screen());
+
+            Driver.DialogButton("positive");
+            Looper.RunFor(100);
+            Assert.IsType<ServersActivity>(ActivityStack.Top);
+        }
+
+        [Fact]
+        public void EditingOnlyTheLoginKeepsThePassword()
+        {
+            var server = Stored("admin", "admin123");
+            Phone.Open<EditServerActivity>(new Intent().PutExtra(EditServerActivity.EdittingServerIdExtraKey, server.FindServ.ToString()));
+
+            Driver.Type("edit_server_login", "root");
+            Driver.Tap("edit_server_ok");
+
+            var edited = SerializationUtil.ReadServers().Single();
+            Assert.Equal(("root", "admin123", ServerStandin.Md5("admin123")), (edited.UserName, edited.PasswordNotHesh, edited.Password));
+        }
+
+        [Fact]
+        public void PopupTogglesAutoconnectAndDeletesTheServer()
+        {
+            var server = Stored("admin", "admin123");
+            ApplicationManager.ConfigStorage.SaveAutoconnectingServerId(server.FindServ);
+            Phone.Open<ServersActivity>();
+
+            Driver.Tap("popupMenuBtn");
+            Driver.Menu(CustomLocalization.Strings.MenuAutoconnectTitle);
+            Assert.Equal(Guid.Empty, ApplicationManager.ConfigStorage.GetAutoconnectingServerId());
+
+            Driver.Tap("popupMenuBtn");
+            Driver.Menu(CustomLocalization.Strings.MenuDeleteTitle);
+            Driver.DialogButton("positive");
+            Assert.Empty(SerializationUtil.ReadServers());
+            Assert.DoesNotContain("serverTitle", Driver.Screen());
+        }
+
+        [Fact]
+        public void FirstRunListsTheDemoServersAtTheirSetAddresses()
+        {
+            SetAddress("pref_demo_server_address", ServerStandin.Url);
+            SetAddress("pref_demo_server_2_address", ServerStandin.Url);
+            PreferencesHelper.SetDemoServersAlreadyCreatedFlag(Application.Context, false);
+
+            Phone.Open<ServersActivity>();
+
+            var demos = SerializationUtil.ReadServers();
+            Assert.Equal(2, demos.Count(s => s.IsDemo && s.Address == ServerStandin.Url));
+            Assert.True(PreferencesHelper.GetDemoServersAlreadyCreatedFlag(Application.Context));
+            Assert.Contains("#serverDescription \"Demo access\"", Driver.Screen());
+        }
+    }
+}

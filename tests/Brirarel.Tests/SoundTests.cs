@@ -1,0 +1,56 @@
+using System;
+using System.Threading.Tasks;
+using Common.Sound.G711A;
+using Common.Sound.G711U;
+using Standin;
+using Xunit;
+
+namespace Brirarel.Tests
+{
+    public class SoundTests : IDisposable
+    {
+        public SoundTests() => Phone.Start();
+
+        public void Dispose() => Phone.CloseAll();
+
+        static long PlayedDuring(int ms)
+        {
+            var before = AudioOutput.BytesPlayed;
+            Looper.RunFor(ms);
+            return AudioOutput.BytesPlayed - before;
+        }
+
+        [Fact]
+        public async Task CameraWithSoundPlaysPcmAndTheToggleStopsAndRestartsIt()
+        {
+            var server = await FullscreenTests.ConnectAsync();
+            FullscreenTests.Open(server, "Entrance", 500);
+
+            Assert.Contains("&sound=on&soundformat=g711u", FullscreenTests.LastStreamRequest(server, "Entrance"));
+            Assert.True(PlayedDuring(1500) > 8000);
+
+            Driver.Tap("realtime_toolbar_sound");
+            Looper.RunFor(500);
+            Assert.DoesNotContain("sound=on", FullscreenTests.LastStreamRequest(server, "Entrance"));
+            Assert.Equal(0, PlayedDuring(1000));
+
+            Driver.Tap("realtime_toolbar_sound");
+            Assert.Contains("&sound=on", FullscreenTests.LastStreamRequest(server, "Entrance"));
+            Assert.True(PlayedDuring(1500) > 8000);
+        }
+
+        [Fact]
+        public void G711CodesDecodeToTheirPcmValues()
+        {
+            static short[] Pcm(byte[] bytes)
+            {
+                var samples = new short[bytes.Length / 2];
+                Buffer.BlockCopy(bytes, 0, samples, 0, bytes.Length);
+                return samples;
+            }
+
+            Assert.Equal(new short[] { -32124, 32124, 0, 8, 0 }, Pcm(new MuLawDecodingStrategy().Decode(new byte[] { 0x00, 0x80, 0xFF, 0xFE, 0x7F })));
+            Assert.Equal(new short[] { 8, -8, 32256, -32256 }, Pcm(new ALawDecodingStrategy().Decode(new byte[] { 0xD5, 0x55, 0xAA, 0x2A })));
+        }
+    }
+}
