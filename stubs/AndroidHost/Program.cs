@@ -40,6 +40,7 @@ namespace AndroidHost
         /// <summary>Makes the app and starts its launcher activity, as Android does when the icon is tapped.</summary>
         public static Activity Start()
         {
+            Platform.LoadManifest(Path.Combine(AppContext.BaseDirectory, "Properties", "AndroidManifest.xml"));
             ResourceTable.Register(typeof(Brirarel.Resource), Path.Combine(AppContext.BaseDirectory, "Resources"));
             ActivityStack.Install();
             var app = new Brirarel.BrirarelApp(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);

@@ -422,6 +422,15 @@ namespace Standin.Server
             var site = CurrentSite();
             var user = await Authenticate(ctx, site);
             if (user == null) return;
+            if (string.Equals(Q(ctx, "type"), "runuserscenario", StringComparison.OrdinalIgnoreCase))
+            {
+                var channel = site.FindChannel(Q(ctx, "channelid"));
+                var known = channel?.UserScenarios is JsonElement list && list.ValueKind == JsonValueKind.Array
+                    && list.EnumerateArray().Any(s => s.TryGetProperty("Id", out var id) && string.Equals(id.GetString(), Q(ctx, "scenarioid"), StringComparison.OrdinalIgnoreCase));
+                if (!user.CanRunUserScenarios || channel == null || user.RightFor(channel.Id) == null) await Text(ctx, 403, AccessDenied);
+                else await Text(ctx, known ? 200 : 404, known ? "OK" : "Scenario not found");
+                return;
+            }
             if (!string.Equals(Q(ctx, "type"), "getprofiles", StringComparison.OrdinalIgnoreCase))
             {
                 await Text(ctx, 404, UnknownRequest);

@@ -22,13 +22,14 @@ namespace Brirarel.Tests
 
         public void Dispose() => Phone.CloseAll();
 
-        /// <summary>The stand-in's server as the only stored server, as after connecting to it.</summary>
+        /// <summary>The stand-in's server as the only stored server, as after connecting to it; its request log starts empty.</summary>
         internal static async Task<Server> ConnectAsync()
         {
             var server = (Server)await new ServerConfigLoader(new AndroidHttpClient()).GetAsync(ServerStandin.Url, "admin", ServerStandin.Md5("admin123"));
             var repository = new ServersRepository();
             repository.DeleteAll();
             repository.Save(server);
+            ServerStandin.Instance.ClearRequests();
             return server;
         }
 
@@ -43,11 +44,19 @@ namespace Brirarel.Tests
 
         internal static string Channel(Server server, string camera) => server.ActiveChannels.First(c => c.Name == camera).Id.ToString();
 
-        /// <summary>The last stream request the server stand-in saw for a camera.</summary>
+        /// <summary>The last stream request the server stand-in saw for a camera since connecting ("" if none).</summary>
         internal static string LastStreamRequest(Server server, string camera)
         {
-            var request = ServerStandin.Instance.Requests.Last(r => r.Query.Contains("channelid=" + Channel(server, camera)));
-            return request.Path + "?" + request.Query;
+            var request = ServerStandin.Instance.Requests.LastOrDefault(r => r.Query.Contains("channelid=" + Channel(server, camera)));
+            return request == null ? "" : request.Path + "?" + request.Query;
+        }
+
+        /// <summary>Runs the UI queue until the condition holds (at most 5 s) and returns it.</summary>
+        internal static bool WaitFor(Func<bool> condition)
+        {
+            for (var i = 0; i < 50 && !condition(); i++)
+                Looper.RunFor(100);
+            return condition();
         }
 
         /// <summary>The page the pager shows (laid out at its left edge).</summary>
@@ -93,6 +102,19 @@ namespace Brirarel.Tests
             Assert.Equal("Parking", activity.SupportActionBar.Title);
             Assert.DoesNotContain("sound=on", LastStreamRequest(server, "Parking"));
             Assert.Contains(ViewDump.Walk(CurrentPage(activity)), v => ViewDump.Describe(v).StartsWith("ImageView bitmap"));
+        }
+
+        [Fact]
+        public async Task UnknownCameraShowsTheErrorAndOkClosesTheScreen()
+        {
+            await ConnectAsync();
+            var intent = new Intent(Application.Context, typeof(FullscreenActivity));
+            intent.PutExtra(FullscreenActivity.CameraIdBundleKey, Guid.NewGuid().ToString());
+            var activity = Phone.Open<FullscreenActivity>(intent);
+
+            Assert.Contains(ViewDump.Walk(UiLog.TopDialog.Window.DecorView).OfType<TextView>(), t => t.Text == Strings.CameraNotFound);
+            Driver.DialogButton("positive");
+            Assert.True(activity.IsFinishing);
         }
 
         [Fact]

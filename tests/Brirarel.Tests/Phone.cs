@@ -17,6 +17,7 @@ namespace Brirarel.Tests
         static readonly Lazy<BrirarelApp> App = new Lazy<BrirarelApp>(() =>
         {
             Platform.DataDir = Path.Combine(Path.GetTempPath(), "brirarel-tests-" + Guid.NewGuid().ToString("N"));
+            Platform.LoadManifest(Path.Combine(AppContext.BaseDirectory, "Properties", "AndroidManifest.xml"));
             ResourceTable.Register(typeof(Resource), Path.Combine(AppContext.BaseDirectory, "Resources"));
             ActivityStack.Install();
             var app = new BrirarelApp(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);

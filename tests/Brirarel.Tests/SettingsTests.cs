@@ -71,7 +71,7 @@ namespace Brirarel.Tests
             Driver.Menu("home");
             Driver.Tap("nav_view");
             Looper.RunFor(1000);
-            Assert.True(ServerStandin.Instance.Requests.Any(r => r.Query.Contains("fps=7&fullscreen=off")), string.Join("\n", ServerStandin.Instance.Requests.Select(r => r.Path + r.Query)) + Driver.Screen());
+            Assert.Contains(ServerStandin.Instance.Requests, r => r.Query.Contains("fps=7&fullscreen=off"));
         }
 
         [Fact]

@@ -26,16 +26,16 @@ namespace Brirarel.Tests
             var server = await FullscreenTests.ConnectAsync();
             FullscreenTests.Open(server, "Entrance", 500);
 
-            Assert.Contains("&sound=on&soundformat=g711u", FullscreenTests.LastStreamRequest(server, "Entrance"));
+            Assert.True(FullscreenTests.WaitFor(() => FullscreenTests.LastStreamRequest(server, "Entrance").Contains("&sound=on&soundformat=g711u")));
             Assert.True(PlayedDuring(1500) > 8000);
 
             Driver.Tap("realtime_toolbar_sound");
-            Looper.RunFor(500);
-            Assert.DoesNotContain("sound=on", FullscreenTests.LastStreamRequest(server, "Entrance"));
+            Assert.True(FullscreenTests.WaitFor(() => !FullscreenTests.LastStreamRequest(server, "Entrance").Contains("sound=on")));
+            Looper.RunFor(300);
             Assert.Equal(0, PlayedDuring(1000));
 
             Driver.Tap("realtime_toolbar_sound");
-            Assert.Contains("&sound=on", FullscreenTests.LastStreamRequest(server, "Entrance"));
+            Assert.True(FullscreenTests.WaitFor(() => FullscreenTests.LastStreamRequest(server, "Entrance").Contains("&sound=on")));
             Assert.True(PlayedDuring(1500) > 8000);
         }
 

@@ -91,7 +91,7 @@ namespace Brirarel.Controllers
 				isArchive ? VideoModeTypes.Archive : VideoModeTypes.Live, GetDecodableFormats(), PreferencesHelper.GetFullscreenFps(this));
 			_presenter.VideoRequested += OnVideoRequested;
 
-			_touchListener = new VideoPlayerViewTouchListener(this, new GestureDetector(this, new GestureDetector.SimpleOnGestureListener()));
+			_touchListener = new VideoPlayerViewTouchListener(this, new GestureDetector(this, new VideoTapListener(this)));
 			_pages = cameras.Select(c => new VideoPlayerView(this)).ToList();
 			_controllers = _pages.Select(p => new VideoPlayerController(p, p)).ToList();
 			_displayPresenters = _pages.Select(p => new VideoDisplayPresenter(p)).ToList();
@@ -116,6 +116,7 @@ namespace Brirarel.Controllers
 			SupportFragmentManager.BeginTransaction().Replace(Resource.Id.fullscreen_toolbar_container, _toolbar).Commit();
 			SwitchVideoModeTo(_presenter.CurrentMode);
 			InitializeArchiveMode();
+			InitializePtzMode();
 		}
 
 		protected override void OnResume()
@@ -159,6 +160,7 @@ namespace Brirarel.Controllers
 		public void SwitchVideoModeTo(VideoModeTypes mode)
 		{
 			_time.Visibility = mode == VideoModeTypes.Archive ? ViewStates.Visible : ViewStates.Gone;
+			UpdatePtzToolbar();
 		}
 
 		public void ShowErrorDialog(string errorTitle, string errorDescription, bool critical)
@@ -200,10 +202,6 @@ namespace Brirarel.Controllers
 		{
 			UserScenariosDialogFragment.NewInstance(_serverId, _presenter.CurrentCamera.Id).Show(SupportFragmentManager, nameof(UserScenariosDialogFragment));
 			return Task.CompletedTask;
-		}
-
-		public void OnScreenshotCommand()
-		{
 		}
 
 		/// <summary>

@@ -12,6 +12,7 @@ using Brirarel.Models;
 using Brirarel.Storage;
 using Brirarel.Storage.SqLite;
 using Brirarel.UIControls.Adapters;
+using Brirarel.UIControls.Dialogs;
 using Brirarel.Util;
 using Manager;
 using static Localization.CustomLocalization;
@@ -50,6 +51,7 @@ namespace Brirarel.Controllers
                 new SqLiteServersRepository(this).GetAll().ForEach(_repository.Save);
                 _configProvider.DemoServersAlreadyCreated = true;
             }
+            AgreementDialog.ShowIfFirstRun(this);
 
             _adapter = new ServersAdapter(_repository.GetAll())
             {

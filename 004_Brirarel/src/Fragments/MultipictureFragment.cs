@@ -152,6 +152,13 @@ namespace Brirarel.Fragments
 			return view;
 		}
 
+		public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
+		{
+			inflater.Inflate(Resource.Menu.multipicture_menu, menu);
+			menu.FindItem(Resource.Id.navigation_viewsList).SetTitle(CustomLocalization.Strings.MenuCamerasTitle);
+			menu.FindItem(Resource.Id.navigation_camerasList).SetTitle(CustomLocalization.Strings.MenuViewsTitle);
+		}
+
 		public override bool OnOptionsItemSelected(IMenuItem item)
 		{
 

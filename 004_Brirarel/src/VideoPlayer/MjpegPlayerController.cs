@@ -80,6 +80,8 @@ namespace Brirarel.VideoPlayer
 
         private void OnArchiveEnded(DateTime time)
         {
+            // Frames still buffered would switch the state back to ShowingFrames, as in the H.264 player.
+            _timer.Stop();
             RaisePlayerStateChanged(VideoPlayerState.NoArchiveFrames);
         }
     }

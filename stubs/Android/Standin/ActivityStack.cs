@@ -24,7 +24,13 @@ namespace Standin
         public static Activity Top => Stack.Count > 0 ? Stack[Stack.Count - 1].Activity : null;
 
         /// <summary>Makes StartActivity / StartActivityForResult of every context go through this stack.</summary>
-        public static void Install() => Platform.StartActivityHandler = (from, intent, requestCode) => Looper.Post(() => Start(from, intent, requestCode));
+        public static void Install()
+        {
+            // A phone's thread pool: the app blocks pool threads on web requests (one-frame requests of many cells at once).
+            System.Threading.ThreadPool.GetMinThreads(out var workers, out var io);
+            System.Threading.ThreadPool.SetMinThreads(Math.Max(workers, 32), Math.Max(io, 32));
+            Platform.StartActivityHandler = (from, intent, requestCode) => Looper.Post(() => Start(from, intent, requestCode));
+        }
 
         /// <summary>Starts an activity of the app (the launcher's way) and returns it once resumed.</summary>
         public static Activity Start(Type activityType, Intent intent = null)

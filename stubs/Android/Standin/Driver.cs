@@ -32,7 +32,7 @@ namespace Standin
             foreach (var s in top.OptionsMenu?.Items.Where(i => i.IsActionViewExpanded).Select(i => i.ActionView).OfType<SearchView>() ?? Enumerable.Empty<SearchView>())
                 sb.AppendLine("Search \"" + s.Query + "\": " + string.Join(" | ", Enumerable.Range(0, s.SuggestionsAdapter?.Count ?? 0).Select(n => ViewDump.Texts(s.SuggestionsAdapter.GetView(n, null, s)))));
             sb.Append(ViewDump.Print(top.Window.DecorView));
-            foreach (var d in UiLog.Dialogs.ToList()) sb.AppendLine("Dialog " + d.GetType().Name + (d.TitleText != null ? " \"" + d.TitleText + "\"" : "")).Append(ViewDump.Print(d.Decor));
+            foreach (var d in UiLog.Shown) sb.AppendLine("Dialog " + d.GetType().Name + (d.TitleText != null ? " \"" + d.TitleText + "\"" : "")).Append(ViewDump.Print(d.Decor));
             foreach (var p in UiLog.Popups.ToList()) sb.AppendLine("Popup: " + string.Join(", ", ((Menu)p.Menu).Items.Where(i => i.IsVisible).Select(i => i.Title)));
             lock (UiLog.Toasts) foreach (var t in UiLog.Toasts) sb.AppendLine("Toast: " + t);
             lock (UiLog.Snackbars) foreach (var t in UiLog.Snackbars) sb.AppendLine("Snackbar: " + t);
@@ -57,7 +57,10 @@ namespace Standin
             MotionEvent.Obtain(down, time, action, x, y);
 
         static void Touch(View v, MotionEventActions action, float x, float y, long down) =>
-            v.DispatchTouchEvent(Event(action, new[] { x }, new[] { y }, down));
+            Dispatch(v, Event(action, new[] { x }, new[] { y }, down));
+
+        /// <summary>A touch event handed to a view on the UI thread (its handlers may await).</summary>
+        static void Dispatch(View v, MotionEvent e) => Looper.Run(() => v.DispatchTouchEvent(e));
 
         static void Pass(long ms) { time = Math.Max(time, Looper.Now) + ms; Looper.RunFor(ms); }
 
@@ -93,7 +96,7 @@ namespace Standin
 
         /// <summary>Types text into a text field (replacing it), a search view's query, a number picker's value or a
         /// date (yyyy-MM-dd) or time (HH:mm) picker's value.</summary>
-        public static void Type(string idName, string text)
+        public static void Type(string idName, string text) => Looper.Run(() =>
         {
             switch (Shown(Find(idName)))
             {
@@ -105,10 +108,10 @@ namespace Standin
                 default: throw new InvalidOperationException(idName + " takes no text");
             }
             Looper.RunPending();
-        }
+        });
 
         /// <summary>Taps item N of a list (RecyclerView, ListView, Spinner, ViewPager page, search suggestion).</summary>
-        public static void Item(string idName, int n)
+        public static void Item(string idName, int n) => Looper.Run(() =>
         {
             switch (Shown(Find(idName)))
             {
@@ -122,7 +125,7 @@ namespace Standin
                 default: throw new InvalidOperationException(idName + " is no list");
             }
             Looper.RunPending();
-        }
+        });
 
         /// <summary>Drags item <paramref name="from"/> of a RecyclerView to position <paramref name="to"/> (its ItemTouchHelper).</summary>
         public static void DragItem(string idName, int from, int to)
@@ -136,6 +139,17 @@ namespace Standin
         public static void Drag(string idName, float x1, float y1, float x2, float y2)
         {
             var v = Shown(Find(idName));
+            // A list with an ItemTouchHelper: the finger held on an item drags it to the item under (x2, y2), or swipes it.
+            if (v is RecyclerView r && Android.Support.V7.Widget.Helper.ItemTouchHelper.Of(r) is var helper && helper != null)
+            {
+                int At(float x, float y) => Enumerable.Range(0, r.ChildCount).Select(r.GetChildAt)
+                    .Where(c => x >= c.Left && x < c.Right && y >= c.Top && y < c.Bottom).Select(r.GetChildAdapterPosition).DefaultIfEmpty(-1).First();
+                int from = At(x1, y1), to = At(x2, y2);
+                if (from >= 0 && to >= 0 && to != from) helper.Drag(from, to);
+                else if (from >= 0 && Math.Abs(x2 - x1) > Math.Abs(y2 - y1)) helper.Swipe(from, x2 > x1 ? Android.Support.V7.Widget.Helper.ItemTouchHelper.Right : Android.Support.V7.Widget.Helper.ItemTouchHelper.Left);
+                Looper.RunPending();
+                return;
+            }
             time = Looper.Now;
             long down = time;
             Touch(v, MotionEventActions.Down, x1, y1, down);
@@ -157,22 +171,22 @@ namespace Standin
             float cx = Math.Max(2, v.Width) / 2f, cy = Math.Max(2, v.Height) / 2f, span = Math.Max(40, Math.Min(v.Width, v.Height) / 4f);
             float[] Xs(float s) => new[] { cx - s / 2, cx + s / 2 };
             float[] Ys() => new[] { cy, cy };
-            v.DispatchTouchEvent(Event(MotionEventActions.Down, new[] { cx - span / 2 }, new[] { cy }, down));
+            Dispatch(v, Event(MotionEventActions.Down, new[] { cx - span / 2 }, new[] { cy }, down));
             Pass(16);
-            v.DispatchTouchEvent(Event((MotionEventActions)(5 | 1 << 8), Xs(span), Ys(), down));
+            Dispatch(v, Event((MotionEventActions)(5 | 1 << 8), Xs(span), Ys(), down));
             for (int i = 1; i <= 10; i++)
             {
                 Pass(16);
-                v.DispatchTouchEvent(Event(MotionEventActions.Move, Xs(span * (1 + (factor - 1) * i / 10)), Ys(), down));
+                Dispatch(v, Event(MotionEventActions.Move, Xs(span * (1 + (factor - 1) * i / 10)), Ys(), down));
             }
-            v.DispatchTouchEvent(Event((MotionEventActions)(6 | 1 << 8), Xs(span * factor), Ys(), down));
-            v.DispatchTouchEvent(Event(MotionEventActions.Up, new[] { cx - span * factor / 2 }, new[] { cy }, down));
+            Dispatch(v, Event((MotionEventActions)(6 | 1 << 8), Xs(span * factor), Ys(), down));
+            Dispatch(v, Event(MotionEventActions.Up, new[] { cx - span * factor / 2 }, new[] { cy }, down));
             Looper.RunPending();
         }
 
         /// <summary>Presses an item (id name or title) of the shown popup menu, else of the top activity's options menu
         /// ("home" is the action bar's up button; an item the activity leaves unhandled expands its action view).</summary>
-        public static void Menu(string item)
+        public static void Menu(string item) => Looper.Run(() =>
         {
             bool Match(MenuItem i) => ViewDump.IdName(i.ItemId) == item || i.Title == item;
             var popup = UiLog.Popups.LastOrDefault();
@@ -191,7 +205,7 @@ namespace Standin
                 else if (mi.IsEnabled && !top.SelectOptionsItem(mi) && mi.ActionView != null) mi.ExpandActionView();
             }
             Looper.RunPending();
-        }
+        });
 
         /// <summary>Presses a button of the top dialog: "positive", "negative", "neutral" or the button's text; or the
         /// current snackbar's action ("snackbar").</summary>

@@ -39,11 +39,14 @@ namespace Standin
 
         /// <summary>Runs what is due now and what comes due within <paramref name="ms"/> milliseconds, on the calling thread;
         /// meanwhile that thread's SynchronizationContext posts here, so awaits on the UI thread resume on it (as on Android).</summary>
-        public static void RunFor(long ms)
+        public static void RunFor(long ms) => Run(() => Pump(ms));
+
+        /// <summary>Runs an action now as the UI thread runs its work: with the SynchronizationContext that posts here.</summary>
+        public static void Run(Action action)
         {
             var outer = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(UiContext.Instance);
-            try { Pump(ms); } finally { SynchronizationContext.SetSynchronizationContext(outer); }
+            try { action(); } finally { SynchronizationContext.SetSynchronizationContext(outer); }
         }
 
         sealed class UiContext : SynchronizationContext

@@ -1,6 +1,7 @@
 // Stand-in support (not an Android type): what the UI showed besides the view tree (toasts, snackbars, dialogs),
 // kept for the host to print and for the drivers to act on.
 using System.Collections.Generic;
+using System.Linq;
 using Android.Graphics.Drawables;
 
 namespace Standin
@@ -16,7 +17,16 @@ namespace Standin
 
         public static void Add(List<string> list, string text) { lock (list) list.Add(text); }
 
-        public static Android.App.Dialog TopDialog => Dialogs.Count > 0 ? Dialogs[Dialogs.Count - 1] : null;
+        /// <summary>The dialogs over the top activity: a dialog belongs to the activity whose context made it.</summary>
+        public static List<Android.App.Dialog> Shown => Dialogs.Where(d => { var a = OwnerOf(d.Context); return a == null || a == ActivityStack.Top; }).ToList();
+
+        public static Android.App.Dialog TopDialog => Shown.LastOrDefault();
+
+        static Android.App.Activity OwnerOf(Android.Content.Context c)
+        {
+            while (!(c is Android.App.Activity) && c is Android.Content.ContextWrapper w) c = w.BaseContext;
+            return c as Android.App.Activity;
+        }
     }
 
     /// <summary>A drawable with no content (progress spinners and the like).</summary>

@@ -47,6 +47,7 @@ namespace Brirarel.UIControls.Adapters
                 // Details are collapsed on every bind so an expanded state does not carry over to
                 // a recycled row.
                 viewHolder.DetailsView.Visibility = ViewStates.Gone;
+                viewHolder.SwipeLayout.IsCollapsed = viewHolder.SwipeLayout.EnableSwipe = true;
                 // -1 is MATCH_PARENT and -2 is WRAP_CONTENT, passed here as raw measure specs; the
                 // measured height of the outer view sets the height of the hidden swipe layer
                 // underneath.

@@ -156,9 +156,9 @@ namespace Brirarel.UIControls.Dialogs
             var userScenario = _userScenariosAdapter.UserScenarios[id];
             var pulseComandSender = new UserScenarioActivator(Context, connParams);
 
-            await pulseComandSender.ActivateUserScenarioAsync(userScenario, _connectedCameraId);
+            pulseComandSender.ActivateUserScenarioWithAlert(userScenario, _connectedCameraId);
 
-            // Closes only after the activation task is done.
+            // Closes once the confirmation is shown; the scenario runs when it is accepted.
             Dismiss();
         }
     }

@@ -9,7 +9,8 @@ namespace Brirarel.UIControls.Manipulators
     /// <summary>
     /// Turns track point offsets into PTZ speeds (ManipulatorsUtil) and sends them to the commands
     /// listener: the joystick moves the camera, the slider zooms. A command is repeated by a timer
-    /// while the point is held; in continuous mode only a changed speed is sent again.
+    /// while the point is held; in continuous mode the first speed goes at once and only a changed
+    /// speed is sent again.
     /// </summary>
     public class ManipulatorModel : ITouchListener
     {
@@ -42,6 +43,10 @@ namespace Brirarel.UIControls.Manipulators
         public void TrackPointMoved(Point offset)
         {
             _speed = _manipulatorsUtil.NormalizeOffset(new PointF(offset.X, offset.Y), _maxOffset);
+            if (!_stepMode && _sentSpeed.IsEmpty)
+            {
+                SendCommand();
+            }
         }
 
         public void TrackPointFinishedMoving()

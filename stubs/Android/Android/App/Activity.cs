@@ -54,6 +54,7 @@ namespace Android.App
         protected virtual void OnSaveInstanceState(Bundle outState) { }
         protected virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
         public virtual void OnWindowFocusChanged(bool hasFocus) { }
         public virtual void OnLowMemory() { }

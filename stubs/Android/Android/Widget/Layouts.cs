@@ -76,6 +76,13 @@ namespace Android.Widget
             return true;
         }
         float lastX;
+
+        /// <summary>A finger moved sideways past the touch slop scrolls this view instead of the child it went down on.</summary>
+        public override bool OnInterceptTouchEvent(MotionEvent e)
+        {
+            if (e.ActionMasked == MotionEventActions.Down) lastX = e.GetX();
+            return e.ActionMasked == MotionEventActions.Move && Math.Abs(e.GetX() - lastX) > 16;
+        }
     }
 
     public enum FocusSearchDirection { Backward = 1, Forward = 2, Left = 17, Up = 33, Right = 66, Down = 130 }

@@ -18,4 +18,6 @@ namespace Android.Content.PM
     }
 
     public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+
+    public enum Permission { Denied = -1, Granted = 0 }
 }

@@ -31,7 +31,7 @@ namespace Android.Support.V4.App
         public string Tag { get; internal set; }
         public int Id { get; internal set; }
         public FragmentManager FragmentManager { get; internal set; }
-        public FragmentManager ChildFragmentManager => childManager ??= new FragmentManager(Host, this);
+        public FragmentManager ChildFragmentManager => childManager ??= new FragmentManager(Host, this) { CurState = State };
         public Fragment ParentFragment => FragmentManager?.ParentFragment;
         public Fragment TargetFragment { get; private set; }
         public int TargetRequestCode { get; private set; }

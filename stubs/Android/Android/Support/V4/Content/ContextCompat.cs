@@ -10,6 +10,8 @@ namespace Android.Support.V4.Content
         public static int GetColor(Context context, int id) => context.Resources.GetColor(id);
 
         public static Drawable GetDrawable(Context context, int id) => context.Resources.GetDrawable(id);
+
+        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => Standin.Permissions.Check(permission);
     }
 
     public class FileProvider : ContentProvider

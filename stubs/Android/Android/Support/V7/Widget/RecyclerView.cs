@@ -1,4 +1,4 @@
-// Stand-in for Android.Support.V7.Widget.RecyclerView: a layout pass creates and binds a holder for every item
+// Stand-in for Android.Support.V7.Widget.RecyclerView: a layout pass (the next one after SetAdapter, as on Android) creates and binds a holder for every item
 // (reusing holders per view type), keeps their item views as children and positions them through the layout manager;
 // Notify* calls update the holders as RecyclerView does (insert/remove/move keep the other holders).
 using System;
@@ -58,8 +58,12 @@ namespace Android.Support.V7.Widget
             if (adapter == null) return;
             adapter.Views.Add(this);
             adapter.OnAttachedToRecyclerView(this);
-            Rebind();
+            rebindPending = true;
+            Standin.Looper.Post(() => { if (rebindPending) Rebind(); }, 0, this);
+            RequestLayout();
         }
+
+        bool rebindPending;
 
         public void SwapAdapter(Adapter adapter, bool removeAndRecycleExistingViews) => SetAdapter(adapter);
         public void AddItemDecoration(ItemDecoration decor) { decorations.Add(decor); RequestLayout(); }
@@ -91,6 +95,8 @@ namespace Android.Support.V7.Widget
 
         internal void Rebind()
         {
+            rebindPending = false;
+            if (adapter == null) return;
             var pool = Holders.ToList();
             foreach (var h in pool) { adapter.OnViewRecycled(h); h.Owner = null; }
             Holders.Clear();
@@ -167,6 +173,7 @@ namespace Android.Support.V7.Widget
 
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
         {
+            if (rebindPending) Rebind();
             inLayout = true;
             try
             {
