@@ -11,6 +11,7 @@ using Brirarel.Util;
 using Manager;
 using Standin;
 using Xunit;
+using static Localization.CustomLocalization;
 
 namespace Brirarel.Tests
 {
@@ -117,6 +118,28 @@ namespace Brirarel.Tests
             Assert.IsType<ServersActivity>(ActivityStack.Top);
             Assert.Equal("WasOpenedDueToEmptyActivityStack", ActivityStack.Top.Intent.GetStringExtra(ServersActivity.TransitionTypeExtraKey));
             Assert.DoesNotContain(new ServersRepository(false).GetAll(), s => s.FindServ == server.FindServ);
+            Phone.CloseAll();
+        }
+
+        [Fact]
+        public async Task ViewsListReordersByDragAndDeletesAView()
+        {
+            var server = await SaveServer("admin123", Greed.Four, Greed.One, Greed.Two);
+            OpenMain(server);
+            Driver.Menu("home");
+            Driver.Tap("nav_views");
+            Looper.RunFor(500);
+            var list = (Android.Support.V7.Widget.RecyclerView)Driver.Find("fragment_views_grids_view");
+            Android.Views.View first = list.GetChildAt(0), third = list.GetChildAt(2);
+
+            Driver.Drag("fragment_views_grids_view", 10, first.Top + 1, 10, third.Top + 1);
+
+            string[] Stored() => new ServersRepository(false).GetAll().First(s => s.FindServ == server.FindServ).Views.Select(v => v.Name).ToArray();
+            Assert.Equal(new[] { "One", "Two", "Four" }, Stored().Take(3));
+            Driver.Tap("popupMenuBtn");
+            Driver.Menu(Strings.MenuDeleteTitle);
+            Driver.DialogButton("positive");
+            Assert.DoesNotContain("One", Stored());
             Phone.CloseAll();
         }
     }

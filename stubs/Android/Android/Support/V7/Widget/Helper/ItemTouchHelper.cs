@@ -33,9 +33,9 @@ namespace Android.Support.V7.Widget.Helper
         internal void Drag(int from, int to)
         {
             var holder = recycler.FindViewHolderForLayoutPosition(from);
-            int flags = callback.GetMovementFlags(recycler, holder) & 0xff00;
+            int flags = callback.GetMovementFlags(recycler, holder) >> 16 & 0xff;
             bool down = to > from;
-            if ((flags & ((down ? Down : Up) << 8)) == 0) return;
+            if ((flags & (down ? Down : Up)) == 0) return;
             callback.OnSelectedChanged(holder, ActionStateDrag);
             for (int pos = from; pos != to;)
             {
@@ -51,7 +51,7 @@ namespace Android.Support.V7.Widget.Helper
         internal void Swipe(int position, int direction)
         {
             var holder = recycler.FindViewHolderForLayoutPosition(position);
-            if ((callback.GetMovementFlags(recycler, holder) & 0xff & direction) == 0) return;
+            if ((callback.GetMovementFlags(recycler, holder) >> 8 & 0xff & direction) == 0) return;
             callback.OnSelectedChanged(holder, ActionStateSwipe);
             callback.OnSwiped(holder, direction);
             callback.OnSelectedChanged(null, ActionStateIdle);
