@@ -48,7 +48,8 @@ namespace Brirarel.Controllers
             if (!_configProvider.DemoServersAlreadyCreated)
             {
                 SQLiteDatabaseManager.Instance.InsertDefaultServers(this);
-                new SqLiteServersRepository(this).GetAll().ForEach(_repository.Save);
+                // The store keeps the demo servers of earlier runs too (before a reset): each is listed once.
+                new SqLiteServersRepository(this).GetAll().GroupBy(s => s.ServerName + s.Address).Select(g => g.Last()).ToList().ForEach(_repository.Save);
                 _configProvider.DemoServersAlreadyCreated = true;
             }
             AgreementDialog.ShowIfFirstRun(this);

@@ -278,7 +278,7 @@ namespace Brirarel.Models
         {
             var frameTimestamp = camera.LastDrawnFrameTime;
 
-            var difference = (DateTime.Now - frameTimestamp).TotalSeconds;
+            var difference = (DateTime.UtcNow - frameTimestamp).TotalSeconds;
 
             if (difference > LostConnectionTimeoutSec)
             {
