@@ -59,9 +59,9 @@ namespace Brirarel.Tests
             var server = await SaveServer((Greed.Four, new[] { 0, 1 }));
 
             OpenMain(server);
-            Looper.RunFor(1500);
-
             var cells = Views<MultipictureCell>();
+            for (int i = 0; i < 50 && !cells.Take(2).All(c => c.Frame.BitmapsSet >= 2); i++) Looper.RunFor(100);
+
             Assert.Equal(new[] { "Entrance", "Parking", "Camera not selected", "Camera not selected" }, cells.Select(c => c.Title.Text));
             Assert.All(cells.Take(2), c => Assert.True(c.Frame.ImageBitmap?.Width > 0 && c.Frame.BitmapsSet >= 2));
             Assert.All(cells.Skip(2), c => Assert.Null(c.Frame.ImageBitmap));
