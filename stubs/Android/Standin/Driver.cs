@@ -67,11 +67,13 @@ namespace Standin
         static View Shown(View v) => v.IsShown ? v : throw new InvalidOperationException(ViewDump.Describe(v) + " is not shown");
 
         /// <summary>A tap in the middle of a view.</summary>
-        public static void Tap(View v)
+        public static void Tap(View v) => Tap(v, Math.Max(1, v.Width) / 2f, Math.Max(1, v.Height) / 2f);
+
+        /// <summary>A tap at (x, y) in a view's coordinates.</summary>
+        static void Tap(View v, float x, float y)
         {
             Shown(v);
             time = Looper.Now;
-            float x = Math.Max(1, v.Width) / 2f, y = Math.Max(1, v.Height) / 2f;
             long down = time;
             Touch(v, MotionEventActions.Down, x, y, down);
             Pass(50);
@@ -121,7 +123,14 @@ namespace Standin
                 case AdapterView a: a.PerformItemClick(a.GetChildAt(n), n, a.RawAdapter.GetItemId(n)); break;
                 case Android.Support.V4.View.ViewPager p: p.SetCurrentItem(n, true); break;
                 case SearchView s: s.ClickSuggestion(n); break;
-                case ViewGroup g: Tap(g.GetChildAt(n)); break;
+                case ViewGroup g: // a container (through wrappers of one child): a tap through it in the middle of its child N
+                    var inner = g;
+                    while (inner.ChildCount == 1 && inner.GetChildAt(0) is ViewGroup only) inner = only;
+                    var c = inner.GetChildAt(n) ?? throw new ArgumentOutOfRangeException(nameof(n));
+                    float x = c.Width / 2f, y = c.Height / 2f;
+                    for (var v = c; v != g; v = (View)v.Parent) { x += v.GetX(); y += v.GetY(); }
+                    Tap(g, x, y);
+                    break;
                 default: throw new InvalidOperationException(idName + " is no list");
             }
             Looper.RunPending();
