@@ -659,12 +659,6 @@ namespace Standin.Server
                         if (index >= 0 && index < s.Presets.Count) { s.Pan = s.Presets[index].Pan; s.Tilt = s.Presets[index].Tilt; s.Zoom = s.Presets[index].Zoom; }
                         else { answer = "Wrong preset index"; status = 400; }
                         break;
-                    case "setpreset":   // not sent by the app; keeps a preset for tests
-                        var name = Q(ctx, "presetname") ?? $"Preset {s.Presets.Count + 1}";
-                        var at = (int)D("presetindex");
-                        var preset = new PtzPreset { Name = name, Pan = s.Pan, Tilt = s.Tilt, Zoom = s.Zoom };
-                        if (Q(ctx, "presetindex") != null && at >= 0 && at < s.Presets.Count) s.Presets[at] = preset; else s.Presets.Add(preset);
-                        break;
                     case "moveto":
                         var w = D("width"); var h = D("height");
                         if (w > 0 && h > 0)

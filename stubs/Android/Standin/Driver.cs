@@ -136,14 +136,6 @@ namespace Standin
             Looper.RunPending();
         });
 
-        /// <summary>Drags item <paramref name="from"/> of a RecyclerView to position <paramref name="to"/> (its ItemTouchHelper).</summary>
-        public static void DragItem(string idName, int from, int to)
-        {
-            var r = (RecyclerView)Find(idName);
-            (Android.Support.V7.Widget.Helper.ItemTouchHelper.Of(r) ?? throw new InvalidOperationException(idName + " has no ItemTouchHelper")).Drag(from, to);
-            Looper.RunPending();
-        }
-
         /// <summary>A finger moved across a view from (x1, y1) to (x2, y2) in view coordinates, in 10 steps of 16 ms.</summary>
         public static void Drag(string idName, float x1, float y1, float x2, float y2)
         {
