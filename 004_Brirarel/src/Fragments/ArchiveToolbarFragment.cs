@@ -60,16 +60,16 @@ namespace Brirarel.Fragments
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             var view = inflater.Inflate(Resource.Layout.fragment_archive_toolbar, container, false);
-            ToolbarButtons[ToolbarButtonType.Realtime] = Bind(view, Resource.Id.archive_toolbar_realtime, () => Listener?.OnSwitchToRealtime());
-            ToolbarButtons[ToolbarButtonType.ArchiveBackward] = Bind(view, Resource.Id.archive_toolbar_backward, () => Listener?.OnBackwardCommand());
-            ToolbarButtons[ToolbarButtonType.ArchivePause] = Bind(view, Resource.Id.archive_toolbar_pause, () =>
+            ToolbarButtons[ToolbarButtonType.Realtime] = RealtimeToolbarFragment.Bind(view, Resource.Id.archive_toolbar_realtime, () => Listener?.OnSwitchToRealtime());
+            ToolbarButtons[ToolbarButtonType.ArchiveBackward] = RealtimeToolbarFragment.Bind(view, Resource.Id.archive_toolbar_backward, () => Listener?.OnBackwardCommand());
+            ToolbarButtons[ToolbarButtonType.ArchivePause] = RealtimeToolbarFragment.Bind(view, Resource.Id.archive_toolbar_pause, () =>
             {
                 SetPaused(true);
                 Listener?.OnPauseCommand();
             });
-            _playButton = Bind(view, Resource.Id.archive_toolbar_play, () => Listener?.OnPlayCommand());
-            ToolbarButtons[ToolbarButtonType.ArchiveForward] = Bind(view, Resource.Id.archive_toolbar_forward, () => Listener?.OnForwardCommand());
-            ToolbarButtons[ToolbarButtonType.Screenshot] = Bind(view, Resource.Id.archive_toolbar_screenshot, () => Listener?.OnScreenshotCommand());
+            _playButton = RealtimeToolbarFragment.Bind(view, Resource.Id.archive_toolbar_play, () => Listener?.OnPlayCommand());
+            ToolbarButtons[ToolbarButtonType.ArchiveForward] = RealtimeToolbarFragment.Bind(view, Resource.Id.archive_toolbar_forward, () => Listener?.OnForwardCommand());
+            ToolbarButtons[ToolbarButtonType.Screenshot] = RealtimeToolbarFragment.Bind(view, Resource.Id.archive_toolbar_screenshot, () => Listener?.OnScreenshotCommand());
             _soundButton = view.FindViewById<ToggleButton>(Resource.Id.archive_toolbar_sound);
             _soundButton.TextOn = Strings.SoundOff;
             _soundButton.TextOff = Strings.SoundOn;
@@ -190,13 +190,6 @@ namespace Brirarel.Fragments
                     SpeedChanged?.Invoke(Speeds[args.Which]);
                 })
                 .Show();
-        }
-
-        private static AppCompatImageButton Bind(View view, int id, Action command)
-        {
-            var button = view.FindViewById<AppCompatImageButton>(id);
-            button.Click += (sender, args) => command();
-            return button;
         }
     }
 }

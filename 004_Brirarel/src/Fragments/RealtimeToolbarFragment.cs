@@ -53,7 +53,7 @@ namespace Brirarel.Fragments
             _soundButton.Checked = isEnabled;
         }
 
-        private static AppCompatImageButton Bind(View view, int id, Action command)
+        internal static AppCompatImageButton Bind(View view, int id, Action command)
         {
             var button = view.FindViewById<AppCompatImageButton>(id);
             button.Click += (sender, args) => command();
