@@ -40,7 +40,9 @@ namespace Brirarel.Tests
             server.ServerName = "push-" + Guid.NewGuid().ToString("N");
             server.Password = ServerStandin.Md5("admin123");
             server.PasswordNotHesh = "admin123";
-            new ServersRepository(false).Save(server);
+            var repository = new ServersRepository(false);
+            repository.DeleteAll();
+            repository.Save(server);
             var intent = new Intent(Android.App.Application.Context, typeof(MainActivity));
             intent.PutExtra(IntentExtrasKeys.SelectServer, server.FindServ.ToString());
             return Phone.Open<MainActivity>(intent, 2000);
@@ -153,7 +155,7 @@ namespace Brirarel.Tests
             var config = repository.GetMultipleServersConfig();
             Push(Guid.NewGuid().ToString(), DateTime.Now, "unknown");
             Push("not-a-guid", DateTime.Now, "bad");
-            foreach (var server in config.GetServersWithoutMain().OfType<Server>())
+            foreach (var server in config.GetAllServersWithMain().OfType<Server>())
                 server.EnablePushNotification = false;
             repository.SaveMultipleServersConfig(config);
             Push(SiteServerId, DateTime.Now, "disabled");

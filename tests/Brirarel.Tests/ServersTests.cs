@@ -5,6 +5,7 @@ using Android.Content;
 using Android.Preferences;
 using Brirarel.Controllers;
 using Brirarel.Storage;
+using Brirarel.Storage.SqLite;
 using Brirarel.Util;
 using Localization;
 using Manager;
@@ -89,6 +90,24 @@ namespace Brirarel.Tests
             Assert.Equal(ServerStandin.Url, connected.Address);
             Assert.Equal(new[] { "Entrance", "Parking", "Lobby" }, connected.ActiveChannels.Select(c => c.Name));
             Assert.Equal(new[] { "/api/v1/connection", "/configex" }, ServerStandin.Instance.Requests.Take(2).Select(r => r.Path));
+            // The configuration lists the main server among its servers: it is stored once.
+            WaitFor(() => ServerStandin.Instance.Requests.Any(r => r.Path == "/command"));
+            Assert.Single(SerializationUtil.ReadServers());
+        }
+
+        [Fact]
+        public void ADemoServerConnectsAtItsOwnAddressAndStaysADemo()
+        {
+            var demo = new Server { FindServ = Guid.NewGuid(), ServerName = "Demo #1", Address = ServerStandin.Url, UserName = "root", Password = string.Empty, IsDemo = true };
+            _repository.Save(demo);
+            ServerStandin.Instance.ClearRequests();
+
+            Connect(demo);
+            WaitFor(() => SerializationUtil.ReadServers().Count == 1 && ServerStandin.Instance.Requests.Count(r => r.Path == "/configex") == 2);
+
+            var connected = SerializationUtil.ReadServers().Single();
+            Assert.Equal(("Demo #1", true, ServerStandin.Url), (connected.ServerName, connected.IsDemo, connected.Address));
+            Assert.DoesNotContain(ServerStandin.Instance.Requests, r => r.Path == "/api/v1/connection" || r.Path == "/command");
         }
 
         [Fact]
@@ -139,15 +158,23 @@ namespace Brirarel.Tests
         }
 
         [Fact]
-        public void FirstRunListsTheDemoServersAtTheirSetAddresses()
+        public void FirstRunUpgradesAnOldDatabaseAndListsTheDemoServersAtTheirSetAddresses()
         {
             SetAddress("pref_demo_server_address", ServerStandin.Url);
             SetAddress("pref_demo_server_2_address", ServerStandin.Url);
             PreferencesHelper.SetDemoServersAlreadyCreatedFlag(Application.Context, false);
+            // An earlier install's database at version 3, with a row of its own.
+            SQLiteDatabaseManager.Instance.InsertServer(Application.Context, new Server { FindServ = Guid.NewGuid(), ServerName = "Old", Address = "http://old" });
+            var db = SQLiteDatabaseManager.Instance.GetDatabase(Application.Context);
+            db.ExecSQL($"ALTER TABLE {ServerTable.DatabaseName} DROP COLUMN {ServerTable.ColumnCanGetProfiles}");
+            db.ExecSQL($"ALTER TABLE {GridTable.DatabaseName} DROP COLUMN {GridTable.ColumnIsServerView}");
+            db.Version = 3;
+            db.Close();
 
             Phone.Open<ServersActivity>();
 
             var demos = SerializationUtil.ReadServers();
+            Assert.Contains(demos, s => s.ServerName == "Old");
             Assert.Equal(2, demos.Count(s => s.IsDemo && s.Address == ServerStandin.Url));
             Assert.True(PreferencesHelper.GetDemoServersAlreadyCreatedFlag(Application.Context));
             Assert.Contains("#serverDescription \"Demo access\"", Driver.Screen());

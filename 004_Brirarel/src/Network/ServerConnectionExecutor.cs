@@ -12,8 +12,8 @@ using Newtonsoft.Json.Linq;
 namespace Brirarel.Network
 {
     /// <summary>
-    /// Runs the cloud sign-in and configuration load on a worker thread and reports the outcome
-    /// through FinishedLoadingConfig.
+    /// Runs the cloud sign-in (not for a demo entry) and configuration load on a worker thread and
+    /// reports the outcome through FinishedLoadingConfig.
     /// </summary>
     public class ServerConnectionExecutor
     {
@@ -36,26 +36,31 @@ namespace Brirarel.Network
                 try
                 {
                     Core.Helpers.SharedLogic.HttpClient.SetAuthorizationHeader(server.User, server.PasswordNotHesh);
-                    // This call returns the assigned server address that the configuration is then
-                    // loaded from.
-                    var connectionMethodResult = await Core.Helpers.SharedLogic.HttpClient.GetAsync(PreferencesHelper.GetAddress(Android.App.Application.Context, "pref_cloud_connection_url", "https://cloud.videoservice.example/api/v1/connection"), null);
-                    if (!connectionMethodResult.IsSuccessStatusCode)
+                    // A demo entry loads its configuration from its own address; an account
+                    // gets its address from the cloud sign-in.
+                    if (!server.IsForDemoAccess())
                     {
-                        // Only 401 is reported as bad credentials; every other failure status
-                        // becomes Unknown.
-                        var state = connectionMethodResult.StatusCode == System.Net.HttpStatusCode.Unauthorized
-                            ? Core.Helpers.Servers.ServerConnectionState.IncorrectLoginOrPassword
-                            : Core.Helpers.Servers.ServerConnectionState.Unknown;
-                        RaiseFinishedLoadingConfig(new ServerConnectionEventArgs(state, server));
-                        return;
-                    }
+                        // This call returns the assigned server address that the configuration is then
+                        // loaded from.
+                        var connectionMethodResult = await Core.Helpers.SharedLogic.HttpClient.GetAsync(PreferencesHelper.GetAddress(Android.App.Application.Context, "pref_cloud_connection_url", "https://cloud.videoservice.example/api/v1/connection"), null);
+                        if (!connectionMethodResult.IsSuccessStatusCode)
+                        {
+                            // Only 401 is reported as bad credentials; every other failure status
+                            // becomes Unknown.
+                            var state = connectionMethodResult.StatusCode == System.Net.HttpStatusCode.Unauthorized
+                                ? Core.Helpers.Servers.ServerConnectionState.IncorrectLoginOrPassword
+                                : Core.Helpers.Servers.ServerConnectionState.Unknown;
+                            RaiseFinishedLoadingConfig(new ServerConnectionEventArgs(state, server));
+                            return;
+                        }
 
-                    var content = await connectionMethodResult.Content.ReadAsStringAsync();
-                    var serverDetailsContent = JObject.Parse(content);
-                    serverDetailsContent.TryGetValue("serverUrl", out JToken urlToken);
-                    // A response without serverUrl leaves the address null, which fails later as a
-                    // download error.
-                    server.Address = urlToken?.ToString();
+                        var content = await connectionMethodResult.Content.ReadAsStringAsync();
+                        var serverDetailsContent = JObject.Parse(content);
+                        serverDetailsContent.TryGetValue("serverUrl", out JToken urlToken);
+                        // A response without serverUrl leaves the address null, which fails later as a
+                        // download error.
+                        server.Address = urlToken?.ToString();
+                    }
                     
                     var reqParams = new ServerConnectionParams(server.Address,
                         server.UserName,

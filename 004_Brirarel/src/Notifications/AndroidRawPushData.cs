@@ -83,7 +83,7 @@ namespace Brirarel.Notifications
 
             var stringSenderId = senderId.ToString();
 
-            var servers = config.GetServersWithoutMain().OfType<Server>();
+            var servers = config.GetAllServersWithMain().OfType<Server>();
 
             // A direct SenderId match is tried over all servers first; only after that are the
             // child server dictionaries searched.

@@ -11,8 +11,8 @@ namespace Brirarel.Presenters
 {
     /// <summary>
     /// Loads the configuration of the main server, then of every server it lists with a connection
-    /// address, with the main server's credentials. The main server keeps its id, plain password
-    /// and views. A failed load throws ConfigLoadingException.
+    /// address, with the main server's credentials. The main server keeps its id, plain password,
+    /// views, name and demo flags. A failed load throws ConfigLoadingException.
     /// </summary>
     public class MultipleServersConfigDownloader
     {
@@ -30,9 +30,14 @@ namespace Brirarel.Presenters
             main.FindServ = mainServer.Id;
             main.PasswordNotHesh = mainServer.OriginalPassword;
             main.ViewsList = mainServer.ViewsList ?? new List<IView>();
+            if (mainServer is Server stored)
+            {
+                (main.IsDemo, main.IsVestaDemo, main.ServerName) = (stored.IsDemo, stored.IsVestaDemo, stored.ServerName);
+            }
 
             var servers = new List<IServer>();
-            foreach (var address in main.ServersAddressDict.ToList())
+            // The configuration lists the main server itself (its SenderId) among its servers.
+            foreach (var address in main.ServersAddressDict.Where(a => !a.Key.ToString().Equals(main.SenderId, System.StringComparison.OrdinalIgnoreCase)).ToList())
             {
                 var server = (Server) await _loader.GetAsync(address.Value, main.UserName, main.Password, cancellationToken);
                 cancellationToken.ThrowIfCancellationRequested();

@@ -29,12 +29,14 @@ namespace Brirarel.Storage.SqLite
                 UpgradeFromVersion1ToVersion2(db);
             }
 
-            // These steps run for every old version, including 2, 3 and 4. Re-adding a column that
-            // already exists makes ALTER TABLE throw, so only upgrades from versions 1 and 2
-            // complete.
-            UpgradeFromVersion2ToVersion3(db);
-            UpgradeFromVersion3ToVersion4(db);
-            UpgradeFromVersion4ToVersion5(db);
+            // Each step runs only for the versions below it: re-adding a column that already
+            // exists makes ALTER TABLE throw.
+            if (oldVersion < 3)
+                UpgradeFromVersion2ToVersion3(db);
+            if (oldVersion < 4)
+                UpgradeFromVersion3ToVersion4(db);
+            if (oldVersion < 5)
+                UpgradeFromVersion4ToVersion5(db);
         }
 
         private void UpgradeFromVersion1ToVersion2(SQLiteDatabase db)
