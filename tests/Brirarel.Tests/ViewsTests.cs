@@ -97,7 +97,7 @@ namespace Brirarel.Tests
         }
 
         [Fact]
-        public async Task TheTreeKeepsTheLayoutsCapacityAndSavesNoViewWithoutCameras()
+        public async Task TheTreeKeepsTheLayoutsCapacityAndSavesNoViewWithoutCamerasNorAServerView()
         {
             var server = await Connect();
             var intent = NewViewIntent(server, Guid.Empty);
@@ -114,6 +114,10 @@ namespace Brirarel.Tests
             SaveAs("One");
 
             Assert.Equal(new[] { Parking }, Assert.Single(StoredViews()).Dict.Values);
+
+            var shared = new UserView { Id = Guid.NewGuid(), Name = "Shared", GreedView = Greed.Two, IsServerView = true };
+            Phone.Open<AddViewTreeActivity>(NewViewIntent(await Connect(shared), shared.Id));
+            Assert.DoesNotContain("tree_menu_save", Driver.Screen());
         }
 
         [Fact]

@@ -82,7 +82,7 @@ namespace Brirarel.Controllers
             MenuInflater.Inflate(Resource.Menu.tree_menu, menu);
             _searchItem = menu.FindItem(Resource.Id.tree_menu_search).SetTitle(Strings.Search);
             menu.FindItem(Resource.Id.tree_menu_sort).SetTitle(Strings.SortingAbbreviated);
-            menu.FindItem(Resource.Id.tree_menu_save).SetTitle(Strings.Save).SetVisible(_cellPosition < 0);
+            menu.FindItem(Resource.Id.tree_menu_save).SetTitle(Strings.Save).SetVisible(_cellPosition < 0 && !(_view?.IsServerView ?? false));
             MenuItemCompat.SetOnActionExpandListener(_searchItem, new TreeActivityMenuOnActionExpandListener(menu));
 
             var searchView = (SearchView)MenuItemCompat.GetActionView(_searchItem);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Android.Graphics;
 using Android.Support.V7.Widget;
@@ -76,9 +77,10 @@ namespace Brirarel.Views.ChannelsTree.ViewHolders
 
             if (node.Item.IsSecurityObject)
             {
-                var childrens = node.Children;
+                // A group's box follows the cameras beneath it, at every depth.
+                var childrens = Cameras(node);
 
-                // All() is true for a group with no children, so an empty group shows as checked.
+                // All() is true for a group with no cameras, so an empty group shows as checked.
                 if (childrens.All(n => n.Item.Checked))
                 {
                     CheckBox.SetChecked(true);
@@ -143,6 +145,9 @@ namespace Brirarel.Views.ChannelsTree.ViewHolders
         {
             RaiseCollapseIconClicked();
         }
+
+        private static IEnumerable<TreeNode<ChannelNodeItem>> Cameras(TreeNode<ChannelNodeItem> node) =>
+            node.Children.SelectMany(n => n.Item.IsSecurityObject ? Cameras(n) : new[] { n });
 
         private void RaiseViewClicked()
         {
