@@ -1,7 +1,12 @@
 using System;
+using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
+using Brirarel.Sound;
+using Common.Sound;
 using Common.Sound.G711A;
 using Common.Sound.G711U;
+using Manager;
 using Standin;
 using Xunit;
 
@@ -20,8 +25,16 @@ namespace Brirarel.Tests
             return AudioOutput.BytesPlayed - before;
         }
 
+        /// <summary>The app's player's playback thread (null before the first play).</summary>
+        static Thread PlayerThread()
+        {
+            const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+            var player = typeof(AudioPlayerKeeper).GetField("_player", Private).GetValue(ApplicationManager.AudioPlayerKeeper);
+            return (Thread)typeof(AndroidAudioPlayer).GetField("_audioPlayerThread", Private).GetValue(player);
+        }
+
         [Fact]
-        public async Task CameraWithSoundPlaysPcmAndTheToggleStopsAndRestartsIt()
+        public async Task CameraWithSoundPlaysPcmAndTheToggleStopsAndRestartsItAndLeavingStopsIt()
         {
             var server = await FullscreenTests.ConnectAsync();
             FullscreenTests.Open(server, "Entrance", 500);
@@ -37,6 +50,10 @@ namespace Brirarel.Tests
             Driver.Tap("realtime_toolbar_sound");
             Assert.True(FullscreenTests.WaitFor(() => FullscreenTests.LastStreamRequest(server, "Entrance").Contains("&sound=on")));
             Assert.True(PlayedDuring(1500) > 8000);
+
+            var thread = PlayerThread();
+            Driver.Back();
+            Assert.True(FullscreenTests.WaitFor(() => !thread.IsAlive && !PlayerThread().IsAlive));
         }
 
         [Fact]

@@ -16,7 +16,7 @@ namespace Brirarel.Sound
         private const float MinVolumeValue = 0;
         private const float MaxVolumeValue = 1;
 
-        private Thread _audioPlayerThread;
+        private volatile Thread _audioPlayerThread;
 
         private volatile bool _terminated;
 
@@ -56,9 +56,9 @@ namespace Brirarel.Sound
         {
             try
             {
-                // Only one worker thread is started per stop/start cycle; later calls only resume
-                // the track.
-                if (_terminated)
+                // Only one worker thread is started per stop/start cycle; later calls, and the worker's
+                // own resume, only resume the track.
+                if (_terminated && _audioPlayerThread != Thread.CurrentThread)
                 {
                     _audioPlayerThread = new Thread(AudioPlayerThreadWorkFunc);
                     _terminated = false;
@@ -121,7 +121,8 @@ namespace Brirarel.Sound
         /// </summary>
         private void AudioPlayerThreadWorkFunc()
         {
-            while (!_terminated)
+            // A worker that a newer one replaced stops too, though a quick stop/play reset _terminated.
+            while (!_terminated && _audioPlayerThread == Thread.CurrentThread)
             {
                 try
                 {

@@ -55,7 +55,8 @@ namespace Core.Helpers.Util
 
         public void StopStream()
         {
-            _cancellationTokenSource?.Cancel();
+            lock (_lockObj)
+                _cancellationTokenSource?.Cancel();
 
             if (_frameBuffer != null)
             {
@@ -207,7 +208,10 @@ namespace Core.Helpers.Util
                 try
                 {
                     var audioInfo = new AudioFrameInfo(rawFrame);
-                    _audioPlayerKeeper.EnqueueAudioFrame(rawFrame, audioInfo);
+                    // A frame read after StopStream would start the stopped player again.
+                    lock (_lockObj)
+                        if (!_cancellationTokenSource.IsCancellationRequested)
+                            _audioPlayerKeeper.EnqueueAudioFrame(rawFrame, audioInfo);
                 }
                 catch (Exception ex)
                 {
