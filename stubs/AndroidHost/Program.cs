@@ -34,6 +34,7 @@ namespace AndroidHost
                     Console.WriteLine("! " + (e is TargetInvocationException ? e.InnerException : e).Message);
                 }
             }
+            System.Environment.Exit(0); // quit (or the input's end) ends the process as the phone ends an app's, whatever threads remain
             return 0;
         }
 
