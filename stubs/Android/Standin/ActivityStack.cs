@@ -17,7 +17,7 @@ namespace Standin
         sealed class Entry { public Activity Activity; public Activity Caller; public int RequestCode; public bool Stopped; }
         static readonly List<Entry> Stack = new List<Entry>();
 
-        /// <summary>Intents for other apps (no activity class of this app: e-mail, viewer ...), as they were started.</summary>
+        /// <summary>Intents for other apps (no activity class of this app: e-mail, viewer ...), as they were started (until the screen prints them).</summary>
         public static readonly List<Intent> ExternalIntents = new List<Intent>();
 
         public static IReadOnlyList<Activity> Activities => Stack.Select(e => e.Activity).ToList();

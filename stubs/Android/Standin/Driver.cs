@@ -15,7 +15,7 @@ namespace Standin
         static long time;
 
         /// <summary>The screen as the host prints it: top activity (title, menu, open search and its suggestions), its view tree, dialogs,
-        /// popups, toasts.</summary>
+        /// popups, toasts, other apps' intents.</summary>
         public static string Screen()
         {
             Looper.RunPending();
@@ -35,9 +35,13 @@ namespace Standin
             foreach (var d in UiLog.Shown) sb.AppendLine("Dialog " + d.GetType().Name + (d.TitleText != null ? " \"" + d.TitleText + "\"" : "")).Append(ViewDump.Print(d.Decor));
             foreach (var p in UiLog.Popups.ToList()) sb.AppendLine("Popup: " + string.Join(", ", ((Menu)p.Menu).Items.Where(i => i.IsVisible).Select(i => i.Title)));
             lock (UiLog.Toasts) foreach (var t in UiLog.Toasts) sb.AppendLine("Toast: " + t);
+            lock (ActivityStack.ExternalIntents) foreach (var i in ActivityStack.ExternalIntents)
+                sb.AppendLine("Intent: " + i.Action + " " + i.Data + (i.GetStringExtra(Android.Content.Intent.ExtraSubject) is string s ? " subject \"" + s + "\"" : "")
+                    + (i.Extras?.GetParcelable(Android.Content.Intent.ExtraStream) is object a ? " attachment " + a : ""));
             lock (UiLog.Snackbars) foreach (var t in UiLog.Snackbars) sb.AppendLine("Snackbar: " + t);
             if (AudioOutput.BytesPlayed > 0) sb.AppendLine("Audio: " + AudioOutput.BytesPlayed + " PCM bytes played");
             lock (UiLog.Toasts) UiLog.Toasts.Clear();
+            lock (ActivityStack.ExternalIntents) ActivityStack.ExternalIntents.Clear();
             lock (UiLog.Snackbars) UiLog.Snackbars.Clear();
             return sb.ToString();
         }
