@@ -1,4 +1,5 @@
 // Stand-in support (not an Android type): walks a view tree and prints it (type, id name, text, bitmap size and count, decoded video size and frames, checked,
+// a zoomable view's scale,
 // the rectangles a self-drawing view draws, visible),
 // as the host's `screen` command shows it.
 using System;
@@ -45,6 +46,7 @@ namespace Standin
             if (v is TextView h && string.IsNullOrEmpty(h.Text) && !string.IsNullOrEmpty(h.Hint)) sb.Append(" hint=\"").Append(h.Hint).Append('"');
             if (v is ImageView iv && iv.ImageBitmap != null) sb.Append(" bitmap ").Append(iv.ImageBitmap.Width).Append('x').Append(iv.ImageBitmap.Height).Append(" #").Append(iv.BitmapsSet);
             if (v is CompoundButton c) sb.Append(c.Checked ? " [x]" : " [ ]");
+            if (v.GetType().GetProperty("Scale")?.GetValue(v) is float zoom) sb.Append(" scale ").Append(Math.Round(zoom, 2));
             if (v is SurfaceView s && s.Holder.Surface is Surface f && f.FramesRendered > 0) sb.Append(" video ").Append(f.FrameWidth).Append('x').Append(f.FrameHeight).Append(", ").Append(f.FramesRendered).Append(" frames");
             if (v.GetType().GetMethod("OnDraw", BindingFlags.Instance | BindingFlags.NonPublic)?.DeclaringType?.Assembly != typeof(View).Assembly)
             {
