@@ -145,6 +145,7 @@ namespace Brirarel.Tests
 
             Assert.IsType<Logo>(ActivityStack.Top);
             Assert.Equal(CustomLocalization.Strings.Version, ((TextView)Driver.Find("version_text_view")).Text);
+            Assert.EndsWith(": " + new Core.DeviceInfo.AndroidDeviceInfo().AppVersion, CustomLocalization.Strings.Version);
             Driver.Tap("website_text_view");
             Assert.Equal(Rebranding.Website, LastExternal().Data.ToString());
         }
