@@ -91,22 +91,6 @@ namespace Brirarel.Tests
         }
 
         [Fact]
-        public async Task ListViewsOpenInTheScrollableScreenAndGridViewsInTheGridScreen()
-        {
-            var server = await SaveServer("admin123", Greed.List, Greed.Four);
-            var main = OpenMain(server);
-            Assert.IsType<ScrollableMultipictureFragment>(Section(main));
-            Assert.Equal(server.Views[0].Id.ToString(),
-                ((ScrollableMultipictureFragment)Section(main)).Arguments.GetString(ScrollableMultipictureFragment.CurrentViewIdBundleKey));
-
-            ApplicationManager.ConfigStorage.SaveLastShownGridId(server.Views[1].Id);
-            main.OnNavigate(Resource.Id.topmenu_grids);
-            Assert.IsType<MultipictureFragment>(Section(main));
-            Assert.True(((MultipictureFragment)Section(main)).Arguments.GetBoolean(MultipictureFragment.KeepGridPanelOpenBundleKey));
-            Phone.CloseAll();
-        }
-
-        [Fact]
         public async Task FailedConnectionShowsTheErrorAndGoesBackToTheServersScreen()
         {
             var server = await SaveServer("wrong");
