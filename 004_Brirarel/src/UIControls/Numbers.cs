@@ -1,10 +1,10 @@
 namespace Brirarel.UIControls
 {
-    public static class Numbers
-    {
-        public enum RequestCode
-        {
-            MailServiceCode = 3
-        }
-    }
+	public static class Numbers
+	{
+		public enum RequestCode
+		{
+			MailServiceCode = 3
+		}
+	}
 }
