@@ -11,9 +11,6 @@ namespace Standin
         /// <summary>The number of PCM bytes written to playing tracks so far.</summary>
         public static long BytesPlayed { get { lock (typeof(AudioOutput)) return total; } }
 
-        /// <summary>The last chunk of PCM written to a playing track.</summary>
-        public static byte[] LastChunk { get { lock (typeof(AudioOutput)) return last; } }
-
         internal static void Add(byte[] data, int offset, int size)
         {
             lock (typeof(AudioOutput))

@@ -32,35 +32,27 @@ namespace Android.App
         public ScreenOrientation RequestedOrientation { get; set; } = ScreenOrientation.Unspecified;
         public bool IsFinishing { get; internal set; }
         public bool IsDestroyed { get; internal set; }
-        public bool IsChangingConfigurations => false;
-        public virtual string Title { get => title ?? GetType().Name; set { title = value; OnTitleChanged(value); } }
+        public virtual string Title { get => title ?? GetType().Name; set => title = value; }
         public void SetTitle(int titleId) => Title = GetString(titleId);
-        protected virtual void OnTitleChanged(string title) { }
 
         internal Result ResultCode { get; private set; } = Result.Canceled;
         internal Intent ResultData { get; private set; }
         internal Standin.Menu OptionsMenu => menu;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
-        protected virtual void OnPostCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
-        protected virtual void OnRestart() { }
         protected virtual void OnResume() { }
         protected virtual void OnPostResume() { }
         protected virtual void OnPause() { }
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
-        protected virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnSaveInstanceState(Bundle outState) { }
         protected virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
-        public virtual void OnWindowFocusChanged(bool hasFocus) { }
-        public virtual void OnLowMemory() { }
         public virtual void OnBackPressed() => Finish();
         public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
-        public virtual bool OnPrepareOptionsMenu(IMenu menu) => true;
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void InvalidateOptionsMenu() => Standin.Looper.Post(CreateOptionsMenu, 0, this);
 
@@ -69,10 +61,8 @@ namespace Android.App
             switch (step)
             {
                 case Standin.Lifecycle.Create: OnCreate(state); break;
-                case Standin.Lifecycle.PostCreate: OnPostCreate(state); break;
                 case Standin.Lifecycle.Start: OnStart(); break;
                 case Standin.Lifecycle.Restore: OnRestoreInstanceState(state); break;
-                case Standin.Lifecycle.Restart: OnRestart(); break;
                 case Standin.Lifecycle.Resume: OnResume(); OnPostResume(); CreateOptionsMenu(); break;
                 case Standin.Lifecycle.Pause: OnPause(); break;
                 case Standin.Lifecycle.Stop: OnStop(); break;
@@ -82,7 +72,6 @@ namespace Android.App
 
         internal void SaveState(Bundle outState) => OnSaveInstanceState(outState);
         internal void DispatchResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
-        internal void DispatchNewIntent(Intent intent) { Intent = intent; OnNewIntent(intent); }
 
         internal void CreateOptionsMenu()
         {
@@ -90,7 +79,6 @@ namespace Android.App
             menu ??= new Standin.Menu(this);
             menu.Clear();
             if (OnCreateOptionsMenu(menu)) CreateFragmentMenus(menu);
-            OnPrepareOptionsMenu(menu);
         }
 
         internal virtual void CreateFragmentMenus(IMenu menu) { }
@@ -131,7 +119,6 @@ namespace Android.App
         public void SetResult(Result resultCode, Intent data) { ResultCode = resultCode; ResultData = data; }
         public virtual void Finish() => Standin.ActivityStack.Finish(this);
         public bool IsTaskRoot => Standin.ActivityStack.Activities.Count > 0 && Standin.ActivityStack.Activities[0] == this;
-        public void FinishAffinity() { foreach (var a in Standin.ActivityStack.Activities) Standin.ActivityStack.Finish(a); }
 
         public override void StartActivity(Intent intent) => Standin.Platform.StartActivityHandler?.Invoke(this, intent, -1);
         public virtual void StartActivityForResult(Intent intent, int requestCode) => Standin.Platform.StartActivityHandler?.Invoke(this, intent, requestCode);

@@ -23,7 +23,6 @@ namespace Android.App
         public string Theme { get; set; }
         public string Icon { get; set; }
         public bool NoHistory { get; set; }
-        public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
         public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
         public Android.Content.PM.LaunchMode LaunchMode { get; set; }
     }
@@ -42,20 +41,9 @@ namespace Android.App
     {
         public IntentFilterAttribute(string[] actions) { Actions = actions; }
         public string[] Actions { get; }
-        public string[] Categories { get; set; }
-        public string DataScheme { get; set; }
-        public string DataMimeType { get; set; }
         public int Priority { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class MetaDataAttribute : Attribute
-    {
-        public MetaDataAttribute(string name) { Name = name; }
-        public string Name { get; }
-        public string Value { get; set; }
-        public string Resource { get; set; }
-    }
 }
 
 namespace Android.Content

@@ -29,14 +29,12 @@ namespace Android.App
         internal string TitleText { get; set; }
         public LayoutInflater LayoutInflater => LayoutInflater.From(Context);
 
-        public event EventHandler ShowEvent;
         public event EventHandler DismissEvent;
         public event EventHandler CancelEvent;
 
         FrameLayout Root => Decor ??= new FrameLayout(Context);
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
-        protected virtual void OnStart() { }
         protected virtual void OnStop() { }
         public virtual void OnBackPressed() { if (Cancelable) Cancel(); }
 
@@ -51,12 +49,10 @@ namespace Android.App
         {
             if (IsShowing) return;
             EnsureCreated();
-            OnStart();
             IsShowing = true;
             Standin.UiLog.Dialogs.Add(this);
             Standin.Layouts.Run(Root, 1000, 1500);
             showListener?.OnShow(this);
-            ShowEvent?.Invoke(this, EventArgs.Empty);
         }
 
         public void SetDismissMessage(Android.OS.Message msg) { }

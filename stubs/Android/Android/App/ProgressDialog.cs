@@ -13,7 +13,6 @@ namespace Android.App
         protected ProgressDialog(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public bool Indeterminate { get; set; } = true;
-        public int Progress { get; set; }
         public int Max { get; set; } = 100;
 
         public override void Show()

@@ -22,7 +22,6 @@ namespace Android.Content
         public virtual ContentResolver ContentResolver => ContentResolver.Instance;
         public virtual Android.Content.PM.PackageManager PackageManager => Android.Content.PM.PackageManager.Instance;
         public virtual Java.IO.File CacheDir => DataFolder("cache");
-        public virtual Java.IO.File FilesDir => DataFolder("files");
 
         public virtual Java.IO.File GetDatabasePath(string name) => new Java.IO.File(DataFolder("databases"), name);
 
@@ -59,11 +58,6 @@ namespace Android.Content
         {
             lock (Standin.Platform.Receivers) Standin.Platform.Receivers.Add((receiver, filter, this));
             return null;
-        }
-
-        public virtual void UnregisterReceiver(BroadcastReceiver receiver)
-        {
-            lock (Standin.Platform.Receivers) Standin.Platform.Receivers.RemoveAll(r => r.Receiver == receiver);
         }
 
         public virtual void SendBroadcast(Intent intent)

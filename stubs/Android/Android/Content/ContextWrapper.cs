@@ -10,7 +10,5 @@ namespace Android.Content
         protected ContextWrapper(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Context BaseContext { get; private set; }
-
-        protected virtual void AttachBaseContext(Context @base) { BaseContext = @base; }
     }
 }

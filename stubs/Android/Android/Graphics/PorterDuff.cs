@@ -7,7 +7,6 @@ namespace Android.Graphics
         {
             public static readonly Mode SrcIn = new Mode("SRC_IN");
             public static readonly Mode SrcAtop = new Mode("SRC_ATOP");
-            public static readonly Mode SrcOver = new Mode("SRC_OVER");
             public static readonly Mode Multiply = new Mode("MULTIPLY");
             readonly string name;
             Mode(string name) { this.name = name; }

@@ -26,8 +26,6 @@ namespace Android.Media
         public static MediaCodec CreateDecoderByType(string type) =>
             Array.IndexOf(Types, type) >= 0 ? new MediaCodec(type) : throw new Java.IO.IOException("No decoder for " + type);
 
-        public MediaFormat OutputFormat { get { lock (this) return new MediaFormat(format); } }
-
         bool IsVideo => mime.StartsWith("video/");
 
         public void Configure(MediaFormat format, Android.Views.Surface surface, MediaCrypto crypto, MediaCodecConfigFlags flags)

@@ -32,7 +32,6 @@ namespace Android.Media
         public bool ContainsKey(string name) => map.ContainsKey(name);
         public int GetInteger(string name) => (int)map[name];
         public string GetString(string name) => map.TryGetValue(name, out var v) ? (string)v : null;
-        public Java.Nio.ByteBuffer GetByteBuffer(string name) => map.TryGetValue(name, out var v) ? (Java.Nio.ByteBuffer)v : null;
         public void SetInteger(string name, int value) => map[name] = value;
         public void SetString(string name, string value) => map[name] = value;
         public void SetByteBuffer(string name, Java.Nio.ByteBuffer bytes) => map[name] = bytes;

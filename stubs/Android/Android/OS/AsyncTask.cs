@@ -1,4 +1,4 @@
-// Stand-in for Android.OS.AsyncTask: RunInBackground on the thread pool, OnPostExecute/OnCancelled posted to the UI queue.
+// Stand-in for Android.OS.AsyncTask: RunInBackground on the thread pool, OnPostExecute posted to the UI queue.
 using System;
 using System.Threading.Tasks;
 
@@ -35,22 +35,19 @@ namespace Android.OS
     public abstract class AsyncTask<TParams, TProgress, TResult> : AsyncTask
     {
         protected abstract TResult RunInBackground(params TParams[] @params);
-        protected virtual void OnPreExecute() { }
         protected virtual void OnPostExecute(TResult result) { }
-        protected virtual void OnCancelled() { }
 
         public AsyncTask<TParams, TProgress, TResult> Execute(params TParams[] @params)
         {
             if (CurrentStatus != Status.Pending)
                 throw new Java.Lang.IllegalStateException("Cannot execute task: the task is " + (CurrentStatus == Status.Running ? "already running." : "finished."));
             CurrentStatus = Status.Running;
-            OnPreExecute();
             Task.Run(() =>
             {
                 TResult result = RunInBackground(@params);
                 Standin.Looper.Post(() =>
                 {
-                    if (IsCancelled) OnCancelled(); else OnPostExecute(result);
+                    if (!IsCancelled) OnPostExecute(result);
                     CurrentStatus = Status.Finished;
                 });
             });

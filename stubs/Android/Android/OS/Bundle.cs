@@ -15,10 +15,7 @@ namespace Android.OS
 
         public void PutBoolean(string key, bool value) => map[key] = value;
         public void PutInt(string key, int value) => map[key] = value;
-        public void PutLong(string key, long value) => map[key] = value;
         public void PutString(string key, string value) => map[key] = value;
-        public void PutBundle(string key, Bundle value) => map[key] = value;
-        public void PutParcelable(string key, IParcelable value) => map[key] = value;
         public void PutStringArray(string key, string[] value) => map[key] = value;
 
         public bool GetBoolean(string key) => GetBoolean(key, false);
@@ -29,7 +26,6 @@ namespace Android.OS
         public string GetString(string key) => Get<string>(key, null);
         public string GetString(string key, string defaultValue) => Get<string>(key, null) ?? defaultValue;
         public Bundle GetBundle(string key) => Get<Bundle>(key, null);
-        public IParcelable GetParcelable(string key) => Get<IParcelable>(key, null);
         public string[] GetStringArray(string key) => Get<string[]>(key, null);
 
         internal void Set(string key, object value) => map[key] = value;
@@ -41,9 +37,6 @@ namespace Android.OS
     {
     }
 
-    [System.Flags]
-    public enum ParcelableWriteFlags { None = 0, ReturnValue = 1 }
-
     /// <summary>A parcel: values written and read back in order.</summary>
     public sealed class Parcel : Java.Lang.Object
     {
@@ -51,7 +44,6 @@ namespace Android.OS
         int position;
 
         public static Parcel Obtain() => new Parcel();
-        public void WriteInt(int val) => values.Add(val);
         public int ReadInt() => (int)values[position++];
         public void Recycle() { }
     }

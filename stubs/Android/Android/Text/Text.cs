@@ -11,13 +11,6 @@ namespace Android.Text
     [Flags]
     public enum SpanTypes { InclusiveExclusive = 17, InclusiveInclusive = 18, ExclusiveExclusive = 33, ExclusiveInclusive = 34 }
 
-    [Flags]
-    public enum InputTypes
-    {
-        Null = 0, ClassText = 1, ClassNumber = 2, ClassPhone = 3, ClassDatetime = 4, TextVariationPassword = 128,
-        TextVariationVisiblePassword = 144, TextVariationEmailAddress = 32, TextVariationUri = 16, NumberFlagDecimal = 8192
-    }
-
     public class TextChangedEventArgs : EventArgs
     {
         public TextChangedEventArgs(IEnumerable<char> text, int start, int beforeCount, int afterCount)
@@ -28,12 +21,6 @@ namespace Android.Text
         public int Start { get; }
         public int BeforeCount { get; }
         public int AfterCount { get; }
-    }
-
-    public class AfterTextChangedEventArgs : EventArgs
-    {
-        public AfterTextChangedEventArgs(IEditable editable) { Editable = editable; }
-        public IEditable Editable { get; }
     }
 
     public class TextUtils : Java.Lang.Object
@@ -47,7 +34,6 @@ namespace Android.Text
             public static readonly TruncateAt Start = new TruncateAt("START");
             public static readonly TruncateAt Middle = new TruncateAt("MIDDLE");
             public static readonly TruncateAt End = new TruncateAt("END");
-            public static readonly TruncateAt Marquee = new TruncateAt("MARQUEE");
             public override string ToString() => name;
         }
     }
@@ -68,7 +54,6 @@ namespace Android.Text
             spans.Add((what, start, this.text.Length, flags));
             return this;
         }
-        public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) => spans.Add((what, start, end, flags));
         public int Length() => text.Length;
         public void Clear() { text.Clear(); spans.Clear(); }
         public override string ToString() => text.ToString();

@@ -98,10 +98,7 @@ namespace Android.Views
         public bool IsInProgress { get; private set; }
         public float FocusX { get; private set; }
         public float FocusY { get; private set; }
-        public float CurrentSpan => currSpan;
-        public float PreviousSpan => prevSpan;
         public float ScaleFactor => prevSpan > 0 ? currSpan / prevSpan : 1f;
-        public long TimeDelta { get; private set; }
 
         public virtual bool OnTouchEvent(MotionEvent ev)
         {

@@ -14,7 +14,6 @@ namespace Android.Views
 
         public static LayoutInflater From(Context context) => new LayoutInflater(context);
         public static LayoutInflater FromContext(Context context) => From(context);
-        public virtual LayoutInflater CloneInContext(Context newContext) => new LayoutInflater(newContext);
 
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
         public View Inflate(int resource, ViewGroup root, bool attachToRoot) =>

@@ -42,19 +42,13 @@ namespace Android.Views
         public long EventTime { get; private set; }
         public MotionEventActions Action { get; set; }
         public MotionEventActions ActionMasked => Action & MotionEventActions.Mask;
-        public int ActionIndex => ((int)Action & (int)MotionEventActions.PointerIndexMask) >> 8;
         public int PointerCount => xs.Length;
-        public MetaKeyStates MetaState => MetaKeyStates.None;
         public float GetX() => GetX(0);
         public float GetY() => GetY(0);
         public float GetX(int pointerIndex) => xs[pointerIndex];
         public float GetY(int pointerIndex) => ys[pointerIndex];
-        public int GetPointerId(int pointerIndex) => ids[pointerIndex];
-        public int FindPointerIndex(int pointerId) => Array.IndexOf(ids, pointerId);
         public float RawX => xs[0] - offsetX;
         public float RawY => ys[0] - offsetY;
-        public float GetRawX(int pointerIndex) => xs[pointerIndex] - offsetX;
-        public float GetRawY(int pointerIndex) => ys[pointerIndex] - offsetY;
         public float X => GetX();
         public float Y => GetY();
 
@@ -64,7 +58,6 @@ namespace Android.Views
             offsetX += deltaX; offsetY += deltaY;
         }
 
-        public void SetLocation(float x, float y) => OffsetLocation(x - xs[0], y - ys[0]);
         public void Recycle() { }
     }
 }

@@ -21,8 +21,6 @@ namespace Android.Views
 
         public int ChildCount => children.Count;
         public bool ChildrenDrawingOrderEnabled { get; set; }
-        public bool ClipChildren { get; set; } = true;
-        public bool ClipToPadding { get; set; } = true;
         public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
         public int IndexOfChild(View child) => children.IndexOf(child);
         protected virtual int GetChildDrawingOrder(int childCount, int i) => i;
@@ -52,7 +50,6 @@ namespace Android.Views
         }
         public virtual void RemoveAllViews() { while (children.Count > 0) RemoveViewAt(children.Count - 1); }
         public void RemoveAllViewsInLayout() => RemoveAllViews();
-        public void RemoveViewInLayout(View view) => RemoveView(view);
 
         protected virtual LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
         public virtual LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
@@ -120,7 +117,6 @@ namespace Android.Views
         public class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
-            public const int FillParent = -1;
             public const int WrapContent = -2;
             public LayoutParams(int width, int height) { Width = width; Height = height; }
             public LayoutParams(LayoutParams source) { Width = source.Width; Height = source.Height; }
@@ -154,8 +150,6 @@ namespace Android.Views
             public int TopMargin { get; set; }
             public int RightMargin { get; set; }
             public int BottomMargin { get; set; }
-            public int MarginStart { get => LeftMargin; set => LeftMargin = value; }
-            public int MarginEnd { get => RightMargin; set => RightMargin = value; }
             public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
         }
     }

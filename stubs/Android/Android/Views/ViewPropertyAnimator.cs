@@ -10,7 +10,7 @@ namespace Android.Views
     {
         readonly View view;
         readonly List<Action> changes = new List<Action>();
-        long duration = 300, delay;
+        long duration = 300;
         Animator.IAnimatorListener listener;
         bool scheduled;
 
@@ -26,9 +26,7 @@ namespace Android.Views
         public ViewPropertyAnimator ScaleY(float value) => Change(() => view.ScaleY = value);
         public ViewPropertyAnimator Rotation(float value) => Change(() => view.Rotation = value);
         public ViewPropertyAnimator SetDuration(long duration) { this.duration = duration; return this; }
-        public ViewPropertyAnimator SetStartDelay(long delay) { this.delay = delay; return this; }
         public ViewPropertyAnimator SetListener(Animator.IAnimatorListener listener) { this.listener = listener; return this; }
-        public ViewPropertyAnimator WithEndAction(Action action) => Change(action);
         public void Start() { }
         public void Cancel() { Standin.Looper.RemoveAll(this); changes.Clear(); scheduled = false; }
 
@@ -45,7 +43,7 @@ namespace Android.Views
                     foreach (var c in changes.ToArray()) c();
                     changes.Clear();
                     listener?.OnAnimationEnd(null);
-                }, delay + duration, this);
+                }, duration, this);
             }, 0, this);
         }
     }

@@ -13,7 +13,6 @@ namespace Android.Views
 
         internal ViewTreeObserver() { }
 
-        public bool IsAlive => true;
         public event EventHandler GlobalLayout;
         public event EventHandler ScrollChanged;
 
@@ -21,7 +20,6 @@ namespace Android.Views
         public void RemoveOnGlobalLayoutListener(IOnGlobalLayoutListener victim) => layoutListeners.Remove(victim);
         public void RemoveGlobalOnLayoutListener(IOnGlobalLayoutListener victim) => layoutListeners.Remove(victim);
         public void AddOnScrollChangedListener(IOnScrollChangedListener listener) => scrollListeners.Add(listener);
-        public void RemoveOnScrollChangedListener(IOnScrollChangedListener victim) => scrollListeners.Remove(victim);
 
         internal void DispatchGlobalLayout()
         {

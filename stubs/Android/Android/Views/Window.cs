@@ -14,9 +14,6 @@ namespace Android.Views
         TranslucentStatus = 67108864, TranslucentNavigation = 134217728, DrawsSystemBarBackgrounds = -2147483648
     }
 
-    [Flags]
-    public enum SoftInput { StateUnspecified = 0, StateHidden = 2, StateAlwaysHidden = 3, AdjustResize = 16, AdjustPan = 32 }
-
     public class Window : Java.Lang.Object
     {
         internal Window(Context context) { Context = context; }
@@ -24,16 +21,8 @@ namespace Android.Views
 
         public Context Context { get; private set; }
         public WindowManagerFlags Flags { get; private set; }
-        public SoftInput SoftInputMode { get; private set; }
         public View DecorView { get; internal set; }
-        public int StatusBarColor { get; set; }
-        public int NavigationBarColor { get; set; }
         public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
-        public void ClearFlags(WindowManagerFlags flags) => Flags &= ~flags;
-        public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
-        public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
-        public void SetLayout(int width, int height) { }
-        public void SetBackgroundDrawableResource(int resId) { }
         public View FindViewById(int id) => DecorView?.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => DecorView?.FindViewById<T>(id);
     }
@@ -53,7 +42,6 @@ namespace Android.Views
         public int Height => Metrics.HeightPixels;
         public SurfaceOrientation Rotation => Metrics.WidthPixels > Metrics.HeightPixels ? SurfaceOrientation.Rotation90 : SurfaceOrientation.Rotation0;
         public void GetMetrics(DisplayMetrics outMetrics) => outMetrics.SetTo(Metrics);
-        public void GetRealMetrics(DisplayMetrics outMetrics) => outMetrics.SetTo(Metrics);
     }
 
     public enum SurfaceOrientation { Rotation0 = 0, Rotation90 = 1, Rotation180 = 2, Rotation270 = 3 }
@@ -65,6 +53,5 @@ namespace Android.Views
         protected ContextThemeWrapper(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public int ThemeResId { get; private set; }
-        public virtual void SetTheme(int resid) => ThemeResId = resid;
     }
 }

@@ -53,7 +53,6 @@ namespace Android.Widget
         public virtual bool AreAllItemsEnabled() => true;
         public virtual bool IsEnabled(int position) => true;
         public virtual void NotifyDataSetChanged() => Changed?.Invoke();
-        public virtual void NotifyDataSetInvalidated() => Changed?.Invoke();
     }
 
     public abstract class BaseAdapter<T> : BaseAdapter
@@ -102,7 +101,6 @@ namespace Android.Widget
 
         public new T GetItem(int position) => (T)Objects[position];
         public void Add(T item) { Objects.Add(item); NotifyDataSetChanged(); }
-        public void AddAll(ICollection<T> items) { Objects.AddRange(items.Cast<object>()); NotifyDataSetChanged(); }
         public void Remove(T item) { Objects.Remove(item); NotifyDataSetChanged(); }
     }
 
@@ -134,7 +132,6 @@ namespace Android.Widget
             NotifyDataSetChanged();
             return old;
         }
-        public virtual void ChangeCursor(ICursor cursor) => SwapCursor(cursor)?.Close();
     }
 
     public abstract class AdapterView : ViewGroup
@@ -146,9 +143,6 @@ namespace Android.Widget
 
         public const int InvalidPosition = -1;
         public event EventHandler<ItemClickEventArgs> ItemClick;
-        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
-        public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-        public event EventHandler<NothingSelectedEventArgs> NothingSelected;
         internal abstract IAdapter RawAdapter { get; }
 
         public virtual bool PerformItemClick(View view, int position, long id)
@@ -156,19 +150,6 @@ namespace Android.Widget
             if (ItemClick == null) return false;
             ItemClick(this, new ItemClickEventArgs(this, view, position, id));
             return true;
-        }
-
-        internal bool PerformItemLongClick(View view, int position, long id)
-        {
-            var args = new ItemLongClickEventArgs(true, this, view, position, id);
-            ItemLongClick?.Invoke(this, args);
-            return ItemLongClick != null && args.Handled;
-        }
-
-        internal void RaiseSelected(int position)
-        {
-            if (position < 0) NothingSelected?.Invoke(this, new NothingSelectedEventArgs(this));
-            else ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, GetChildAt(position), position, RawAdapter.GetItemId(position)));
         }
 
         internal void Populate()
@@ -190,25 +171,6 @@ namespace Android.Widget
         {
             public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
             public AdapterView Parent { get; } public View View { get; } public int Position { get; } public long Id { get; }
-        }
-
-        public class ItemLongClickEventArgs : EventArgs
-        {
-            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) { Handled = handled; Parent = parent; View = view; Position = position; Id = id; }
-            public bool Handled { get; set; }
-            public AdapterView Parent { get; } public View View { get; } public int Position { get; } public long Id { get; }
-        }
-
-        public class ItemSelectedEventArgs : EventArgs
-        {
-            public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
-            public AdapterView Parent { get; } public View View { get; } public int Position { get; } public long Id { get; }
-        }
-
-        public class NothingSelectedEventArgs : EventArgs
-        {
-            public NothingSelectedEventArgs(AdapterView parent) { Parent = parent; }
-            public AdapterView Parent { get; }
         }
     }
 
@@ -248,7 +210,6 @@ namespace Android.Widget
         public ChoiceMode ChoiceMode { get; set; }
         public int CheckedItemPosition { get; private set; } = InvalidPosition;
         public void SetItemChecked(int position, bool value) { if (value) CheckedItemPosition = position; else if (CheckedItemPosition == position) CheckedItemPosition = InvalidPosition; }
-        public void SmoothScrollToPosition(int position) { }
         public void SetSelection(int position) { }
 
         public override bool PerformItemClick(View view, int position, long id)
@@ -297,13 +258,10 @@ namespace Android.Widget
         protected AbsSpinner(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected AbsSpinner(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public int SelectedItemPosition => selected;
-        public Java.Lang.Object SelectedItem => selected >= 0 ? Adapter?.GetItem(selected) : null;
         public void SetSelection(int position)
         {
             if (position == selected) return;
             selected = position;
-            Standin.Looper.Post(() => RaiseSelected(position));
         }
 
         protected override void OnChanged()

@@ -115,8 +115,6 @@ namespace Android.Widget
             SetChecked(id);
         }
 
-        public void ClearCheck() => Check(-1);
-
         internal void ChildChecked(CompoundButton button, bool isChecked)
         {
             if (updating || !isChecked) return;

@@ -36,7 +36,6 @@ namespace Android.Widget
         public virtual void SetImageResource(int resId) { ImageResource = resId; ImageBitmap = null; Drawable = null; }
         public void SetColorFilter(Color color) => ColorFilter = color;
         public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = color;
-        public void ClearColorFilter() => ColorFilter = null;
         public void SetAdjustViewBounds(bool adjustViewBounds) => AdjustViewBounds = adjustViewBounds;
         public void SetScaleType(ScaleType scaleType) => this.scaleType = scaleType;
         public ScaleType GetScaleType() => scaleType;
@@ -46,11 +45,7 @@ namespace Android.Widget
             readonly string name;
             ScaleType(string name) { this.name = name; }
             public static readonly ScaleType Center = new ScaleType("CENTER");
-            public static readonly ScaleType CenterCrop = new ScaleType("CENTER_CROP");
-            public static readonly ScaleType CenterInside = new ScaleType("CENTER_INSIDE");
             public static readonly ScaleType FitCenter = new ScaleType("FIT_CENTER");
-            public static readonly ScaleType FitEnd = new ScaleType("FIT_END");
-            public static readonly ScaleType FitStart = new ScaleType("FIT_START");
             public static readonly ScaleType FitXy = new ScaleType("FIT_XY");
             public static readonly ScaleType Matrix = new ScaleType("MATRIX");
             public override string ToString() => name;
@@ -68,8 +63,6 @@ namespace Android.Widget
 
     public class ProgressBar : View
     {
-        int progress;
-
         public ProgressBar(Context context) : base(context) { }
         public ProgressBar(Context context, IAttributeSet attrs) : this(context, attrs, 0) { }
         public ProgressBar(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs, defStyleAttr, 0) { }
@@ -81,10 +74,8 @@ namespace Android.Widget
         protected ProgressBar(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Drawable IndeterminateDrawable { get; set; } = new Standin.PlainDrawable();
-        public Drawable ProgressDrawable { get; set; } = new Standin.PlainDrawable();
         public bool Indeterminate { get; set; } = true;
         public int Max { get; set; } = 100;
-        public int Progress { get => progress; set => progress = Math.Max(0, Math.Min(Max, value)); }
     }
 
     public class NumberPicker : LinearLayout
@@ -98,11 +89,6 @@ namespace Android.Widget
 
         public int MinValue { get; set; }
         public int MaxValue { get; set; }
-        public bool WrapSelectorWheel { get; set; } = true;
-        public string[] GetDisplayedValues() => displayed;
-        public void SetDisplayedValues(string[] displayedValues) => displayed = displayedValues;
-        string[] displayed;
-        public event EventHandler<ValueChangeEventArgs> ValueChanged;
 
         public int Value
         {
@@ -110,20 +96,7 @@ namespace Android.Widget
             set => this.value = Math.Max(MinValue, Math.Min(MaxValue, value));
         }
 
-        /// <summary>Stand-in: the user scrolls the wheel to a value (raises ValueChanged).</summary>
-        internal void Pick(int newValue)
-        {
-            int old = value;
-            Value = newValue;
-            if (old != value) ValueChanged?.Invoke(this, new ValueChangeEventArgs(this, old, value));
-        }
-
-        public class ValueChangeEventArgs : EventArgs
-        {
-            public ValueChangeEventArgs(NumberPicker picker, int oldVal, int newVal) { Picker = picker; OldVal = oldVal; NewVal = newVal; }
-            public NumberPicker Picker { get; }
-            public int OldVal { get; }
-            public int NewVal { get; }
-        }
+        /// <summary>Stand-in: the user scrolls the wheel to a value.</summary>
+        internal void Pick(int newValue) => Value = newValue;
     }
 }

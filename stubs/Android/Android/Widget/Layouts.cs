@@ -47,8 +47,6 @@ namespace Android.Widget
         public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public ScrollView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected ScrollView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
-        public bool FullScroll(FocusSearchDirection direction) { ScrollTo(0, direction == FocusSearchDirection.Up ? 0 : Math.Max(0, (GetChildAt(0)?.Height ?? 0) - Height)); return true; }
     }
 
     public class HorizontalScrollView : FrameLayout
@@ -58,16 +56,11 @@ namespace Android.Widget
         public HorizontalScrollView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected HorizontalScrollView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public bool SmoothScrollingEnabled { get; set; } = true;
         public override void ScrollTo(int x, int y)
         {
             int max = Math.Max(0, (GetChildAt(0)?.Width ?? 0) - (Width - PaddingLeft - PaddingRight));
             base.ScrollTo(Math.Max(0, Math.Min(max, x)), y);
         }
-        public void SmoothScrollTo(int x, int y) => ScrollTo(x, y);
-        public void SmoothScrollBy(int dx, int dy) => ScrollTo(ScrollX + dx, ScrollY + dy);
-        public void Fling(int velocityX) => ScrollTo(ScrollX + velocityX / 4, ScrollY);
-        public bool FullScroll(FocusSearchDirection direction) { ScrollTo(direction == FocusSearchDirection.Left ? 0 : int.MaxValue, 0); return true; }
 
         public override bool OnTouchEvent(MotionEvent e)
         {
@@ -85,8 +78,6 @@ namespace Android.Widget
         }
     }
 
-    public enum FocusSearchDirection { Backward = 1, Forward = 2, Left = 17, Up = 33, Right = 66, Down = 130 }
-
     public class LinearLayout : ViewGroup
     {
         public LinearLayout(Context context) : base(context) { }
@@ -102,7 +93,6 @@ namespace Android.Widget
         public Orientation Orientation { get; set; }
         public float WeightSum { get; set; } = -1;
         public GravityFlags Gravity { get; set; }
-        public void SetGravity(GravityFlags gravity) => Gravity = gravity;
 
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) => new LayoutParams(Context, attrs);
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() =>
@@ -177,13 +167,6 @@ namespace Android.Widget
             protected LayoutParams(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public void AddRule(LayoutRules verb) => Rules[verb] = -1;
             public void AddRule(LayoutRules verb, int subject) => Rules[verb] = subject;
-            public void RemoveRule(LayoutRules verb) => Rules.Remove(verb);
-            public int[] GetRules()
-            {
-                var r = new int[22];
-                foreach (var kv in Rules) r[(int)kv.Key] = kv.Value;
-                return r;
-            }
         }
     }
 }

@@ -33,9 +33,7 @@ namespace Android.Widget
 
         float Density => (Context?.Resources ?? Android.Content.Res.Resources.System).DisplayMetrics.Density;
 
-        public event EventHandler<TextChangedEventArgs> BeforeTextChanged;
         public event EventHandler<TextChangedEventArgs> TextChanged;
-        public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
 
         public string Text
         {
@@ -44,10 +42,8 @@ namespace Android.Widget
             {
                 var old = text;
                 var next = value ?? "";
-                BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(old, 0, old.Length, next.Length));
                 text = next;
                 TextChanged?.Invoke(this, new TextChangedEventArgs(next, 0, old.Length, next.Length));
-                AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(null));
             }
         }
 
@@ -58,7 +54,6 @@ namespace Android.Widget
         public int MaxLines { get; private set; }
         public float TextSize { get; private set; }
         public int CurrentTextColor { get; private set; } = unchecked((int)0xDE000000);
-        public InputTypes InputType { get; set; }
         public int SelectionStart { get; internal set; }
         public int SelectionEnd { get; internal set; }
         public Drawable[] CompoundDrawables { get; private set; } = new Drawable[4];
@@ -69,22 +64,14 @@ namespace Android.Widget
         public void SetTextColor(Color color) => CurrentTextColor = color;
         public void SetTextSize(ComplexUnitType unit, float size) => TextSize = TypedValue.ApplyDimension(unit, size, (Context?.Resources ?? Android.Content.Res.Resources.System).DisplayMetrics);
         public virtual void SetMaxLines(int maxLines) => MaxLines = maxLines;
-        public void SetSingleLine(bool singleLine) => MaxLines = singleLine ? 1 : int.MaxValue;
-        public void SetLines(int lines) => MaxLines = lines;
-        public void SetError(string error, Drawable icon) => Error = error;
         public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) =>
             CompoundDrawables = new[] { left, top, right, bottom };
         public void SetCompoundDrawablesWithIntrinsicBounds(int left, int top, int right, int bottom) { }
-        public void SetTextAppearance(int resId) { }
-        public void SetTextAppearance(Context context, int resId) { }
-        public void SetAllCaps(bool allCaps) { }
 
         public sealed class BufferType : Java.Lang.Object
         {
             BufferType() { }
             public static readonly BufferType Normal = new BufferType();
-            public static readonly BufferType Spannable = new BufferType();
-            public static readonly BufferType Editable = new BufferType();
         }
     }
 
@@ -108,7 +95,6 @@ namespace Android.Widget
         public AutoCompleteTextView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected AutoCompleteTextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public int Threshold { get; set; } = 2;
         public IListAdapter Adapter { get; private set; }
         public void SetAdapter(IListAdapter adapter) => Adapter = adapter;
         public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;

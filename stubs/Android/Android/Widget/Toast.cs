@@ -22,7 +22,6 @@ namespace Android.Widget
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context) { Text = text, Duration = duration };
         public static Toast MakeText(Context context, int resId, ToastLength duration) => MakeText(context, context.GetString(resId), duration);
         public void SetText(string s) => Text = s;
-        public void SetGravity(GravityFlags gravity, int xOffset, int yOffset) => Gravity = gravity;
         public virtual void Show() => Standin.UiLog.Add(Standin.UiLog.Toasts, Text ?? Standin.ViewDump.Texts(View));
         public virtual void Cancel() { }
     }

@@ -142,7 +142,6 @@ namespace Android.Database.Sqlite
 
         public string DatabaseName { get; }
         public SQLiteDatabase WritableDatabase => GetDatabase();
-        public SQLiteDatabase ReadableDatabase => GetDatabase();
 
         public virtual void OnConfigure(SQLiteDatabase db) { }
         public abstract void OnCreate(SQLiteDatabase db);

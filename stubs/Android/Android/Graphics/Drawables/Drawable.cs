@@ -3,18 +3,10 @@ namespace Android.Graphics.Drawables
 {
     public abstract class Drawable : Java.Lang.Object
     {
-        public Rect Bounds { get; set; } = new Rect();
-        public virtual int IntrinsicWidth => -1;
-        public virtual int IntrinsicHeight => -1;
-
         /// <summary>The colour and mode of the filter last set (stand-in: kept for the host to show, nothing is drawn).</summary>
         internal (Color Color, PorterDuff.Mode Mode)? ColorFilter { get; private set; }
 
-        public void SetBounds(int left, int top, int right, int bottom) => Bounds = new Rect(left, top, right, bottom);
-
         public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = (color, mode);
-
-        public void ClearColorFilter() => ColorFilter = null;
 
         public virtual Drawable Mutate() => this;
     }
@@ -24,8 +16,6 @@ namespace Android.Graphics.Drawables
         public BitmapDrawable(Android.Content.Res.Resources res, Bitmap bitmap) { Bitmap = bitmap; }
 
         public Bitmap Bitmap { get; }
-        public override int IntrinsicWidth => Bitmap?.Width ?? -1;
-        public override int IntrinsicHeight => Bitmap?.Height ?? -1;
     }
 
     public class ColorDrawable : Drawable
@@ -41,7 +31,6 @@ namespace Android.Graphics.Drawables
 
         public LayerDrawable(Drawable[] layers) { this.layers = layers; }
 
-        public int NumberOfLayers => layers.Length;
         public Drawable GetDrawable(int index) => layers[index];
     }
 }

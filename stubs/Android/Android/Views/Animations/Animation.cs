@@ -1,5 +1,5 @@
 // Stand-in for Android.Views.Animations: an animation runs its ApplyTransformation in frames on the UI queue
-// (about every 16 ms of its duration, ending at 1.0), raising AnimationStart/AnimationEnd.
+// (about every 16 ms of its duration, ending at 1.0).
 using System;
 using Android.Runtime;
 
@@ -15,15 +15,10 @@ namespace Android.Views.Animations
 
         public long Duration { get; set; }
         public long StartOffset { get; set; }
-        public bool FillAfter { get; set; }
         public bool HasEnded { get; private set; }
-        public event EventHandler<AnimationStartEventArgs> AnimationStart;
-        public event EventHandler<AnimationEndEventArgs> AnimationEnd;
-        public event EventHandler<AnimationRepeatEventArgs> AnimationRepeat;
 
         protected virtual void ApplyTransformation(float interpolatedTime, Transformation t) { }
         public virtual bool WillChangeBounds() => true;
-        public virtual bool WillChangeTransformationMatrix() => true;
         public void Cancel() { Standin.Looper.RemoveAll(this); running = false; HasEnded = true; }
 
         internal void Run(View view)
@@ -31,7 +26,7 @@ namespace Android.Views.Animations
             Standin.Looper.RemoveAll(this);
             running = true; HasEnded = false;
             start = Standin.Looper.Now + StartOffset;
-            Standin.Looper.Post(() => { AnimationStart?.Invoke(this, new AnimationStartEventArgs(this)); Frame(); }, StartOffset, this);
+            Standin.Looper.Post(Frame, StartOffset, this);
         }
 
         void Frame()
@@ -41,12 +36,7 @@ namespace Android.Views.Animations
             ApplyTransformation(t, new Transformation());
             if (t < 1f) { Standin.Looper.Post(Frame, 16, this); return; }
             running = false; HasEnded = true;
-            AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
         }
-
-        public class AnimationStartEventArgs : EventArgs { public AnimationStartEventArgs(Animation animation) { Animation = animation; } public Animation Animation { get; } }
-        public class AnimationEndEventArgs : EventArgs { public AnimationEndEventArgs(Animation animation) { Animation = animation; } public Animation Animation { get; } }
-        public class AnimationRepeatEventArgs : EventArgs { public AnimationRepeatEventArgs(Animation animation) { Animation = animation; } public Animation Animation { get; } }
     }
 
     public class Transformation : Java.Lang.Object

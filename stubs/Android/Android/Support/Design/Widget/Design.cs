@@ -29,7 +29,6 @@ namespace Android.Support.Design.Widget
                 var behavior = (child.LayoutParameters as LayoutParams)?.Behavior;
                 if (behavior == null || !behavior.OnStartNestedScroll(this, child, target, target, dy != 0 ? 2 : 1)) continue;
                 behavior.OnNestedScroll(this, child, target, dx, dy, 0, 0);
-                behavior.OnStopNestedScroll(this, child, target);
             }
         }
 
@@ -56,7 +55,6 @@ namespace Android.Support.Design.Widget
             protected Behavior(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public virtual bool OnStartNestedScroll(CoordinatorLayout coordinatorLayout, Java.Lang.Object child, Android.Views.View directTargetChild, Android.Views.View target, int nestedScrollAxes) => false;
             public virtual void OnNestedScroll(CoordinatorLayout coordinatorLayout, Java.Lang.Object child, Android.Views.View target, int dxConsumed, int dyConsumed, int dxUnconsumed, int dyUnconsumed) { }
-            public virtual void OnStopNestedScroll(CoordinatorLayout coordinatorLayout, Java.Lang.Object child, Android.Views.View target) { }
         }
     }
 
@@ -69,14 +67,13 @@ namespace Android.Support.Design.Widget
 
         public void Show() => Show(null);
         public void Hide() => Hide(null);
-        public void Show(OnVisibilityChangedListener listener) { Visibility = ViewStates.Visible; listener?.OnShown(this); }
+        public void Show(OnVisibilityChangedListener listener) => Visibility = ViewStates.Visible;
         public void Hide(OnVisibilityChangedListener listener) { Visibility = ViewStates.Gone; listener?.OnHidden(this); }
 
         public abstract class OnVisibilityChangedListener : Java.Lang.Object
         {
             protected OnVisibilityChangedListener() { }
             protected OnVisibilityChangedListener(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-            public virtual void OnShown(FloatingActionButton fab) { }
             public virtual void OnHidden(FloatingActionButton fab) { }
         }
     }
@@ -114,7 +111,6 @@ namespace Android.Support.Design.Widget
             action.Click += (s, e) => { clickHandler(action); Dismiss(); };
             return this;
         }
-        public Snackbar SetActionTextColor(Android.Graphics.Color color) => this;
         public void Show()
         {
             IsShown = true;
@@ -137,7 +133,6 @@ namespace Android.Support.Design.Widget
         public int State { get; set; } = StateCollapsed;
         public bool Hideable { get; set; }
         public bool SkipCollapsed { get; set; }
-        public int PeekHeight { get; set; }
     }
 
     public class BottomSheetDialog : AppCompatDialog
@@ -162,8 +157,6 @@ namespace Android.Support.Design.Widget
         protected TextInputLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public string Hint { get; set; }
         public string Error { get; set; }
-        public bool ErrorEnabled { get; set; }
-        public bool HintEnabled { get; set; } = true;
         public EditText EditText => Standin.ViewDump.Walk(this).Find(v => v is EditText) as EditText;
     }
 

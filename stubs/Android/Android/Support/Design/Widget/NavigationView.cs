@@ -29,8 +29,6 @@ namespace Android.Support.Design.Widget
 
         public event EventHandler<NavigationItemSelectedEventArgs> NavigationItemSelected;
         public IMenu Menu => menu;
-        public int HeaderCount => headers.Count;
-        public View GetHeaderView(int index) => headers[index];
 
         public View InflateHeaderView(int res)
         {

@@ -37,14 +37,7 @@ namespace Android.Support.V4.App
             return transaction.Add(this, tag).Commit();
         }
 
-        public void ShowNow(FragmentManager manager, string tag)
-        {
-            dismissed = false;
-            manager.BeginTransaction().Add(this, tag).CommitNow();
-        }
-
         public virtual void Dismiss() => DismissInternal();
-        public virtual void DismissAllowingStateLoss() => DismissInternal();
 
         void DismissInternal()
         {

@@ -37,14 +37,10 @@ namespace Android.Support.V4.App
         public int TargetRequestCode { get; private set; }
         public bool IsAdded => Host != null && Added;
         internal bool Added;
-        public bool IsDetached => false;
         public bool IsRemoving { get; internal set; }
         public bool IsHidden { get; internal set; }
-        public bool IsResumed => State >= FragmentManager.Resumed;
         public bool IsVisible => IsAdded && !IsHidden && View != null && View.Visibility == ViewStates.Visible;
-        public bool IsInLayout => false;
         public bool RetainInstance { get; set; }
-        public bool UserVisibleHint { get; set; } = true;
         public bool HasOptionsMenu { get => hasMenu; set { hasMenu = value; if (IsAdded && !IsHidden) Host?.InvalidateOptionsMenu(); } }
         public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
         public LoaderManager LoaderManager => loaderManager ??= new LoaderManager(this);
@@ -61,7 +57,6 @@ namespace Android.Support.V4.App
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
         public virtual void OnActivityCreated(Bundle savedInstanceState) { }
-        public virtual void OnViewStateRestored(Bundle savedInstanceState) { }
         public virtual void OnStart() { }
         public virtual void OnResume() { }
         public virtual void OnPause() { }
@@ -71,11 +66,8 @@ namespace Android.Support.V4.App
         public virtual void OnDetach() { }
         public virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnConfigurationChanged(Configuration newConfig) { }
-        public virtual void OnLowMemory() { }
-        public virtual void OnHiddenChanged(bool hidden) { }
         public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) { }
         public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
-        public virtual void OnPrepareOptionsMenu(IMenu menu) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual LayoutInflater OnGetLayoutInflater(Bundle savedInstanceState) => LayoutInflater.From(Host);
         internal virtual void BeforeCreateView() { }

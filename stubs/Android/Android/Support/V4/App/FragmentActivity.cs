@@ -20,10 +20,6 @@ namespace Android.Support.V4.App
         protected FragmentActivity(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public FragmentManager SupportFragmentManager => manager ??= new FragmentManager(this, null);
-        public LoaderManager SupportLoaderManager => loaderManager ??= new LoaderManager(null);
-        LoaderManager loaderManager;
-
-        public virtual void OnAttachFragment(Fragment fragment) { }
 
         protected override void OnCreate(Bundle savedInstanceState) { base.OnCreate(savedInstanceState); SupportFragmentManager.DispatchState(FragmentManager.Created); }
         protected override void OnStart()
@@ -32,12 +28,11 @@ namespace Android.Support.V4.App
             SupportFragmentManager.DispatchState(FragmentManager.ActivityCreated);
             SupportFragmentManager.ExecutePendingTransactions();
             SupportFragmentManager.DispatchState(FragmentManager.Started);
-            loaderManager?.Start();
         }
         protected override void OnPostResume() { base.OnPostResume(); SupportFragmentManager.DispatchState(FragmentManager.Resumed); SupportFragmentManager.ExecutePendingTransactions(); }
         protected override void OnPause() { base.OnPause(); SupportFragmentManager.DispatchState(FragmentManager.Started); }
         protected override void OnStop() { base.OnStop(); SupportFragmentManager.DispatchState(FragmentManager.ActivityCreated); }
-        protected override void OnDestroy() { base.OnDestroy(); SupportFragmentManager.DispatchState(FragmentManager.Initializing); loaderManager?.Destroy(); }
+        protected override void OnDestroy() { base.OnDestroy(); SupportFragmentManager.DispatchState(FragmentManager.Initializing); }
         protected override void OnSaveInstanceState(Bundle outState)
         {
             base.OnSaveInstanceState(outState);
@@ -46,7 +41,8 @@ namespace Android.Support.V4.App
 
         public override void OnBackPressed()
         {
-            if (!SupportFragmentManager.PopBackStackImmediate()) base.OnBackPressed();
+            SupportFragmentManager.ExecutePendingTransactions();
+            base.OnBackPressed();
         }
 
         public void StartActivityFromFragment(Fragment fragment, Intent intent, int requestCode)
@@ -73,8 +69,6 @@ namespace Android.Support.V4.App
         {
             foreach (var f in SupportFragmentManager.Added)
                 if (f.HasOptionsMenu && !f.IsHidden && f.State >= FragmentManager.Created) f.OnCreateOptionsMenu(menu, MenuInflater);
-            foreach (var f in SupportFragmentManager.Added)
-                if (f.HasOptionsMenu && !f.IsHidden && f.State >= FragmentManager.Created) f.OnPrepareOptionsMenu(menu);
         }
 
         internal override bool SelectOptionsItem(IMenuItem item)

@@ -1,6 +1,5 @@
 // Stand-in for Android.Support.V4.App.FragmentManager and FragmentTransaction: transactions run on the UI queue
-// (or at once with ExecutePendingTransactions / CommitNow) and move each fragment to the host's lifecycle state;
-// back stack entries are undone by PopBackStack.
+// (or at once with ExecutePendingTransactions / CommitNow) and move each fragment to the host's lifecycle state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +14,6 @@ namespace Android.Support.V4.App
         internal const int Initializing = 0, Created = 1, ActivityCreated = 2, Started = 3, Resumed = 4;
         internal readonly List<Fragment> Added = new List<Fragment>();
         readonly List<FragmentTransaction> pending = new List<FragmentTransaction>();
-        readonly List<FragmentTransaction> backStack = new List<FragmentTransaction>();
         readonly FragmentActivity host;
         internal int CurState;
         bool executing;
@@ -24,10 +22,7 @@ namespace Android.Support.V4.App
 
         internal Fragment ParentFragment { get; }
         public IList<Fragment> Fragments => Added.ToList();
-        public int BackStackEntryCount => backStack.Count;
         public bool IsDestroyed => CurState == Initializing && host.IsDestroyed;
-        public bool IsStateSaved => false;
-        public event EventHandler BackStackChanged;
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public Fragment FindFragmentByTag(string tag) => Added.LastOrDefault(f => f.Tag == tag) ?? Added.Select(f => f.ChildManagerOrNull?.FindFragmentByTag(tag)).FirstOrDefault(f => f != null);
@@ -50,7 +45,7 @@ namespace Android.Support.V4.App
                 {
                     var t = pending[0];
                     pending.RemoveAt(0);
-                    Run(t, false);
+                    Run(t);
                     any = true;
                 }
             }
@@ -58,42 +53,29 @@ namespace Android.Support.V4.App
             return any;
         }
 
-        internal void Run(FragmentTransaction t, bool reverse)
+        internal void Run(FragmentTransaction t)
         {
-            var ops = reverse ? Enumerable.Reverse(t.Ops).ToList() : t.Ops;
-            foreach (var op in ops)
+            foreach (var op in t.Ops)
             {
-                var kind = op.Kind;
-                if (kind == OpKind.Replace)
+                if (op.Kind == OpKind.Replace)
                 {
-                    if (!reverse)
-                    {
-                        op.Replaced = Added.Where(f => f.Id == op.ContainerId && f != op.Fragment).ToList();
-                        foreach (var old in op.Replaced) Remove(old);
-                        Add(op.Fragment, op);
-                    }
-                    else
-                    {
-                        Remove(op.Fragment);
-                        foreach (var old in op.Replaced) Add(old, null);
-                    }
+                    foreach (var old in Added.Where(f => f.Id == op.ContainerId && f != op.Fragment).ToList()) Remove(old);
+                    Add(op.Fragment, op);
                     continue;
                 }
-                if (reverse) kind = kind == OpKind.Add ? OpKind.Remove : kind == OpKind.Remove ? OpKind.Add : kind == OpKind.Show ? OpKind.Hide : OpKind.Show;
-                switch (kind)
+                switch (op.Kind)
                 {
-                    case OpKind.Add: Add(op.Fragment, reverse ? null : op); break;
+                    case OpKind.Add: Add(op.Fragment, op); break;
                     case OpKind.Remove: Remove(op.Fragment); break;
                     case OpKind.Show: SetHidden(op.Fragment, false); break;
                     case OpKind.Hide: SetHidden(op.Fragment, true); break;
                 }
             }
-            if (!reverse && t.BackStackName != null) { backStack.Add(t); BackStackChanged?.Invoke(this, EventArgs.Empty); }
         }
 
         void Add(Fragment f, FragmentTransaction.Op op)
         {
-            if (op != null) { f.Id = op.ContainerId; if (op.Tag != null) f.Tag = op.Tag; }
+            f.Id = op.ContainerId; if (op.Tag != null) f.Tag = op.Tag;
             f.FragmentManager = this; f.Added = true; f.IsRemoving = false;
             if (!Added.Contains(f)) Added.Add(f);
             MoveToState(f, CurState);
@@ -114,19 +96,6 @@ namespace Android.Support.V4.App
             if (f.IsHidden == hidden) return;
             f.IsHidden = hidden;
             if (f.View != null) f.View.Visibility = hidden ? ViewStates.Gone : ViewStates.Visible;
-            f.OnHiddenChanged(hidden);
-        }
-
-        public void PopBackStack() => Standin.Looper.Post(() => PopBackStackImmediate(), 0, this);
-        public bool PopBackStackImmediate()
-        {
-            ExecutePendingTransactions();
-            if (backStack.Count == 0) return false;
-            var t = backStack[backStack.Count - 1];
-            backStack.RemoveAt(backStack.Count - 1);
-            Run(t, true);
-            BackStackChanged?.Invoke(this, EventArgs.Empty);
-            return true;
         }
 
         internal void DispatchState(int state)
@@ -146,7 +115,6 @@ namespace Android.Support.V4.App
                     case Initializing:
                         f.Host = host;
                         f.OnAttach(host);
-                        host.OnAttachFragment(f);
                         f.OnCreate(null);
                         break;
                     case Created:
@@ -162,7 +130,6 @@ namespace Android.Support.V4.App
                             f.OnViewCreated(view, null);
                         }
                         f.OnActivityCreated(null);
-                        if (view != null) f.OnViewStateRestored(null);
                         break;
                     case ActivityCreated: f.OnStart(); f.LoaderManagerOrNull?.Start(); break;
                     case Started: f.OnResume(); break;
@@ -201,12 +168,11 @@ namespace Android.Support.V4.App
         internal sealed class Op
         {
             public Op(FragmentManager.OpKind kind, Fragment fragment, int containerId, string tag) { Kind = kind; Fragment = fragment; ContainerId = containerId; Tag = tag; }
-            public FragmentManager.OpKind Kind; public Fragment Fragment; public int ContainerId; public string Tag; public List<Fragment> Replaced;
+            public FragmentManager.OpKind Kind; public Fragment Fragment; public int ContainerId; public string Tag;
         }
 
         readonly FragmentManager manager;
         internal readonly List<Op> Ops = new List<Op>();
-        internal string BackStackName;
         bool committed;
 
         internal FragmentTransaction(FragmentManager manager) { this.manager = manager; }
@@ -220,11 +186,6 @@ namespace Android.Support.V4.App
         public FragmentTransaction Remove(Fragment fragment) => With(FragmentManager.OpKind.Remove, fragment, 0, null);
         public FragmentTransaction Show(Fragment fragment) => With(FragmentManager.OpKind.Show, fragment, 0, null);
         public FragmentTransaction Hide(Fragment fragment) => With(FragmentManager.OpKind.Hide, fragment, 0, null);
-        public FragmentTransaction AddToBackStack(string name) { BackStackName = name ?? ""; return this; }
-        public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
-        public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
-        public FragmentTransaction SetTransition(int transit) => this;
-        public FragmentTransaction SetReorderingAllowed(bool reorderingAllowed) => this;
         public bool IsEmpty => Ops.Count == 0;
 
         public int Commit()
@@ -232,10 +193,9 @@ namespace Android.Support.V4.App
             if (committed) throw new Java.Lang.IllegalStateException("commit already called");
             committed = true;
             manager.Enqueue(this);
-            return BackStackName != null ? manager.BackStackEntryCount : -1;
+            return -1;
         }
         public int CommitAllowingStateLoss() => Commit();
-        public void CommitNow() { committed = true; manager.Run(this, false); }
-        public void CommitNowAllowingStateLoss() => CommitNow();
+        public void CommitNow() { committed = true; manager.Run(this); }
     }
 }

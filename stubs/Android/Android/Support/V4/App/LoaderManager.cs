@@ -44,8 +44,6 @@ namespace Android.Support.V4.App
             e.Loader.Reset();
         }
 
-        public Loader GetLoader(int id) => loaders.TryGetValue(id, out var e) ? e.Loader : null;
-
         Loader Create(int id, Bundle args, ILoaderCallbacks callback)
         {
             var loader = callback.OnCreateLoader(id, args);

@@ -40,19 +40,7 @@ namespace Android.Support.V4.Content
             OnStartLoading();
         }
 
-        public void StopLoading()
-        {
-            IsStarted = false;
-            OnStopLoading();
-        }
-
         public void ForceLoad() => OnForceLoad();
-
-        public void Abandon()
-        {
-            IsAbandoned = true;
-            OnAbandon();
-        }
 
         public void Reset()
         {
@@ -63,9 +51,7 @@ namespace Android.Support.V4.Content
         }
 
         protected virtual void OnStartLoading() { }
-        protected virtual void OnStopLoading() { }
         protected virtual void OnForceLoad() { }
-        protected virtual void OnAbandon() { }
         protected virtual void OnReset() { }
 
         public interface IOnLoadCompleteListener : Android.Runtime.IJavaObject

@@ -22,9 +22,6 @@ namespace Android.Support.V4.View
         public abstract bool IsViewFromObject(Android.Views.View view, Java.Lang.Object @object);
         public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position) => throw new Java.Lang.RuntimeException("Required method instantiateItem was not overridden");
         public virtual void DestroyItem(ViewGroup container, int position, Java.Lang.Object @object) => throw new Java.Lang.RuntimeException("Required method destroyItem was not overridden");
-        public virtual void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object @object) { }
-        public virtual void StartUpdate(ViewGroup container) { }
-        public virtual void FinishUpdate(ViewGroup container) { }
         public virtual int GetItemPosition(Java.Lang.Object @object) => PositionUnchanged;
         public virtual void NotifyDataSetChanged() => Changed?.Invoke();
     }
@@ -43,7 +40,6 @@ namespace Android.Support.V4.View
 
         public int OffscreenPageLimit { get; set; } = 1;
         public event EventHandler<PageSelectedEventArgs> PageSelected;
-        public event EventHandler<PageScrollStateChangedEventArgs> PageScrollStateChanged;
 
         public PagerAdapter Adapter
         {
@@ -56,8 +52,6 @@ namespace Android.Support.V4.View
                 if (adapter != null) { adapter.Changed += Populate; Populate(); }
             }
         }
-
-        public int CurrentItem { get => current; set => SetCurrentItem(value, true); }
 
         public void SetCurrentItem(int item, bool smoothScroll)
         {
@@ -72,7 +66,6 @@ namespace Android.Support.V4.View
         void Populate()
         {
             if (adapter == null) return;
-            adapter.StartUpdate(this);
             foreach (var kv in items.ToList())
             {
                 int pos = adapter.GetItemPosition(kv.Value);
@@ -84,8 +77,6 @@ namespace Android.Support.V4.View
             }
             for (int i = Math.Max(0, current - OffscreenPageLimit); i <= Math.Min(adapter.Count - 1, current + OffscreenPageLimit); i++)
                 if (!items.ContainsKey(i)) items[i] = adapter.InstantiateItem(this, i);
-            if (items.TryGetValue(current, out var primary)) adapter.SetPrimaryItem(this, current, primary);
-            adapter.FinishUpdate(this);
             RequestLayout();
         }
 
@@ -115,12 +106,11 @@ namespace Android.Support.V4.View
             {
                 case MotionEventActions.Down: downX = ev.GetX(); break;
                 case MotionEventActions.Move:
-                    if (!dragging && Math.Abs(ev.GetX() - downX) > 24) { dragging = true; PageScrollStateChanged?.Invoke(this, new PageScrollStateChangedEventArgs(1)); }
+                    if (!dragging && Math.Abs(ev.GetX() - downX) > 24) dragging = true;
                     break;
                 case MotionEventActions.Up:
                     float dx = ev.GetX() - downX;
                     if (dragging && Math.Abs(dx) > Math.Max(24, Width / 4)) SetCurrentItem(current + (dx < 0 ? 1 : -1), true);
-                    if (dragging) PageScrollStateChanged?.Invoke(this, new PageScrollStateChangedEventArgs(0));
                     dragging = false;
                     break;
             }
@@ -131,12 +121,6 @@ namespace Android.Support.V4.View
         {
             public PageSelectedEventArgs(int position) { Position = position; }
             public int Position { get; }
-        }
-
-        public class PageScrollStateChangedEventArgs : EventArgs
-        {
-            public PageScrollStateChangedEventArgs(int state) { State = state; }
-            public int State { get; }
         }
     }
 
@@ -172,12 +156,5 @@ namespace Android.Support.V4.View
     {
         public const int ScrollAxisNone = 0, ScrollAxisHorizontal = 1, ScrollAxisVertical = 2;
         public static void PostInvalidateOnAnimation(Android.Views.View view) => view.PostInvalidateOnAnimation();
-        public static void SetElevation(Android.Views.View view, float elevation) { }
-        public static float GetElevation(Android.Views.View view) => 0;
-    }
-
-    public class GravityCompat : Java.Lang.Object
-    {
-        public const int Start = 8388611, End = 8388613;
     }
 }

@@ -16,8 +16,6 @@ namespace Android.Support.V4.Widget
         public DrawerLayout(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
         protected DrawerLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public event EventHandler<DrawerOpenedEventArgs> DrawerOpened;
-        public event EventHandler<DrawerClosedEventArgs> DrawerClosed;
         public Color ScrimColor { get; private set; }
         public void SetScrimColor(Color color) => ScrimColor = color;
 
@@ -39,7 +37,6 @@ namespace Android.Support.V4.Widget
         public bool IsDrawerOpen(Android.Views.View drawer) => (drawer.LayoutParameters as LayoutParams)?.Open == true;
         public void OpenDrawer(int gravity) { if (Drawer(gravity) is Android.Views.View d) OpenDrawer(d); }
         public void CloseDrawer(int gravity) { if (Drawer(gravity) is Android.Views.View d) CloseDrawer(d); }
-        public void CloseDrawers() { for (int i = 0; i < ChildCount; i++) if ((GetChildAt(i).LayoutParameters as LayoutParams)?.Open == true) CloseDrawer(GetChildAt(i)); }
 
         public void OpenDrawer(Android.Views.View drawer)
         {
@@ -47,7 +44,6 @@ namespace Android.Support.V4.Widget
             if (lp.Open) return;
             lp.Open = true;
             RequestLayout();
-            DrawerOpened?.Invoke(this, new DrawerOpenedEventArgs(drawer));
         }
 
         public void CloseDrawer(Android.Views.View drawer)
@@ -56,7 +52,6 @@ namespace Android.Support.V4.Widget
             if (!lp.Open) return;
             lp.Open = false;
             RequestLayout();
-            DrawerClosed?.Invoke(this, new DrawerClosedEventArgs(drawer));
         }
 
         protected override void OnLayout(bool changed, int l, int t, int r, int b)
@@ -79,9 +74,6 @@ namespace Android.Support.V4.Widget
             public GravityFlags Gravity { get; set; }
             internal bool Open;
         }
-
-        public class DrawerOpenedEventArgs : EventArgs { public DrawerOpenedEventArgs(Android.Views.View drawerView) { DrawerView = drawerView; } public Android.Views.View DrawerView { get; } }
-        public class DrawerClosedEventArgs : EventArgs { public DrawerClosedEventArgs(Android.Views.View drawerView) { DrawerView = drawerView; } public Android.Views.View DrawerView { get; } }
     }
 
     public class ViewDragHelper : Java.Lang.Object
@@ -127,19 +119,6 @@ namespace Android.Support.V4.Widget
             pointerId = activePointerId;
             callback.OnViewCaptured(childView, activePointerId);
             SetState(StateDragging);
-        }
-
-        public bool ShouldInterceptTouchEvent(MotionEvent ev)
-        {
-            if (ev.ActionMasked == MotionEventActions.Down) { downX = lastX = ev.GetX(); downY = lastY = ev.GetY(); }
-            else if (ev.ActionMasked == MotionEventActions.Move && ViewDragState == StateIdle &&
-                (Math.Abs(ev.GetX() - downX) > TouchSlop || Math.Abs(ev.GetY() - downY) > TouchSlop))
-            {
-                var child = FindTopChildUnder((int)downX, (int)downY);
-                if (child != null && callback.TryCaptureView(child, 0)) CaptureChildView(child, 0);
-            }
-            else if (ev.ActionMasked == MotionEventActions.Up || ev.ActionMasked == MotionEventActions.Cancel) Cancel();
-            return ViewDragState == StateDragging;
         }
 
         public void ProcessTouchEvent(MotionEvent ev)
@@ -196,12 +175,6 @@ namespace Android.Support.V4.Widget
             if (CapturedView.Left == finalLeft && CapturedView.Top == finalTop) { SetState(StateIdle); return false; }
             SetState(StateSettling);
             return true;
-        }
-
-        public bool SmoothSlideViewTo(Android.Views.View child, int finalLeft, int finalTop)
-        {
-            CapturedView = child;
-            return SettleCapturedViewAt(finalLeft, finalTop);
         }
 
         public bool ContinueSettling(bool deferCallbacks)

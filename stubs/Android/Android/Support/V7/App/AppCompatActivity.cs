@@ -24,7 +24,6 @@ namespace Android.Support.V7.App
             if (toolbar != null) toolbar.NavigationClick += (s, e) => SelectOptionsItem(new Standin.Menu(this).Add(0, Standin.ActivityStack.HomeId, 0, "home"));
         }
         public override string Title { get => base.Title; set { base.Title = value; if (actionBar != null) actionBar.Title = value; } }
-        public void SupportInvalidateOptionsMenu() => InvalidateOptionsMenu();
         public virtual bool OnSupportNavigateUp() { Finish(); return true; }
         internal override bool SelectOptionsItem(IMenuItem item)
         {
@@ -44,21 +43,10 @@ namespace Android.Support.V7.App
         public string Title { get => toolbar?.Title ?? title; set { title = value; if (toolbar != null) toolbar.Title = value; } }
         public string Subtitle { get => toolbar?.Subtitle ?? subtitle; set { subtitle = value; if (toolbar != null) toolbar.Subtitle = value; } }
         public bool IsShowing { get; private set; } = true;
-        public float Elevation { get; set; }
-        public Android.Views.View CustomView { get; private set; }
         internal bool HomeAsUp { get; private set; }
-        public Context ThemedContext => context;
         public void SetTitle(int resId) => Title = context.GetString(resId);
         public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => HomeAsUp = showHomeAsUp;
-        public void SetHomeButtonEnabled(bool enabled) { }
-        public void SetDisplayShowHomeEnabled(bool showHome) { }
-        public void SetDisplayShowTitleEnabled(bool showTitle) { }
         public void SetDisplayUseLogoEnabled(bool useLogo) { }
-        public void SetDisplayShowCustomEnabled(bool showCustom) { }
-        public void SetHomeAsUpIndicator(int resId) { }
-        public void SetHomeAsUpIndicator(Drawable indicator) { }
-        public void SetCustomView(Android.Views.View view) => CustomView = view;
-        public void SetCustomView(int resId) => CustomView = LayoutInflater.From(context).Inflate(resId, null);
         public void Show() { IsShowing = true; if (toolbar != null) toolbar.Visibility = ViewStates.Visible; }
         public void Hide() { IsShowing = false; if (toolbar != null) toolbar.Visibility = ViewStates.Gone; }
     }
@@ -69,7 +57,6 @@ namespace Android.Support.V7.App
         public AppCompatDialog(Context context, int theme) : base(context, theme) { }
         protected AppCompatDialog(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public ActionBar SupportActionBar => null;
-        public bool SupportRequestWindowFeature(int featureId) => true;
     }
 
     public class AppCompatDialogFragment : DialogFragment

@@ -39,7 +39,6 @@ namespace Android.Support.V7.Preferences
         public bool Persistent { get; set; } = true;
         public int Order { get; set; } = int.MaxValue;
         public int WidgetLayoutResource { get; set; }
-        public int LayoutResource { get; set; }
         public PreferenceGroup Parent { get; internal set; }
         public PreferenceManager PreferenceManager { get; internal set; }
         internal Java.Lang.Object DefaultValue { get; private set; }
@@ -48,7 +47,6 @@ namespace Android.Support.V7.Preferences
         public bool Enabled { get => enabled; set { enabled = value; NotifyChanged(); } }
         public bool Visible { get => visible; set { visible = value; NotifyChanged(); } }
         public bool Selectable { get; set; } = true;
-        public bool IsPersistent => Persistent;
         public ISharedPreferences SharedPreferences => PreferenceManager?.SharedPreferences ?? PreferenceManager.GetDefaultSharedPreferences(Context);
         public IOnPreferenceChangeListener OnPreferenceChangeListener { get; set; }
         public IOnPreferenceClickListener OnPreferenceClickListener { get; set; }
@@ -56,8 +54,6 @@ namespace Android.Support.V7.Preferences
         public event EventHandler<PreferenceClickEventArgs> PreferenceClick;
 
         public void SetTitle(int titleResId) => Title = Context.GetString(titleResId);
-        public void SetSummary(int summaryResId) => Summary = Context.GetString(summaryResId);
-        public void SetDefaultValue(Java.Lang.Object defaultValue) => DefaultValue = defaultValue;
 
         protected virtual Java.Lang.Object OnGetDefaultValue(TypedArray a, int index) => null;
         protected virtual void OnSetInitialValue(bool restorePersistedValue, Java.Lang.Object defaultValue) { }
@@ -80,17 +76,6 @@ namespace Android.Support.V7.Preferences
         }
 
         public bool ShouldPersist() => PreferenceManager != null && Persistent && !string.IsNullOrEmpty(Key);
-        public bool CallChangeListener(Java.Lang.Object newValue)
-        {
-            bool result = OnPreferenceChangeListener?.OnPreferenceChange(this, newValue) ?? true;
-            if (PreferenceChange != null)
-            {
-                var args = new PreferenceChangeEventArgs(true, this, newValue);
-                PreferenceChange(this, args);
-                result &= args.Handled;
-            }
-            return result;
-        }
 
         /// <summary>A tap on the preference's row.</summary>
         public void PerformClick()
@@ -103,10 +88,8 @@ namespace Android.Support.V7.Preferences
 
         protected bool PersistBoolean(bool value) => Persist(e => e.PutBoolean(Key, value));
         protected bool PersistInt(int value) => Persist(e => e.PutInt(Key, value));
-        protected bool PersistString(string value) => Persist(e => e.PutString(Key, value));
         protected bool GetPersistedBoolean(bool defaultReturnValue) => ShouldPersist() ? SharedPreferences.GetBoolean(Key, defaultReturnValue) : defaultReturnValue;
         protected int GetPersistedInt(int defaultReturnValue) => ShouldPersist() ? SharedPreferences.GetInt(Key, defaultReturnValue) : defaultReturnValue;
-        protected string GetPersistedString(string defaultReturnValue) => ShouldPersist() ? SharedPreferences.GetString(Key, defaultReturnValue) : defaultReturnValue;
 
         bool Persist(Action<ISharedPreferencesEditor> put)
         {
@@ -138,35 +121,6 @@ namespace Android.Support.V7.Preferences
         }
     }
 
-    public abstract class TwoStatePreference : Preference
-    {
-        bool isChecked;
-        protected TwoStatePreference(Context context) : base(context) { }
-        protected TwoStatePreference(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected TwoStatePreference(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-        protected TwoStatePreference(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-
-        public bool Checked { get => isChecked; set { isChecked = value; PersistBoolean(value); NotifyChanged(); } }
-        protected override void OnClick() { bool v = !Checked; if (CallChangeListener(v)) Checked = v; }
-        protected override Java.Lang.Object OnGetDefaultValue(TypedArray a, int index) => a.GetBoolean(index, false);
-        protected override void OnSetInitialValue(bool restorePersistedValue, Java.Lang.Object defaultValue) =>
-            Checked = restorePersistedValue ? GetPersistedBoolean(isChecked) : (bool)defaultValue;
-    }
-
-    public class CheckBoxPreference : TwoStatePreference
-    {
-        public CheckBoxPreference(Context context) : base(context) { }
-        public CheckBoxPreference(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected CheckBoxPreference(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-    }
-
-    public class SwitchPreferenceCompat : TwoStatePreference
-    {
-        public SwitchPreferenceCompat(Context context) : base(context) { }
-        public SwitchPreferenceCompat(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected SwitchPreferenceCompat(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-    }
-
     public abstract class DialogPreference : Preference
     {
         protected DialogPreference(Context context) : base(context) { }
@@ -184,32 +138,8 @@ namespace Android.Support.V7.Preferences
 
         public string DialogTitle { get; set; }
         public string DialogMessage { get; set; }
-        public string PositiveButtonText { get; set; }
-        public string NegativeButtonText { get; set; }
         public int DialogLayoutResource { get; set; }
         protected override void OnClick() => PreferenceManager?.Fragment?.OnDisplayPreferenceDialog(this);
-    }
-
-    public class ListPreference : DialogPreference
-    {
-        public ListPreference(Context context) : base(context) { }
-        public ListPreference(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected ListPreference(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public string Value { get; set; }
-        protected override Java.Lang.Object OnGetDefaultValue(TypedArray a, int index) => a.GetString(index);
-        protected override void OnSetInitialValue(bool restorePersistedValue, Java.Lang.Object defaultValue) =>
-            Value = restorePersistedValue ? GetPersistedString(Value) : defaultValue?.ToString();
-    }
-
-    public class EditTextPreference : DialogPreference
-    {
-        public EditTextPreference(Context context) : base(context) { }
-        public EditTextPreference(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected EditTextPreference(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public string Text { get; set; }
-        protected override Java.Lang.Object OnGetDefaultValue(TypedArray a, int index) => a.GetString(index);
-        protected override void OnSetInitialValue(bool restorePersistedValue, Java.Lang.Object defaultValue) =>
-            Text = restorePersistedValue ? GetPersistedString(Text) : defaultValue?.ToString();
     }
 
     public class PreferenceGroup : Preference
@@ -219,8 +149,6 @@ namespace Android.Support.V7.Preferences
         public PreferenceGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
         protected PreferenceGroup(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public int PreferenceCount => children.Count;
-        public Preference GetPreference(int index) => children[index];
         public bool AddPreference(Preference preference)
         {
             children.Add(preference);
@@ -264,8 +192,6 @@ namespace Android.Support.V7.Preferences
     {
         internal PreferenceViewHolder(View itemView) : base(itemView) { }
         public View FindViewById(int id) => ItemView.FindViewById(id);
-        public bool DividerAllowedAbove { get; set; } = true;
-        public bool DividerAllowedBelow { get; set; } = true;
     }
 
     public class PreferenceManager : Java.Lang.Object
@@ -277,6 +203,5 @@ namespace Android.Support.V7.Preferences
         public ISharedPreferences SharedPreferences => GetDefaultSharedPreferences(Context);
         public PreferenceScreen PreferenceScreen { get; internal set; }
         public static ISharedPreferences GetDefaultSharedPreferences(Context context) => Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(context);
-        public static void SetDefaultValues(Context context, int resId, bool readAgain) { }
     }
 }

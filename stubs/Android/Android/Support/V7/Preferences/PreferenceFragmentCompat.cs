@@ -56,14 +56,6 @@ namespace Android.Support.V7.Preferences
             PreferenceScreen = screen;
         }
 
-        public void AddPreferencesFromResource(int preferencesResId)
-        {
-            var root = XDocument.Load(Standin.ResourceTable.GetXmlPath(preferencesResId)).Root;
-            var screen = (PreferenceScreen)Standin.Preferences.Build(Context, root, PreferenceManager);
-            if (PreferenceScreen == null) { PreferenceScreen = screen; return; }
-            foreach (var p in screen.Children.ToList()) { screen.RemovePreference(p); PreferenceScreen.AddPreference(p); }
-        }
-
         public Preference FindPreference(string key) => PreferenceScreen?.FindPreference(key);
 
         internal void Refresh() => rows?.NotifyDataSetChanged();

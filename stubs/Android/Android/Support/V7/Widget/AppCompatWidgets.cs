@@ -88,8 +88,6 @@ namespace Android.Support.V7.Widget
         public CardView(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public CardView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
         protected CardView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-        public float CardElevation { get; set; }
-        public float Radius { get; set; }
     }
 
     public class Toolbar : Android.Views.ViewGroup
@@ -104,13 +102,9 @@ namespace Android.Support.V7.Widget
 
         public string Title { get; set; }
         public string Subtitle { get; set; }
-        public Android.Graphics.Drawables.Drawable NavigationIcon { get; set; }
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
-        public void SetNavigationIcon(int resId) { }
         /// <summary>Replaces the navigation button's handlers, as Android's one listener does.</summary>
         public void SetNavigationOnClickListener(Android.Views.View.IOnClickListener listener) { NavigationClick = null; NavigationClick += (s, e) => listener.OnClick(this); }
-        public void SetTitleTextColor(Android.Graphics.Color color) { }
-        public void SetSubtitleTextColor(Android.Graphics.Color color) { }
 
         /// <summary>Stand-in: the user taps the navigation (home / up) button.</summary>
         internal bool PerformNavigationClick()

@@ -19,11 +19,9 @@ namespace Android.Support.V7.Widget
 
         public int Orientation { get; set; }
         public bool ReverseLayout { get; set; }
-        public bool StackFromEnd { get; set; }
         protected virtual int Columns => 1;
 
         public override bool CanScrollVertically() => Orientation == Vertical;
-        public override bool CanScrollHorizontally() => Orientation == Horizontal;
         public override RecyclerView.LayoutParams GenerateDefaultLayoutParams() =>
             Orientation == Horizontal ? new RecyclerView.LayoutParams(-2, -1) : new RecyclerView.LayoutParams(-1, -2);
 
@@ -32,8 +30,6 @@ namespace Android.Support.V7.Widget
             pendingPosition = position;
             Recycler?.RequestLayout();
         }
-
-        public void ScrollToPositionWithOffset(int position, int offset) => ScrollToPosition(position);
 
         internal override void LayoutChildren(RecyclerView rv, int width, int height)
         {
@@ -91,8 +87,6 @@ namespace Android.Support.V7.Widget
 
         public int FindFirstVisibleItemPosition() => Find(true, false);
         public int FindLastVisibleItemPosition() => Find(false, false);
-        public int FindFirstCompletelyVisibleItemPosition() => Find(true, true);
-        public int FindLastCompletelyVisibleItemPosition() => Find(false, true);
     }
 
     public class GridLayoutManager : LinearLayoutManager
@@ -115,8 +109,6 @@ namespace Android.Support.V7.Widget
             public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
             public LayoutParams(Context c, IAttributeSet attrs) : base(c, attrs) { }
             protected LayoutParams(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-            public int SpanIndex { get; internal set; }
-            public int SpanSize { get; internal set; } = 1;
         }
     }
 

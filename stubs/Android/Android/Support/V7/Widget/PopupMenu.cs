@@ -68,39 +68,23 @@ namespace Android.Support.V7.Widget
 
         public string Query { get; private set; } = "";
         public string QueryHint { get; set; }
-        public bool Iconified { get; set; } = true;
-        public int MaxWidth { get; set; }
         public CursorAdapter SuggestionsAdapter { get; set; }
-        public event EventHandler<QueryTextChangeEventArgs> QueryTextChange;
-        public event EventHandler<QueryTextSubmitEventArgs> QueryTextSubmit;
-        public event EventHandler<SuggestionClickEventArgs> SuggestionClick;
 
         public void SetOnQueryTextListener(IOnQueryTextListener listener) => queryListener = listener;
         public void SetOnSuggestionListener(IOnSuggestionListener listener) => suggestionListener = listener;
-        public void SetIconifiedByDefault(bool iconified) => Iconified = iconified;
 
         public void SetQuery(string query, bool submit)
         {
             if (query != Query)
             {
                 Query = query ?? "";
-                bool handled = queryListener?.OnQueryTextChange(Query) ?? false;
-                QueryTextChange?.Invoke(this, new QueryTextChangeEventArgs(handled, Query));
+                queryListener?.OnQueryTextChange(Query);
             }
-            if (submit)
-            {
-                bool handled = queryListener?.OnQueryTextSubmit(Query) ?? false;
-                QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(handled, Query));
-            }
+            if (submit) queryListener?.OnQueryTextSubmit(Query);
         }
 
         /// <summary>Stand-in: the user taps suggestion <paramref name="position"/> of the suggestions list.</summary>
-        internal bool ClickSuggestion(int position)
-        {
-            bool handled = suggestionListener?.OnSuggestionClick(position) ?? false;
-            SuggestionClick?.Invoke(this, new SuggestionClickEventArgs(handled, position));
-            return handled;
-        }
+        internal bool ClickSuggestion(int position) => suggestionListener?.OnSuggestionClick(position) ?? false;
 
         public interface IOnQueryTextListener : IJavaObject
         {
@@ -112,27 +96,6 @@ namespace Android.Support.V7.Widget
         {
             bool OnSuggestionClick(int position);
             bool OnSuggestionSelect(int position);
-        }
-
-        public class QueryTextChangeEventArgs : EventArgs
-        {
-            public QueryTextChangeEventArgs(bool handled, string newText) { Handled = handled; NewText = newText; }
-            public bool Handled { get; set; }
-            public string NewText { get; }
-        }
-
-        public class QueryTextSubmitEventArgs : EventArgs
-        {
-            public QueryTextSubmitEventArgs(bool handled, string query) { Handled = handled; Query = query; }
-            public bool Handled { get; set; }
-            public string Query { get; }
-        }
-
-        public class SuggestionClickEventArgs : EventArgs
-        {
-            public SuggestionClickEventArgs(bool handled, int position) { Handled = handled; Position = position; }
-            public bool Handled { get; set; }
-            public int Position { get; }
         }
     }
 }

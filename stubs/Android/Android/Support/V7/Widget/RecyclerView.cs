@@ -20,7 +20,6 @@ namespace Android.Support.V7.Widget
         LayoutManager layout;
         internal readonly List<ViewHolder> Holders = new List<ViewHolder>();
         readonly List<ItemDecoration> decorations = new List<ItemDecoration>();
-        readonly List<OnScrollListener> scrollListeners = new List<OnScrollListener>();
         bool inLayout;
         float lastX, lastY, downX, downY;
         bool dragging;
@@ -30,14 +29,10 @@ namespace Android.Support.V7.Widget
         public RecyclerView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
         protected RecyclerView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
-        public bool HasFixedSize { get; private set; }
-        public bool NestedScrollingEnabled { get; set; } = true;
-        public Java.Lang.Object ItemAnimator { get; set; }
         public int ScrollState { get; private set; }
         internal int Offset;
 
         public Adapter GetAdapter() => adapter;
-        public void SetHasFixedSize(bool hasFixedSize) => HasFixedSize = hasFixedSize;
         public LayoutManager GetLayoutManager() => layout;
         public void SetLayoutManager(LayoutManager layout)
         {
@@ -50,14 +45,12 @@ namespace Android.Support.V7.Widget
         public void SetAdapter(Adapter adapter)
         {
             this.adapter?.Views.Remove(this);
-            this.adapter?.OnDetachedFromRecyclerView(this);
             RemoveAllViews();
             Holders.Clear();
             Offset = 0;
             this.adapter = adapter;
             if (adapter == null) return;
             adapter.Views.Add(this);
-            adapter.OnAttachedToRecyclerView(this);
             rebindPending = true;
             Standin.Looper.Post(() => { if (rebindPending) Rebind(); }, 0, this);
             RequestLayout();
@@ -65,12 +58,8 @@ namespace Android.Support.V7.Widget
 
         bool rebindPending;
 
-        public void SwapAdapter(Adapter adapter, bool removeAndRecycleExistingViews) => SetAdapter(adapter);
         public void AddItemDecoration(ItemDecoration decor) { decorations.Add(decor); RequestLayout(); }
         public void RemoveItemDecoration(ItemDecoration decor) => decorations.Remove(decor);
-        public void AddOnScrollListener(OnScrollListener listener) => scrollListeners.Add(listener);
-        public void RemoveOnScrollListener(OnScrollListener listener) => scrollListeners.Remove(listener);
-        public void ClearOnScrollListeners() => scrollListeners.Clear();
 
         public override ViewGroup.LayoutParams GenerateLayoutParams(IAttributeSet attrs) =>
             layout?.GenerateLayoutParams(Context, attrs) ?? new LayoutParams(Context, attrs);
@@ -98,7 +87,7 @@ namespace Android.Support.V7.Widget
             rebindPending = false;
             if (adapter == null) return;
             var pool = Holders.ToList();
-            foreach (var h in pool) { adapter.OnViewRecycled(h); h.Owner = null; }
+            foreach (var h in pool) h.Owner = null;
             Holders.Clear();
             RemoveAllViews();
             for (int i = 0; i < adapter.ItemCount; i++)
@@ -125,7 +114,6 @@ namespace Android.Support.V7.Widget
                         {
                             var old = Holders[i];
                             RemoveView(old.ItemView);
-                            adapter.OnViewRecycled(old);
                             Holders[i] = Create(i, null);
                             Holders[i].Owner = this;
                             Attach(Holders[i], i);
@@ -152,7 +140,6 @@ namespace Android.Support.V7.Widget
                         Holders.RemoveAt(start);
                         RemoveView(h.ItemView);
                         h.Owner = null;
-                        adapter.OnViewRecycled(h);
                     }
                     Renumber();
                     break;
@@ -201,14 +188,11 @@ namespace Android.Support.V7.Widget
             return view;
         }
         public ViewHolder FindViewHolderForLayoutPosition(int position) => position >= 0 && position < Holders.Count ? Holders[position] : null;
-        public ViewHolder FindViewHolderForAdapterPosition(int position) => FindViewHolderForLayoutPosition(position);
         public int GetChildAdapterPosition(View child) => GetChildViewHolder(child)?.AdapterPosition ?? NoPosition;
         public int GetChildLayoutPosition(View child) => GetChildViewHolder(child)?.LayoutPosition ?? NoPosition;
 
         public void ScrollToPosition(int position) => layout?.ScrollToPosition(position);
-        public void SmoothScrollToPosition(int position) => ScrollToPosition(position);
         public override void ScrollTo(int x, int y) { }
-        public void SmoothScrollBy(int dx, int dy) => ScrollBy(dx, dy);
         public new void ScrollBy(int dx, int dy)
         {
             bool vertical = layout == null || layout.CanScrollVertically();
@@ -220,7 +204,6 @@ namespace Android.Support.V7.Widget
             Offset = next;
             RequestLayout();
             OnLayout(false, Left, Top, Right, Bottom);
-            foreach (var l in scrollListeners.ToList()) l.OnScrolled(this, vertical ? 0 : moved, vertical ? moved : 0);
             for (var p = Parent; p != null; p = p.Parent)
                 if (p is Android.Support.Design.Widget.CoordinatorLayout c) c.NestedScroll(this, vertical ? 0 : moved, vertical ? moved : 0);
             foreach (var v in Standin.ViewDump.Walk(RootView)) v.ObserverOrNull?.DispatchScrollChanged();
@@ -230,7 +213,6 @@ namespace Android.Support.V7.Widget
         {
             if (ScrollState == state) return;
             ScrollState = state;
-            foreach (var l in scrollListeners.ToList()) l.OnScrollStateChanged(this, state);
         }
 
         public override bool OnInterceptTouchEvent(MotionEvent e)
@@ -269,10 +251,6 @@ namespace Android.Support.V7.Widget
             public virtual int GetItemViewType(int position) => 0;
             public virtual long GetItemId(int position) => NoId;
             public bool HasStableIds { get; private set; }
-            public virtual void SetHasStableIds(bool hasStableIds) => HasStableIds = hasStableIds;
-            public virtual void OnViewRecycled(Java.Lang.Object holder) { }
-            public virtual void OnAttachedToRecyclerView(RecyclerView recyclerView) { }
-            public virtual void OnDetachedFromRecyclerView(RecyclerView recyclerView) { }
 
             public ViewHolder CreateViewHolder(ViewGroup parent, int viewType)
             {
@@ -293,7 +271,6 @@ namespace Android.Support.V7.Widget
             public void NotifyDataSetChanged() => Each(v => v.Update('d', 0, 0));
             public void NotifyItemChanged(int position) => Each(v => v.Update('c', position, 1));
             public void NotifyItemChanged(int position, Java.Lang.Object payload) => Each(v => v.Update('c', position, 1, 0, payload));
-            public void NotifyItemRangeChanged(int positionStart, int itemCount) => Each(v => v.Update('c', positionStart, itemCount));
             public void NotifyItemInserted(int position) => Each(v => v.Update('i', position, 1));
             public void NotifyItemRangeInserted(int positionStart, int itemCount) => Each(v => v.Update('i', positionStart, itemCount));
             public void NotifyItemRemoved(int position) => Each(v => v.Update('r', position, 1));
@@ -315,9 +292,6 @@ namespace Android.Support.V7.Widget
             public int LayoutPosition { get; internal set; } = NoPosition;
             public int AdapterPosition => Owner == null ? NoPosition : LayoutPosition;
             public int Position => LayoutPosition;
-            public int OldPosition => NoPosition;
-            public bool IsRecyclable { get; private set; } = true;
-            public void SetIsRecyclable(bool recyclable) => IsRecyclable = recyclable;
             internal RecyclerView Owner;
             internal Rect Decor;
             public override string ToString() => GetType().Name + "{position=" + LayoutPosition + "}";
@@ -334,14 +308,10 @@ namespace Android.Support.V7.Widget
             public int ChildCount => Recycler?.ChildCount ?? 0;
             public int ItemCount => Recycler?.GetAdapter()?.ItemCount ?? 0;
             public View GetChildAt(int index) => Recycler?.GetChildAt(index);
-            public View FindViewByPosition(int position) => Recycler?.FindViewHolderForLayoutPosition(position)?.ItemView;
-            public int GetPosition(View view) => Recycler?.GetChildLayoutPosition(view) ?? NoPosition;
             public int Width => Recycler?.Width ?? 0;
             public int Height => Recycler?.Height ?? 0;
             public virtual bool CanScrollVertically() => false;
-            public virtual bool CanScrollHorizontally() => false;
             public virtual void ScrollToPosition(int position) { }
-            public virtual void SmoothScrollToPosition(RecyclerView recyclerView, State state, int position) => ScrollToPosition(position);
             public abstract LayoutParams GenerateDefaultLayoutParams();
             public virtual LayoutParams GenerateLayoutParams(Context c, IAttributeSet attrs) => new LayoutParams(c, attrs);
             public virtual LayoutParams GenerateLayoutParams(ViewGroup.LayoutParams lp) => new LayoutParams(lp);
@@ -359,7 +329,6 @@ namespace Android.Support.V7.Widget
         public class State : Java.Lang.Object
         {
             public int ItemCount { get; internal set; }
-            public bool IsPreLayout => false;
         }
 
         public abstract class ItemDecoration : Java.Lang.Object
@@ -368,15 +337,6 @@ namespace Android.Support.V7.Widget
             protected ItemDecoration(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
             public virtual void GetItemOffsets(Rect outRect, View view, RecyclerView parent, State state) { }
             public virtual void OnDraw(Canvas c, RecyclerView parent, State state) { }
-            public virtual void OnDrawOver(Canvas c, RecyclerView parent, State state) { }
-        }
-
-        public abstract class OnScrollListener : Java.Lang.Object
-        {
-            protected OnScrollListener() { }
-            protected OnScrollListener(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
-            public virtual void OnScrolled(RecyclerView recyclerView, int dx, int dy) { }
-            public virtual void OnScrollStateChanged(RecyclerView recyclerView, int newState) { }
         }
     }
 }

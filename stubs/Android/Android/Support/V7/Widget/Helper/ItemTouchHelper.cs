@@ -27,7 +27,6 @@ namespace Android.Support.V7.Widget.Helper
         }
 
         public void StartDrag(RecyclerView.ViewHolder viewHolder) => callback.OnSelectedChanged(viewHolder, ActionStateDrag);
-        public void StartSwipe(RecyclerView.ViewHolder viewHolder) => callback.OnSelectedChanged(viewHolder, ActionStateSwipe);
 
         /// <summary>Stand-in for a finger dragging item <paramref name="from"/> over the items up to <paramref name="to"/>.</summary>
         internal void Drag(int from, int to)
@@ -71,15 +70,6 @@ namespace Android.Support.V7.Widget.Helper
             public virtual bool CanDropOver(RecyclerView recyclerView, RecyclerView.ViewHolder current, RecyclerView.ViewHolder target) => true;
             public virtual void OnSelectedChanged(RecyclerView.ViewHolder viewHolder, int actionState) { }
             public virtual void ClearView(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder) { }
-            public virtual bool IsLongPressDragEnabled => true;
-            public virtual bool IsItemViewSwipeEnabled => true;
-        }
-
-        public abstract class SimpleCallback : Callback
-        {
-            readonly int drag, swipe;
-            protected SimpleCallback(int dragDirs, int swipeDirs) { drag = dragDirs; swipe = swipeDirs; }
-            public override int GetMovementFlags(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder) => MakeMovementFlags(drag, swipe);
         }
     }
 }
