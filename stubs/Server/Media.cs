@@ -100,7 +100,6 @@ namespace Standin.Server
         public void Ue(long v) { var x = v + 1; var len = 0; while ((x >> len) > 1) len++; Bits(0, len); Bits(x, len + 1); }
         public void Se(long v) => Ue(v <= 0 ? -2 * v : 2 * v - 1);
         public void Trailing() { Bit(1); while (_n != 0) Bit(0); }
-        public void Align() { while (_n != 0) Bit(0); }
         public void Byte(byte b) => Bits(b, 8);
         public byte[] ToArray() => _bytes.ToArray();
     }

@@ -139,7 +139,6 @@ namespace Standin.Server
             _app.MapGet("/ptz", Ptz);
             _app.MapGet("/mobilepush", MobilePush);
             _app.MapGet("/standin/requests", ctx => ctx.Response.WriteAsJsonAsync(Requests));
-            _app.MapDelete("/standin/requests", ctx => { ClearRequests(); return Task.CompletedTask; });
             _app.MapGet("/standin/subscriptions", ctx => ctx.Response.WriteAsJsonAsync(Subscriptions));
             _app.MapGet("/standin/ptz", ctx => ctx.Response.WriteAsJsonAsync(GetPtzState(Guid.TryParse(Q(ctx, "channelid"), out var g) ? g : Guid.Empty)));
             _app.MapFallback(ctx => Text(ctx, 404, UnknownRequest));
