@@ -1,5 +1,4 @@
-// Stand-in for Android.Content.PM's activity manifest enums (used in [Activity(...)]), with Android's values.
-using System;
+// Stand-in for Android.Content.PM's enums (screen orientation, permission), with Android's values.
 
 namespace Android.Content.PM
 {
@@ -8,8 +7,6 @@ namespace Android.Content.PM
         Unspecified = -1, Landscape = 0, Portrait = 1, User = 2, Behind = 3, Sensor = 4, Nosensor = 5, SensorLandscape = 6,
         SensorPortrait = 7, ReverseLandscape = 8, ReversePortrait = 9, FullSensor = 10,
     }
-
-    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
 
     public enum Permission { Denied = -1, Granted = 0 }
 }

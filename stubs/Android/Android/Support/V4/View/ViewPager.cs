@@ -154,7 +154,7 @@ namespace Android.Support.V4.View
 
     public class ViewCompat : Java.Lang.Object
     {
-        public const int ScrollAxisNone = 0, ScrollAxisHorizontal = 1, ScrollAxisVertical = 2;
+        public const int ScrollAxisVertical = 2;
         public static void PostInvalidateOnAnimation(Android.Views.View view) => view.PostInvalidateOnAnimation();
     }
 }
