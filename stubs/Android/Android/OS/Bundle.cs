@@ -26,6 +26,7 @@ namespace Android.OS
         public string GetString(string key) => Get<string>(key, null);
         public string GetString(string key, string defaultValue) => Get<string>(key, null) ?? defaultValue;
         public Bundle GetBundle(string key) => Get<Bundle>(key, null);
+        public IParcelable GetParcelable(string key) => Get<IParcelable>(key, null);
         public string[] GetStringArray(string key) => Get<string[]>(key, null);
 
         internal void Set(string key, object value) => map[key] = value;
