@@ -66,7 +66,7 @@ namespace Brirarel.Tests
             Assert.All(cells.Take(2), c => Assert.True(c.Frame.ImageBitmap?.Width > 0 && c.Frame.BitmapsSet >= 2));
             Assert.All(cells.Skip(2), c => Assert.Null(c.Frame.ImageBitmap));
             var streams = ServerStandin.Instance.Requests.Where(r => r.Path == "/video" && r.Params["channelid"] == server.ActiveChannels[1].Id.ToString()).ToList();
-            Assert.Contains(streams, r => r.Params["streamtype"] == "Alternative" && r.Params["fps"] == PreferencesHelper.GetMultipictureFps(Android.App.Application.Context).ToString() && r.Params["fullscreen"] == "off");
+            Assert.Contains(streams, r => r.Params.GetValueOrDefault("streamtype") == "Alternative" && r.Params.GetValueOrDefault("fps") == PreferencesHelper.GetMultipictureFps(Android.App.Application.Context).ToString() && r.Params.GetValueOrDefault("fullscreen") == "off");
         }
 
         [Fact]
