@@ -34,10 +34,7 @@ namespace Brirarel.Fragments
 
         private ArchiveConnectionParams _connectionParams;
         private TimelinePresenter _timelinePresenter;
-        private ToggleButton _soundButton;
         private View _playButton;
-        private bool _isSoundAvailable;
-        private bool _isSoundEnabled;
         private bool _isPaused;
 
         public event Action<ArchiveSpeedValue> SpeedChanged;
@@ -70,15 +67,7 @@ namespace Brirarel.Fragments
             _playButton = RealtimeToolbarFragment.Bind(view, Resource.Id.archive_toolbar_play, () => Listener?.OnPlayCommand());
             ToolbarButtons[ToolbarButtonType.ArchiveForward] = RealtimeToolbarFragment.Bind(view, Resource.Id.archive_toolbar_forward, () => Listener?.OnForwardCommand());
             ToolbarButtons[ToolbarButtonType.Screenshot] = RealtimeToolbarFragment.Bind(view, Resource.Id.archive_toolbar_screenshot, () => Listener?.OnScreenshotCommand());
-            _soundButton = view.FindViewById<ToggleButton>(Resource.Id.archive_toolbar_sound);
-            _soundButton.TextOn = Strings.SoundOff;
-            _soundButton.TextOff = Strings.SoundOn;
-            _soundButton.Click += (sender, args) =>
-            {
-                _isSoundEnabled = _soundButton.Checked;
-                Listener?.OnToggleSoundCommand(_isSoundEnabled);
-            };
-            SetSoundState(_isSoundAvailable, _isSoundEnabled);
+            BindSoundButton(view, Resource.Id.archive_toolbar_sound, isEnabled => Listener?.OnToggleSoundCommand(isEnabled));
             SetPaused(_isPaused);
 
             var timeline = view.FindViewById<TimelineViewContainer>(Resource.Id.archive_toolbar_timeline);
@@ -130,19 +119,6 @@ namespace Brirarel.Fragments
         public void SetPosition(DateTime time)
         {
             _timelinePresenter?.SetPositionOfPositionIndicator(time);
-        }
-
-        /// <summary>
-        /// The toggle shows only for a camera with sound; checked means sound is on, its text names what a tap does.
-        /// </summary>
-        public void SetSoundState(bool isAvailable, bool isEnabled)
-        {
-            _isSoundAvailable = isAvailable;
-            _isSoundEnabled = isEnabled;
-            if (_soundButton == null)
-                return;
-            _soundButton.Visibility = isAvailable ? ViewStates.Visible : ViewStates.Gone;
-            _soundButton.Checked = isEnabled;
         }
 
         private void SetPaused(bool isPaused)

@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
 using Android.Support.V7.Widget;
+using Android.Views;
+using Android.Widget;
 using Brirarel.Models;
+using static Localization.CustomLocalization;
 
 namespace Brirarel.Fragments
 {
@@ -12,6 +16,10 @@ namespace Brirarel.Fragments
     {
         protected readonly Dictionary<ToolbarButtonType, AppCompatImageButton> ToolbarButtons =
             new Dictionary<ToolbarButtonType, AppCompatImageButton>();
+
+        private ToggleButton _soundButton;
+        private bool _isSoundAvailable;
+        private bool _isSoundEnabled;
 
         public void SetToolbarButtonVisibility(ToolbarButtonType button, bool isVisible)
         {
@@ -36,6 +44,32 @@ namespace Brirarel.Fragments
 
             // The button stays visible and only stops taking input.
             ToolbarButtons[button].Enabled = isEnabled;
+        }
+    
+        /// <summary>
+        /// The toggle shows only for a camera with sound; checked means sound is on, its text names what a tap does.
+        /// </summary>
+        public void SetSoundState(bool isAvailable, bool isEnabled)
+        {
+            _isSoundAvailable = isAvailable;
+            _isSoundEnabled = isEnabled;
+            if (_soundButton == null)
+                return;
+            _soundButton.Visibility = isAvailable ? ViewStates.Visible : ViewStates.Gone;
+            _soundButton.Checked = isEnabled;
+        }
+
+        protected void BindSoundButton(View view, int id, Action<bool> toggled)
+        {
+            _soundButton = view.FindViewById<ToggleButton>(id);
+            _soundButton.TextOn = Strings.SoundOff;
+            _soundButton.TextOff = Strings.SoundOn;
+            _soundButton.Click += (sender, args) =>
+            {
+                _isSoundEnabled = _soundButton.Checked;
+                toggled(_isSoundEnabled);
+            };
+            SetSoundState(_isSoundAvailable, _isSoundEnabled);
         }
     }
 }
