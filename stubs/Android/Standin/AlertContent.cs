@@ -16,7 +16,6 @@ namespace Standin
         public View CustomTitle { get; set; }
         public string Message { get; set; }
         public View View { get; set; }
-        public int ViewLayout { get; set; }
         public string[] Items { get; set; }
         public int CheckedItem { get; set; } = -1;
         public bool SingleChoice { get; set; }
@@ -29,7 +28,7 @@ namespace Standin
 
         public void CopyTo(AlertContent other)
         {
-            other.Title = Title; other.CustomTitle = CustomTitle; other.Message = Message; other.View = View; other.ViewLayout = ViewLayout;
+            other.Title = Title; other.CustomTitle = CustomTitle; other.Message = Message; other.View = View;
             other.Items = Items; other.CheckedItem = CheckedItem; other.SingleChoice = SingleChoice; other.ItemsHandler = ItemsHandler;
             other.Cancelable = Cancelable;
             buttons.CopyTo(other.buttons, 0);
@@ -62,7 +61,6 @@ namespace Standin
                 Add(list);
             }
             if (View != null) Add(View);
-            else if (ViewLayout != 0) Add(LayoutInflater.From(context).Inflate(ViewLayout, null));
             var bar = new LinearLayout(context) { Orientation = Orientation.Horizontal };
             foreach (var (which, id) in new[] { ((int)DialogButtonType.Neutral, ButtonNeutral), ((int)DialogButtonType.Negative, ButtonNegative), ((int)DialogButtonType.Positive, ButtonPositive) })
             {
