@@ -1,13 +1,11 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.Content;
 using Android.Widget;
 using Brirarel.Controllers;
 using Brirarel.Fragments;
 using Brirarel.Network;
 using Brirarel.Storage;
-using Brirarel.Util;
 using Manager;
 using Standin;
 using Xunit;
@@ -34,13 +32,6 @@ namespace Brirarel.Tests
             return server;
         }
 
-        static MainActivity OpenMain(Server server)
-        {
-            var intent = new Intent(Android.App.Application.Context, typeof(MainActivity));
-            intent.PutExtra(IntentExtrasKeys.SelectServer, server.FindServ.ToString());
-            return Phone.Open<MainActivity>(intent, 2000);
-        }
-
         static object Section(MainActivity main) => main.SupportFragmentManager.FindFragmentById(Resource.Id.main_fragment_container);
 
         [Fact]
@@ -48,7 +39,7 @@ namespace Brirarel.Tests
         {
             var server = await SaveServer("admin123");
             ServerStandin.Instance.ClearRequests();
-            var main = OpenMain(server);
+            var main = Phone.OpenMain(server);
 
             Assert.Contains(ServerStandin.Instance.Requests, r => r.Path == "/configex" && r.User == "admin");
             Assert.IsType<MultipictureFragment>(Section(main));
@@ -94,7 +85,7 @@ namespace Brirarel.Tests
         public async Task FailedConnectionShowsTheErrorAndGoesBackToTheServersScreen()
         {
             var server = await SaveServer("wrong");
-            var main = OpenMain(server);
+            var main = Phone.OpenMain(server);
 
             Assert.NotNull(UiLog.TopDialog);
             Driver.DialogButton("positive");
@@ -109,7 +100,7 @@ namespace Brirarel.Tests
         public async Task ViewsListReordersByDragAndDeletesAView()
         {
             var server = await SaveServer("admin123", Greed.Four, Greed.One, Greed.Two);
-            OpenMain(server);
+            Phone.OpenMain(server);
             Driver.Menu("home");
             Driver.Tap("nav_views");
             Looper.RunFor(500);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.Content;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
@@ -40,13 +39,6 @@ namespace Brirarel.Tests
             return server;
         }
 
-        static MainActivity OpenMain(Server server)
-        {
-            var intent = new Intent(Android.App.Application.Context, typeof(MainActivity));
-            intent.PutExtra(IntentExtrasKeys.SelectServer, server.FindServ.ToString());
-            return Phone.Open<MainActivity>(intent, 3000);
-        }
-
         static List<T> Views<T>() => ViewDump.Walk(ActivityStack.Top.Window.DecorView).OfType<T>().ToList();
 
         static UserView StoredView(Guid id) => new ServersRepository(false).GetAll().SelectMany(s => s.Views).First(v => v.Id == id);
@@ -58,7 +50,7 @@ namespace Brirarel.Tests
         {
             var server = await SaveServer((Greed.Four, new[] { 0, 1 }));
 
-            OpenMain(server);
+            Phone.OpenMain(server, 3000);
             var cells = Views<MultipictureCell>();
             for (int i = 0; i < 50 && !cells.Take(2).All(c => c.Frame.BitmapsSet >= 2); i++) Looper.RunFor(100);
 
@@ -74,7 +66,7 @@ namespace Brirarel.Tests
         {
             var server = await SaveServer((Greed.Four, new[] { 0, 1 }));
             var (entrance, parking) = (server.ActiveChannels[0].Id, server.ActiveChannels[1].Id);
-            OpenMain(server);
+            Phone.OpenMain(server, 3000);
             var cells = Views<MultipictureCell>();
 
             var (x0, y0) = Center(cells[0]);
@@ -94,7 +86,7 @@ namespace Brirarel.Tests
         public async Task CellMenuHidesACameraAndChoosesAnotherFromTheCameraTree()
         {
             var server = await SaveServer((Greed.One, new[] { 1 }));
-            OpenMain(server);
+            Phone.OpenMain(server, 3000);
 
             Driver.LongTap("multipictureLayout");
             Driver.Menu(Localization.CustomLocalization.Strings.HideCamera);
@@ -122,7 +114,7 @@ namespace Brirarel.Tests
             var server = await SaveServer((Greed.List, channels));
             int before = ServerStandin.Instance.Requests.Count;
 
-            OpenMain(server);
+            Phone.OpenMain(server, 3000);
             Looper.RunFor(500);
 
             var list = (RecyclerView)Driver.Find("cameras_recyclerView");
@@ -140,7 +132,7 @@ namespace Brirarel.Tests
         public async Task SidePanelSwitchesBetweenTheGridAndTheListViews()
         {
             var server = await SaveServer((Greed.Four, new[] { 0 }), (Greed.Two, new[] { 1, 2 }), (Greed.List, new[] { 2, 1, 0 }));
-            var main = OpenMain(server);
+            var main = Phone.OpenMain(server, 3000);
 
             Driver.Menu("navigation_camerasList");
             Driver.Item("gridsSelectionList", 1);

@@ -3,6 +3,9 @@ using System.IO;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
+using Brirarel.Controllers;
+using Brirarel.Util;
+using Manager;
 using Standin;
 using Xunit;
 
@@ -35,6 +38,10 @@ namespace Brirarel.Tests
             Looper.RunFor(ms);
             return activity;
         }
+
+        /// <summary>Opens the main screen on a stored server, as the servers list does.</summary>
+        public static MainActivity OpenMain(Server server, int ms = 2000) =>
+            Open<MainActivity>(new Intent(Application.Context, typeof(MainActivity)).PutExtra(IntentExtrasKeys.SelectServer, server.FindServ.ToString()), ms);
 
         /// <summary>Closes every activity, as if the app's task were removed.</summary>
         public static void CloseAll()

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Android.Content;
 using Android.OS;
 using Android.Support.V7.Widget;
 using Android.Views;
@@ -12,7 +11,6 @@ using Brirarel.Notifications;
 using Brirarel.Storage;
 using Brirarel.Storage.SqLite;
 using Brirarel.UIControls.Adapters;
-using Brirarel.Util;
 using Manager;
 using Standin;
 using Xunit;
@@ -43,9 +41,7 @@ namespace Brirarel.Tests
             var repository = new ServersRepository(false);
             repository.DeleteAll();
             repository.Save(server);
-            var intent = new Intent(Android.App.Application.Context, typeof(MainActivity));
-            intent.PutExtra(IntentExtrasKeys.SelectServer, server.FindServ.ToString());
-            return Phone.Open<MainActivity>(intent, 2000);
+            return Phone.OpenMain(server);
         }
 
         /// <summary>A push as GCM delivers it to the app's listener service.</summary>

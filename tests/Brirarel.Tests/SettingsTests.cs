@@ -41,9 +41,7 @@ namespace Brirarel.Tests
             _server.Views.Add(view);
             new ServersRepository(false).Save(_server);
             ApplicationManager.ConfigStorage.SaveLastShownGridId(_server.Views[0].Id);
-            var intent = new Intent(Application.Context, typeof(MainActivity));
-            intent.PutExtra(IntentExtrasKeys.SelectServer, _server.FindServ.ToString());
-            _host = Phone.Open<MainActivity>(intent, 2000);
+            _host = Phone.OpenMain(_server);
             Driver.Menu("home");
             Driver.Tap("nav_settings");
         }
