@@ -110,6 +110,35 @@ namespace Brirarel.Tests
             Assert.Equal(("moveto", "320", "360", "1280", "720"), (moveTo["command"], moveTo["x"], moveTo["y"], moveTo["width"], moveTo["height"]));
         }
 
+        /// <summary>Fullscreen of the Entrance camera on a server stand-in of its own (the caller disposes it), stored as the only server.</summary>
+        static async Task<(SiteServer Site, Server Server)> OpenOnOwnServerAsync(string login, string password, Action<Site> setup = null)
+        {
+            var site = SiteServer.Start("http://127.0.0.1:0");
+            setup?.Invoke(site.CurrentSite());
+            var server = (Server)await new ServerConfigLoader(new AndroidHttpClient()).GetAsync(site.BaseUrl, login, ServerStandin.Md5(password));
+            var repository = new ServersRepository();
+            repository.DeleteAll();
+            repository.Save(server);
+            FullscreenTests.Open(server, "Entrance", 1000);
+            return (site, server);
+        }
+
+        [Fact]
+        public async Task PtzWorksForALoginWithQueryCharacters()
+        {
+            var (site, server) = await OpenOnOwnServerAsync("r&d+ops", "pw", s => s.Users.Add(new User { Login = "r&d+ops", Password = "pw", Rights = { new Right() } }));
+            using (site)
+            {
+                Driver.Tap("realtime_toolbar_ptz");
+                Assert.True(WaitFor(() => Shown("ptz_joystick") && Shown("ptz_toolbar_presets")));
+                Driver.Tap("ptz_toolbar_presets");
+                Driver.Item("0x102000a", 1);
+
+                Assert.True(WaitFor(() => site.GetPtzState(Entrance(server)).Pan == 45));
+                Assert.All(site.Requests.Where(r => r.Path == "/ptz"), r => Assert.Equal(("r&d+ops", 200), (r.User, r.Status)));
+            }
+        }
+
         [Fact]
         public async Task UserScenarioRunsOnlyAfterConfirmation()
         {

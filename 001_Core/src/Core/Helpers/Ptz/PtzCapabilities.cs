@@ -118,7 +118,7 @@ namespace Core.Helpers.Ptz
 
             // Every command URL starts from this string, with the credentials in the query. Later
             // calls only append "&command=..." parameters.
-            _url = $"{url}/ptz?login={user}&password={password}&usertype={usertype}&channelid={channelId}";
+            _url = $"{url}/ptz?login={WebUtility.UrlEncode(user)}&password={WebUtility.UrlEncode(password)}&usertype={usertype}&channelid={channelId}";
 
             // The capabilities request starts as soon as the object is built. PtzCapabilities
             // stays null until the reply arrives, so StartMove, StartZoom and MoveTo throw if
