@@ -110,6 +110,29 @@ namespace Brirarel.Tests
             Assert.Equal(("moveto", "320", "360", "1280", "720"), (moveTo["command"], moveTo["x"], moveTo["y"], moveTo["width"], moveTo["height"]));
         }
 
+        /// <summary>The client connections open to a server of the given address.</summary>
+        static int OpenConnections(string url) =>
+            System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+                .Count(c => c.RemoteEndPoint.Port == new Uri(url).Port && c.State == System.Net.NetworkInformation.TcpState.Established);
+
+        [Fact]
+        public async Task AnsweredCommandsLeaveNoConnectionOpen()
+        {
+            await OpenPtzAsync();
+            var before = ServerStandin.Instance.Requests.Count;
+            var connections = OpenConnections(ServerStandin.Url);
+
+            for (var i = 0; i < 8; i++)
+            {
+                Driver.Tap("ptz_toolbar_home");
+                Looper.RunFor(200);
+            }
+
+            Assert.True(WaitFor(() => RequestsSince(before, "/ptz").Count(r => r.Status == 200) == 8));
+            Looper.RunFor(500);
+            Assert.True(OpenConnections(ServerStandin.Url) <= connections + 1);
+        }
+
         /// <summary>Fullscreen of the Entrance camera on a server stand-in of its own (the caller disposes it), stored as the only server.</summary>
         static async Task<(SiteServer Site, Server Server)> OpenOnOwnServerAsync(string login, string password, Action<Site> setup = null)
         {

@@ -225,21 +225,21 @@ namespace Core.Helpers.Ptz
             var req = WebRequest.Create(uri);
             // The response is ignored. A null state leaves _state.GotResponse untouched, so this
             // call never blocks or unblocks StartNewRequest.
-            req.BeginGetResponse(OnGetResponse, null);
+            req.BeginGetResponse(ar => OnGetResponse(req, ar), null);
         }
 
         public void GoHome()
         {
             var uri = _url + "&command=gohome";
             var req = WebRequest.Create(uri);
-            req.BeginGetResponse(OnGetResponse, null);
+            req.BeginGetResponse(ar => OnGetResponse(req, ar), null);
         }
 
         public void GoToPreset(int presetIndex)
         {
             var uri = _url + "&command=gotopreset" + "&presetindex=" + presetIndex;
             var req = WebRequest.Create(uri);
-            req.BeginGetResponse(OnGetResponse, null);
+            req.BeginGetResponse(ar => OnGetResponse(req, ar), null);
         }
 
         public void MoveTo(double pX, double pY)
@@ -258,7 +258,7 @@ namespace Core.Helpers.Ptz
                            + "&width=" + Width + "&height=" + Height;
 
             var req = WebRequest.Create(uri);
-            req.BeginGetResponse(OnGetResponse, null);
+            req.BeginGetResponse(ar => OnGetResponse(req, ar), null);
         }
 
         /// <summary>
@@ -442,7 +442,7 @@ namespace Core.Helpers.Ptz
                 // Cleared just before sending. The next StartNewRequest is blocked until
                 // OnGetResponse sets it again.
                 reqState.GotResponse = false;
-                req.BeginGetResponse(OnGetResponse, reqState);
+                req.BeginGetResponse(ar => OnGetResponse(req, ar), reqState);
             }
             catch (Exception e)
             {
@@ -450,16 +450,20 @@ namespace Core.Helpers.Ptz
             }
         }
 
-        private void OnGetResponse(IAsyncResult ar)
+        private void OnGetResponse(WebRequest request, IAsyncResult ar)
         {
             try
             {
-              // Only the completion flag matters here. EndGetResponse is never called, so HTTP
-              // errors are not seen or logged.
+              // Only the completion flag matters here. The response is ended and disposed so that
+              // its connection is released; HTTP errors are not logged.
               var state = ar.AsyncState as RequestState;
               if (state != null)
                 state.GotResponse = true;
-
+              request.EndGetResponse(ar).Dispose();
+            }
+            catch (WebException e)
+            {
+                e.Response?.Dispose();
             }
             catch (Exception e)
             {
@@ -486,7 +490,7 @@ namespace Core.Helpers.Ptz
                 // Set before the stop request goes out, so a new command is allowed right away,
                 // even if the original command never answered.
                 reqState.GotResponse = true;
-                req.BeginGetResponse(OnGetResponse, null);
+                req.BeginGetResponse(ar => OnGetResponse(req, ar), null);
             }
             catch (Exception e)
             {
