@@ -163,6 +163,25 @@ namespace Brirarel.Tests
         }
 
         [Fact]
+        public async Task PtzControlsComeOnceTheServerAnswersAfterARefusal()
+        {
+            var (site, _) = await OpenOnOwnServerAsync("admin", "admin123");
+            using (site)
+            {
+                var admin = site.CurrentSite().Users.Single(u => u.Login == "admin");
+                admin.CanPtz = false;
+
+                Driver.Tap("realtime_toolbar_ptz");
+                Assert.True(WaitFor(() => site.Requests.Any(r => r.Path == "/ptz" && r.Status == 403)));
+                Looper.RunFor(10000);   // refused a while: the capabilities and presets are asked again every 2 s
+                Assert.False(Shown("ptz_joystick"));
+
+                admin.CanPtz = true;
+                Assert.True(WaitFor(() => Shown("ptz_joystick") && Shown("ptz_toolbar_presets")));
+            }
+        }
+
+        [Fact]
         public async Task UserScenarioRunsOnlyAfterConfirmation()
         {
             var server = await FullscreenTests.ConnectAsync();

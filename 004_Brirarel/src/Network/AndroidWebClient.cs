@@ -10,7 +10,7 @@ namespace Brirarel.Network
     /// </summary>
     public class AndroidWebClient : IWebClient
     {
-        private readonly System.Net.WebClient _webClient;
+        private System.Net.WebClient _webClient;
        
         public AndroidWebClient()
         {
@@ -28,14 +28,22 @@ namespace Brirarel.Network
         public void DownloadString(string url)
         {
             var uri = new Uri(url);
+            // A cancelled download ends later on its own client, which stays busy until then: the
+            // next download goes on a new one.
+            if (_webClient.IsBusy)
+            {
+                _webClient = new System.Net.WebClient();
+                _webClient.DownloadStringCompleted += OnDownloadStringCompleted;
+            }
             _webClient.DownloadStringAsync(uri);
         }
 
         private void OnDownloadStringCompleted(object sender, System.Net.DownloadStringCompletedEventArgs downloadStringCompletedEventArgs)
         {
             // Reading Result throws when the download was cancelled or failed, so such completions
-            // raise from here instead of reaching subscribers.
-            var args = new Core.Network.WebClient.DownloadStringCompletedEventArgs(downloadStringCompletedEventArgs.Cancelled, downloadStringCompletedEventArgs.Result);
+            // reach subscribers with no result.
+            var failed = downloadStringCompletedEventArgs.Cancelled || downloadStringCompletedEventArgs.Error != null;
+            var args = new Core.Network.WebClient.DownloadStringCompletedEventArgs(downloadStringCompletedEventArgs.Cancelled, failed ? null : downloadStringCompletedEventArgs.Result);
             DownloadStringCompleted?.Invoke(this, args);
         }
     }
