@@ -62,6 +62,38 @@ namespace Brirarel.Tests
         }
 
         [Fact]
+        public async Task GridCellReconnectsEachTimeItsServerComesBack()
+        {
+            var site = Standin.Server.SiteServer.Start("http://127.0.0.1:0");
+            try
+            {
+                var server = (Server)await new ServerConfigLoader(new AndroidHttpClient()).GetAsync(site.BaseUrl, "admin", ServerStandin.Md5("admin123"));
+                server.ServerName = "grid-" + Guid.NewGuid().ToString("N");
+                server.Views = new List<UserView> { new UserView { Id = Guid.NewGuid(), Name = "One-" + server.ServerName, GreedView = Greed.One, Dict = new Dictionary<int, Guid> { [0] = server.ActiveChannels[0].Id } } };
+                new ServersRepository(false).Save(server);
+                ApplicationManager.ConfigStorage.SaveLastShownGridId(server.Views[0].Id);
+                Phone.OpenMain(server, 3000);
+                var cell = Views<MultipictureCell>().Single();
+
+                for (var restart = 0; restart < 3; restart++)
+                {
+                    var port = new Uri(site.BaseUrl).Port;
+                    site.Dispose();
+                    site = Standin.Server.SiteServer.Start("http://127.0.0.1:" + port);
+                    var shown = cell.Frame.BitmapsSet;
+                    for (int i = 0; i < 80 && cell.Frame.BitmapsSet < shown + 3; i++) Looper.RunFor(100);
+
+                    Assert.Contains(site.Requests, r => r.Path == "/video");
+                    Assert.True(cell.Frame.BitmapsSet >= shown + 3);
+                }
+            }
+            finally
+            {
+                site.Dispose();
+            }
+        }
+
+        [Fact]
         public async Task DraggingACellOntoAnotherSwapsTheirCamerasAndSavesTheView()
         {
             var server = await SaveServer((Greed.Four, new[] { 0, 1 }));

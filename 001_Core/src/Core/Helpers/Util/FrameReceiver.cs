@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -122,11 +123,16 @@ namespace Core.Helpers.Util
                                 var parser = new MainParser(dataStream, _dataEncoding);
                                 while (!_cancellationTokenSource.IsCancellationRequested)
                                 {
-                                    if (!ProcessData(parser) && parser.ContentLength <= 0 && !headerAuthAttemptFailed)
+                                    // An ended stream gives no more data: reconnect. After the archive's end part the
+                                    // connection is kept.
+                                    if (!ProcessData(parser) && (parser.ContentLength <= 0 || !parser.EndArchive))
                                     {
-                                        headerAuthAttemptFailed = true;
-                                        _url += "&login=" + _connectionParams.ServerParams.User + "&password=" +
-                                                _connectionParams.ServerParams.Password;
+                                        if (parser.ContentLength <= 0 && !headerAuthAttemptFailed)
+                                        {
+                                            headerAuthAttemptFailed = true;
+                                            _url += "&login=" + WebUtility.UrlEncode(_connectionParams.ServerParams.User) + "&password=" +
+                                                    WebUtility.UrlEncode(_connectionParams.ServerParams.Password);
+                                        }
                                         break;
                                     }
                                 }
