@@ -60,7 +60,7 @@ namespace Core.Helpers.Parsers
         }
 
         // Проверка буфера
-        public void CheckAndResize(byte[] buff, int _buffSize, int _dataSize, int portion)
+        public void CheckAndResize(ref byte[] buff, int _buffSize, int _dataSize, int portion)
         { 
             while (_buffSize - _dataSize < portion)
             {
