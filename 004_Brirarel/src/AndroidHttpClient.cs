@@ -92,18 +92,26 @@ namespace Brirarel
 	                // response.
 	                var sslPort = response.Headers.Get("SslPort");
 
-	                var request = WebRequestFactory.CreateRequestUsingHttps(url, (int) Timeout.TotalMilliseconds, responseType, login, password, isActiveDirectory, sslPort);
+	                // An exception from this retry is thrown inside the catch block, so it is caught
+	                // here, not by the general handler below.
+	                try
+	                {
+	                    var request = WebRequestFactory.CreateRequestUsingHttps(url, (int) Timeout.TotalMilliseconds, responseType, login, password, isActiveDirectory, sslPort);
 
-	                // An exception from this retry is thrown inside the catch block, so it leaves
-	                // the task rather than reaching the general handler below.
-	                response = request.GetResponse();
+	                    response = request.GetResponse();
 
-	                result = GetResponseString(response);
+	                    result = GetResponseString(response);
 
-	                WasConnectedWithSsl = true;
-	                SslAddress = $"{request.RequestUri.Scheme}://{request.RequestUri.Authority}";
+	                    WasConnectedWithSsl = true;
+	                    SslAddress = $"{request.RequestUri.Scheme}://{request.RequestUri.Authority}";
 
-	                return result;
+	                    return result;
+	                }
+	                catch (Exception retryException)
+	                {
+	                    ApplicationManager.Log.LogError(retryException, "924e56d9-8f21-4c3f-adf5-c4c09709e84d", "AndroidHttpClient", false);
+	                    return GetResponseString((retryException as WebException)?.Response);
+	                }
                 }
                 catch (Exception e)
                 {
@@ -173,11 +181,19 @@ namespace Brirarel
 
                     var sslPort = response.Headers.Get("SslPort");
 
-                    response = WebRequestFactory.CreateRequestUsingHttps(url, (int)Timeout.TotalMilliseconds, MimeType.ApplicationJson, login, password, isActiveDirectory, sslPort).GetResponse();
+                    try
+                    {
+                        response = WebRequestFactory.CreateRequestUsingHttps(url, (int)Timeout.TotalMilliseconds, MimeType.ApplicationJson, login, password, isActiveDirectory, sslPort).GetResponse();
 
-                    var streamResponse = response.GetResponseStream();
+                        var streamResponse = response.GetResponseStream();
 
-                    return ReadStream(streamResponse);
+                        return ReadStream(streamResponse);
+                    }
+                    catch (Exception retryException)
+                    {
+                        ApplicationManager.Log.LogError(retryException, "68CE10EA-12A7-4C9D-8593-83C4EF59CFE6", "Error while downloading data from server", false);
+                        return null;
+                    }
                 }
                 catch (Exception e)
                 {
