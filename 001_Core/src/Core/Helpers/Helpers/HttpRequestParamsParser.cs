@@ -46,7 +46,7 @@ namespace Core.Helpers.Helpers
                     {
                         if (part.Contains("="))
                         {
-                            var p = part.Split('=');
+                            var p = part.Split(new[] { '=' }, 2);
                             var key = ProcessParam(p[0]).ToLowerInvariant();
                             if (!r.ContainsKey(key))
                             {
