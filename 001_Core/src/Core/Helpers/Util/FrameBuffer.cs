@@ -148,6 +148,10 @@ namespace Core.Helpers.Util
                                  await Task.Delay(CalcSleepTime(pendingTime), _cancellationTokenSource.Token);
                              }
                          }
+                         catch (OperationCanceledException)
+                         {
+                             // Stop cancels the delay: a normal end, not an error.
+                         }
                          catch (Exception e)
                          {
                              this.RaiseErrorOccured(e);
