@@ -61,13 +61,22 @@ namespace Brirarel.Tests
             Assert.Contains(streams, r => r.Params.GetValueOrDefault("streamtype") == "Alternative" && r.Params.GetValueOrDefault("fps") == PreferencesHelper.GetMultipictureFps(Android.App.Application.Context).ToString() && r.Params.GetValueOrDefault("fullscreen") == "off");
         }
 
-        [Fact]
-        public async Task GridCellReconnectsEachTimeItsServerComesBack()
+        [Theory]
+        [InlineData("admin", "admin123")]
+        [InlineData("r&d+ops", "pw")]
+        public async Task GridCellReconnectsEachTimeItsServerComesBack(string login, string password)
         {
-            var site = Standin.Server.SiteServer.Start("http://127.0.0.1:0");
+            Standin.Server.SiteServer Start(string url)
+            {
+                var started = Standin.Server.SiteServer.Start(url);
+                started.CurrentSite().Users.Add(new Standin.Server.User { Login = "r&d+ops", Password = "pw", Rights = { new Standin.Server.Right() } });
+                return started;
+            }
+
+            var site = Start("http://127.0.0.1:0");
             try
             {
-                var server = (Server)await new ServerConfigLoader(new AndroidHttpClient()).GetAsync(site.BaseUrl, "admin", ServerStandin.Md5("admin123"));
+                var server = (Server)await new ServerConfigLoader(new AndroidHttpClient()).GetAsync(site.BaseUrl, login, ServerStandin.Md5(password));
                 server.ServerName = "grid-" + Guid.NewGuid().ToString("N");
                 server.Views = new List<UserView> { new UserView { Id = Guid.NewGuid(), Name = "One-" + server.ServerName, GreedView = Greed.One, Dict = new Dictionary<int, Guid> { [0] = server.ActiveChannels[0].Id } } };
                 new ServersRepository(false).Save(server);
@@ -79,11 +88,11 @@ namespace Brirarel.Tests
                 {
                     var port = new Uri(site.BaseUrl).Port;
                     site.Dispose();
-                    site = Standin.Server.SiteServer.Start("http://127.0.0.1:" + port);
+                    site = Start("http://127.0.0.1:" + port);
                     var shown = cell.Frame.BitmapsSet;
                     for (int i = 0; i < 80 && cell.Frame.BitmapsSet < shown + 3; i++) Looper.RunFor(100);
 
-                    Assert.Contains(site.Requests, r => r.Path == "/video");
+                    Assert.Contains(site.Requests, r => r.Path == "/video" && r.User == login);
                     Assert.True(cell.Frame.BitmapsSet >= shown + 3);
                 }
             }
