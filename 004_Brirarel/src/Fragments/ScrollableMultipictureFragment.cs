@@ -253,8 +253,8 @@ namespace Brirarel.Fragments
 
             List<UserView> views = multipleServersConfig.GetViews().OfType<UserView>().ToList();
             Guid currentGridId = IntentUtils.GetGuid(Arguments, CurrentViewIdBundleKey);
-            // The view may be missing from the config, leaving _currentGrid null.
-            _currentGrid = views.FirstOrDefault(v => v.Id == currentGridId);
+            // A view missing from the config falls back to the first view, as the presenter does.
+            _currentGrid = views.FirstOrDefault(v => v.Id == currentGridId) ?? views.FirstOrDefault();
 
             _gridsPanelPresenter = new GridsPanelPresenter(this, views);
             _gridsPanelPresenter.GridChanged += OnGridChanged;
@@ -343,7 +343,7 @@ namespace Brirarel.Fragments
         {
             base.OnStop();
 
-            _presenter.StopReceivingFrames();
+            _presenter?.StopReceivingFrames();
             SetPreventSleep(false);
         }
 
@@ -387,8 +387,8 @@ namespace Brirarel.Fragments
         {
             base.OnDetach();
 
-            _presenter.StopReceivingFrames();
-            _presenter.ClearCache();
+            _presenter?.StopReceivingFrames();
+            _presenter?.ClearCache();
 
             if (!(Activity is MainActivity mainActivity))
             {
@@ -419,9 +419,12 @@ namespace Brirarel.Fragments
 
                 if (enabled)
                 {
-                    // A second Acquire without a release nests the lock count on a
-                    // reference-counted lock; OnResume calls this on every resume.
-                    _wakeLock.Acquire();
+                    // The lock is reference-counted and OnResume calls this on every resume, so
+                    // it is acquired only when not held yet; the one release on stop frees it.
+                    if (!_wakeLock.IsHeld)
+                    {
+                        _wakeLock.Acquire();
+                    }
                 }
                 else
                 {
@@ -466,6 +469,8 @@ namespace Brirarel.Fragments
             }
             else
             {
+                // Kept before the change, as the presenter made anew on the reload shows it.
+                _currentGrid = gridView;
                 _presenter.ChangeGrid(gridChangedEventArgs.GridId);
             }
         }
