@@ -142,6 +142,10 @@ namespace Core.Helpers.ScrollableMultipicture
             _currentFirstVisibleIndex = firstVisibleIndex;
             _currentLastVisibleIndex = lastVisibleIndex;
 
+            // Scrolling again stops the idle receiver, so the two receivers do not fetch the same
+            // cells at once; it starts again on the next pause.
+            _framesReceiverForIdleState.Stop();
+
             // Both receivers get the new range, so whichever is running next uses it without
             // another update.
             _framesReceiverForIdleState.UpdateVisibleInterval(firstVisibleIndex, lastVisibleIndex);
@@ -293,8 +297,11 @@ namespace Core.Helpers.ScrollableMultipicture
             // Receiving is stopped first so no frame for the old camera reaches the cell while it
             // is reloaded, then restarts with the new map.
             StopReceivingFrames();
-            // Assumes a loaded view; with no view this line throws.
-            _view.Cameras[cameraIndex] = cameraId;
+            // Assumes a loaded view; with no view this line throws. The cell index counts the
+            // cameras resolved to a channel first, as in InitializeCell, and the blank cells after
+            // them stand for the others, so the map key of the tapped cell is overwritten.
+            var cellKeys = GetCamerasWithPositionsOfCurrentView().Keys.Concat(_view.Cameras.Keys.OrderBy(k => k)).Distinct();
+            _view.Cameras[cellKeys.ElementAt(cameraIndex)] = cameraId;
             _multipictureView.ReloadCell(cameraIndex);
             SaveView();
             StartReceivingFrames();

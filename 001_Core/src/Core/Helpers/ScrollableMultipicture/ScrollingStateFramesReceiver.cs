@@ -146,6 +146,8 @@ namespace Core.Helpers.ScrollableMultipicture
                 }
                 catch (Exception ex)
                 {
+                    // A failed download is forgotten too, so the index is requested again.
+                    FramesDownloadTasks.Remove(cameraIndex);
                     _logger.LogError(ex, "84D976B2-C934-413E-9768-4C28A13DB439", "Error while loading frames");
                 }
             }, token);
