@@ -3,7 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.Content;
+using Android.OS;
+using Android.Support.V7.Widget;
+using Android.Widget;
 using Brirarel.Controllers;
+using Brirarel.Fragments;
 using Brirarel.Network;
 using Brirarel.Storage;
 using Core.Helpers.Helpers;
@@ -149,6 +153,79 @@ namespace Brirarel.Tests
             Assert.False(views.Single(v => v.Id == dropped.Id).IsServerView);
             Assert.Equal(("Server view 1", true), views.Where(v => v.Id == ServerView1).Select(v => (v.Name, v.IsServerView)).Single());
             Assert.Equal(new[] { Parking }, views.Single(v => v.Name == "Server view 2").Dict.Values);
+        }
+
+        /// <summary>The camera names of the list view's cells, in order.</summary>
+        static List<string> ListCells() => ViewDump.Walk(ActivityStack.Top.Window.DecorView).OfType<TextView>().Where(t => t.Id == Resource.Id.camera_name).Select(t => t.Text).ToList();
+
+        static async Task<(Server Server, UserView First, UserView Second)> ConnectListViews(Dictionary<int, Guid> first, Dictionary<int, Guid> second)
+        {
+            var views = (new UserView { Id = Guid.NewGuid(), Name = "First list", GreedView = Greed.List, Dict = first },
+                         new UserView { Id = Guid.NewGuid(), Name = "Second list", GreedView = Greed.List, Dict = second });
+            var server = await Connect(views.Item1, views.Item2);
+            Manager.ApplicationManager.ConfigStorage.SaveLastShownGridId(views.Item1.Id);
+            return (server, views.Item1, views.Item2);
+        }
+
+        [Fact]
+        public async Task TheListShowsTheListViewChosenInItsPanelAndOpensOnAViewNoLongerStored()
+        {
+            var (server, _, second) = await ConnectListViews(new Dictionary<int, Guid> { [0] = Entrance }, new Dictionary<int, Guid> { [0] = Parking, [1] = Lobby });
+            var main = Phone.OpenMain(server, 3000);
+            Assert.Equal(new[] { "Entrance" }, ListCells());
+
+            Driver.Item("grids_list", 1);
+            Looper.RunFor(1000);
+            Assert.Equal(new[] { "Parking", "Lobby" }, ListCells());
+            Assert.Equal(second.Name, main.SupportActionBar.Title);
+
+            // As Android makes the list anew from its arguments after the view was deleted.
+            var arguments = new Bundle();
+            arguments.PutString(ScrollableMultipictureFragment.ConnectedServerBundleKey, server.FindServ.ToString());
+            arguments.PutString(ScrollableMultipictureFragment.CurrentViewIdBundleKey, Guid.NewGuid().ToString());
+            Looper.Run(() => main.SupportFragmentManager.BeginTransaction().Replace(Resource.Id.main_fragment_container, new ScrollableMultipictureFragment { Arguments = arguments }).Commit());
+            Looper.RunFor(1000);
+            Assert.IsType<ScrollableMultipictureFragment>(main.SupportFragmentManager.Fragments.Last());
+            Assert.Equal(new[] { "Entrance" }, ListCells());
+        }
+
+        [Fact]
+        public async Task ACameraChosenForAListCellReplacesThatCellsCamera()
+        {
+            var (server, first, _) = await ConnectListViews(new Dictionary<int, Guid> { [0] = Parking, [2] = Lobby }, new Dictionary<int, Guid>());
+            Phone.OpenMain(server, 3000);
+            Assert.Equal(new[] { "Parking", "Lobby" }, ListCells());
+
+            var list = (RecyclerView)Driver.Find("cameras_recyclerView");
+            Looper.Run(() => list.FindViewHolderForLayoutPosition(1).ItemView.PerformLongClick());
+            Looper.RunFor(1000);
+            Assert.IsType<AddViewTreeActivity>(ActivityStack.Top);
+            var entrance = ViewDump.Walk(ActivityStack.Top.Window.DecorView).OfType<TextView>().First(t => t.Text == "Entrance");
+            Driver.Tap(((RecyclerView)Driver.Find("tree_nodes")).FindContainingItemView(entrance));
+            Looper.RunFor(2000);
+
+            Assert.IsType<MainActivity>(ActivityStack.Top);
+            Assert.Equal(new Dictionary<int, Guid> { [0] = Parking, [2] = Entrance }, StoredViews().Single(v => v.Id == first.Id).Dict);
+            Assert.Equal(new[] { "Parking", "Entrance" }, ListCells());
+        }
+
+        [Fact]
+        public async Task ScrollingTheListAgainAfterAPauseLoadsSingleFramesAndOpensNoStreams()
+        {
+            var cameras = new[] { Entrance, Parking, Lobby };
+            var (server, _, _) = await ConnectListViews(Enumerable.Range(0, 30).ToDictionary(i => i, i => cameras[i % 3]), new Dictionary<int, Guid>());
+            Phone.OpenMain(server, 3000);
+            Looper.RunFor(4000);
+            var list = (RecyclerView)Driver.Find("cameras_recyclerView");
+            int last = ((LinearLayoutManager)list.GetLayoutManager()).FindLastVisibleItemPosition();
+
+            int before = ServerStandin.Instance.Requests.Count;
+            Driver.Drag("cameras_recyclerView", 100, 900, 100, 300);
+            Looper.RunFor(1500);
+            Assert.True(((LinearLayoutManager)list.GetLayoutManager()).FindLastVisibleItemPosition() > last);
+            var requests = ServerStandin.Instance.Requests.Skip(before).ToList();
+            Assert.Contains(requests, r => r.Path == "/mobile" && r.Params.GetValueOrDefault("oneframeonly") == "true");
+            Assert.DoesNotContain(requests, r => r.Path == "/video");
         }
     }
 }
