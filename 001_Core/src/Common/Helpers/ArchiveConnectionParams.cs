@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Common.Helpers
 {
@@ -31,7 +32,7 @@ namespace Common.Helpers
                                                         "fps={8}&" +
                                                         "isForward={9}", 
                                                         ServerParams.Url, requestType, 
-                                                        ArchivePlayingParams.StartTime.ToString(DateTimeFormat), 
+                                                        ArchivePlayingParams.StartTime.ToString(DateTimeFormat, CultureInfo.InvariantCulture), 
                                                         ArchivePlayingParams.GetSpeedAsString(), Id,
                                                         user, FrameSize.Width, FrameSize.Height, Fps,
                                                         ArchivePlayingParams.IsArchiveForward);

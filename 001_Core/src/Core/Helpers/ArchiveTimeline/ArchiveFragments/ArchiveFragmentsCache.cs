@@ -189,13 +189,16 @@ namespace Core.Helpers.ArchiveTimeline.ArchiveFragments
 
             ArchiveFragment lastFragment = _fragments.Last();
             // Appends: the new fragment starts inside the last fragment, and the last fragment's
-            // end is set to the new end even when that end is earlier.
+            // end is moved to the new end only when that end is later.
             bool shouldMergeFragments = lastFragment.Id != firstFragment.Id
                                         && IsWithinTheBounds(fragment.FromTime, lastFragment.FromTime, lastFragment.ToTime)
                                         && fragment.ToTime > lastFragment.FromTime;
             if (shouldMergeFragments)
             {
-                lastFragment.ToTime = fragment.ToTime;
+                if (fragment.ToTime > lastFragment.ToTime)
+                {
+                    lastFragment.ToTime = fragment.ToTime;
+                }
                 return true;
             }
 

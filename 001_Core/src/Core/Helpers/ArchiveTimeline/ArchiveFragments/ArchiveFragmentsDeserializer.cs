@@ -24,9 +24,10 @@ namespace Core.Helpers.ArchiveTimeline.ArchiveFragments
         public FragmentsList Deserialize()
         {
             // The namespace found in the XML is passed as the default namespace, so documents in
-            // either a namespaced or a plain form bind to FragmentsList.
+            // either a namespaced or a plain form bind to FragmentsList. This overload reuses the
+            // serializer generated for the same type and namespace.
             var serializer =
-                new XmlSerializer(typeof (FragmentsList), null, null, null, _xmlHelper.NameSpace);
+                new XmlSerializer(typeof (FragmentsList), _xmlHelper.NameSpace);
 
             // A fresh reader over the stored string; CanDeserialize and Deserialize below must
             // share this same reader.

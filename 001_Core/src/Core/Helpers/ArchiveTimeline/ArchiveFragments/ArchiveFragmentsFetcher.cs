@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using Core.Network;
 
@@ -49,8 +50,8 @@ namespace Core.Helpers.ArchiveTimeline.ArchiveFragments
         {
             string serverUrl = _archiveFragmentsRequestParameters.ServerUrl;
             var channelId = _archiveFragmentsRequestParameters.ChannelId;
-            string from = fromTime.ToString(DateTimeFormat);
-            string to = toTime.ToString(DateTimeFormat);
+            string from = fromTime.ToString(DateTimeFormat, CultureInfo.InvariantCulture);
+            string to = toTime.ToString(DateTimeFormat, CultureInfo.InvariantCulture);
             string userType = _archiveFragmentsRequestParameters.UserType;
 
             // The values are inserted as they stand, with no URL escaping. The same user type text

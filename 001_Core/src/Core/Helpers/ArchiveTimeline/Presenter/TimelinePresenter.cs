@@ -150,6 +150,7 @@ namespace Core.Helpers.ArchiveTimeline.Presenter
         {
             // The lambda is async, so the returned Task finishes when the first await is hit, not
             // when loading ends; callers that await it do not wait for the fetch.
+            CancellationTokenSource tokenSource = _tokenSource;
             return Task.Factory.StartNew(async () =>
             {
                 try
@@ -167,13 +168,13 @@ namespace Core.Helpers.ArchiveTimeline.Presenter
                             {
                                 if (_fragmentsCache.FirstFragmentFromTime <= fromTime && _fragmentsCache.LastFragmentToTime >= toTime)
                                 {
-                                    List<ArchiveFragment> fragmentsForTimeIntervalFromCache = await _fragmentsCache.GetFragmentsForTimeIntervalAsync(fromTime, toTime, _tokenSource.Token);
+                                    List<ArchiveFragment> fragmentsForTimeIntervalFromCache = await _fragmentsCache.GetFragmentsForTimeIntervalAsync(fromTime, toTime, tokenSource.Token);
                                     OnFragmentsLoaded(fragmentsForTimeIntervalFromCache, newTaskId);
                                     _timelineView.ChangeLoadingIndicatorState(LoadingIndicatorState.Hidden);
                                     FragmentsList fragmentsFromServer = await _archiveFragmentsProvider.GetArchiveFragmentsAsync(fromTime,
                                         toTime, DateTime.MaxValue);
                                     await _fragmentsCache.AddFragmentsToCacheAsync(fragmentsFromServer.Fragments);
-                                    fragmentsForTimeIntervalFromCache = await _fragmentsCache.GetFragmentsForTimeIntervalAsync(fromTime, toTime, _tokenSource.Token);
+                                    fragmentsForTimeIntervalFromCache = await _fragmentsCache.GetFragmentsForTimeIntervalAsync(fromTime, toTime, tokenSource.Token);
                                     OnFragmentsLoaded(fragmentsForTimeIntervalFromCache, newTaskId);
                                 }
                                 else
@@ -204,11 +205,10 @@ namespace Core.Helpers.ArchiveTimeline.Presenter
                 finally
                 {
                     _timelineView.ChangeLoadingIndicatorState(LoadingIndicatorState.Hidden);
-                    // Disposes the source of whichever load is current, which may be a newer load
-                    // than this one.
-                    _tokenSource.Dispose();
+                    // Disposes this load's own source, not that of a newer load.
+                    tokenSource.Dispose();
                 }
-            }, _tokenSource.Token, TaskCreationOptions.LongRunning, TaskScheduler.FromCurrentSynchronizationContext());
+            }, tokenSource.Token, TaskCreationOptions.LongRunning, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         public async void ViewAppear()
