@@ -112,5 +112,47 @@ namespace Brirarel.Tests
             Assert.Equal(ViewStates.Visible, activity.FindViewById(Resource.Id.fullscreen_placeholder).Visibility);
             Assert.StartsWith(Shown(new DateTime(2024, 3, 5, 7, 0, 0, DateTimeKind.Utc), "dd.MM.yy HH:mm:0"), ShownTime(activity));
         }
+
+        [Fact]
+        public async Task OnAFinnishPhoneTheArchiveAsksForItsTimesWithColonsAndShowsTheRecordings()
+        {
+            var (culture, defaultCulture) = (CultureInfo.CurrentCulture, CultureInfo.DefaultThreadCurrentCulture);
+            CultureInfo.CurrentCulture = CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo("fi-FI");
+            try
+            {
+                var server = await FullscreenTests.ConnectAsync();
+                var activity = OpenArchive(server, "Entrance", Recorded);
+
+                Assert.Equal("05.03.2024 08:10:00", LastStream(server, "Entrance")["starttime"]);
+                var window = ServerStandin.Instance.Requests.Last(r => r.Path == "/archivefragments").Params;
+                Assert.All(new[] {window["fromtime"], window["totime"]}, t => DateTime.ParseExact(t, "dd.MM.yyyy H:mm:ss.fff", CultureInfo.InvariantCulture));
+                var fragments = ViewDump.Walk(activity.Window.DecorView).OfType<TimelineStripView>().Single().Fragments;
+                Assert.Equal(new[] {Recorded.Date.AddHours(8), Recorded.Date.AddHours(10)}, fragments.Select(f => f.FromTime));
+            }
+            finally
+            {
+                (CultureInfo.CurrentCulture, CultureInfo.DefaultThreadCurrentCulture) = (culture, defaultCulture);
+            }
+        }
+
+        [Fact]
+        public async Task EachTimelineLoadReadsTheRecordingsWithoutMakingANewSerializer()
+        {
+            var server = await FullscreenTests.ConnectAsync();
+            OpenArchive(server, "Entrance", Recorded);
+            int loads = ServerStandin.Instance.Requests.Count(r => r.Path == "/archivefragments");
+            int generated = AppDomain.CurrentDomain.GetAssemblies().Count(a => a.IsDynamic);
+
+            foreach (var hour in new[] { 7, 9, 11 })
+            {
+                Driver.Menu("archive_menu_date_time");
+                Driver.Type("archive_time_picker", Recorded.Date.AddHours(hour).ToLocalTime().ToString("HH:mm", CultureInfo.InvariantCulture));
+                Driver.DialogButton("positive");
+                Looper.RunFor(1500);
+            }
+
+            Assert.True(ServerStandin.Instance.Requests.Count(r => r.Path == "/archivefragments") >= loads + 3);
+            Assert.Equal(generated, AppDomain.CurrentDomain.GetAssemblies().Count(a => a.IsDynamic));
+        }
     }
 }
