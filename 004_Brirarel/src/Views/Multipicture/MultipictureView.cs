@@ -99,8 +99,8 @@ namespace Brirarel.Views.Multipicture
             {
                 if (!_gestureDetector.OnTouchEvent(e))
                 {
-                    // The drag helper is null until ReinitializeGestureDetectors runs with
-                    // dragging enabled, so before that only taps and long presses work.
+                    // The drag helper is null unless ReinitializeGestureDetectors last ran with
+                    // dragging enabled, so otherwise only taps and long presses work.
                     _dragHelper?.ProcessTouchEvent(e);
                 }
 
@@ -141,7 +141,7 @@ namespace Brirarel.Views.Multipicture
 
         /// <summary>
         /// Call after the cells change; it rebuilds the tap detector and, when dragging is enabled,
-        /// a fresh drag callback and helper. Old handlers are unsubscribed before disposal so a
+        /// a fresh drag callback and helper, else it drops the helper. Old handlers are unsubscribed before disposal so a
         /// discarded callback cannot raise releases twice.
         /// </summary>
         public void ReinitializeGestureDetectors()
@@ -151,6 +151,8 @@ namespace Brirarel.Views.Multipicture
 
             if (!IsDraggingEnabled)
             {
+                _dragHelper?.Dispose();
+                _dragHelper = null;
                 return;
             }
 
