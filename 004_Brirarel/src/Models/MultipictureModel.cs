@@ -110,8 +110,8 @@ namespace Brirarel.Models
                 }
                 activeCamera = new ActiveCamera(ApplicationManager.AudioPlayerKeeper, Encoding.ASCII, ApplicationManager.Log, Core.Helpers.SharedLogic.HttpClient);
                 activeCamera.StartReceivingFrames(connParams);
-                // Shared with StopCamera, which removes under the same lock.
-                lock (ApplicationManager.LockObj)
+                // Shared with StopCamera, which removes under the same lock, and with FetchFrames.
+                lock (_lockObj)
                 {
                     _cameras.Add(activeCamera);
                 }
@@ -148,7 +148,7 @@ namespace Brirarel.Models
         /// </summary>
         private void StopCamera(Guid cameraId)
         {
-            lock (ApplicationManager.LockObj)
+            lock (_lockObj)
             {
                 var camera =
                     _cameras.FirstOrDefault(cam => cam.Id == cameraId && cam.Mode == VideoModeTypes.Multipicture);
