@@ -291,8 +291,8 @@ namespace Brirarel.Views.ArchiveTimeline
 
         private string GetTimeLabelFormat()
         {
-            // Seconds are shown only for spans under 30 minutes, where labels are 30 s apart.
-            return TimeScale.TotalMilliseconds < TimeSpan.FromMinutes(30).TotalMilliseconds ? "HH:mm:ss" : "HH:mm";
+            // Seconds are shown only for spans up to 30 minutes, where labels are 30 s apart.
+            return TimeScale.TotalMilliseconds <= TimeSpan.FromMinutes(30).TotalMilliseconds ? "HH:mm:ss" : "HH:mm";
         }
         private void RaiseOnTapped(float position)
         {
