@@ -284,7 +284,13 @@ namespace Core.Helpers.ScrollableMultipicture
         public void NavigateToFullscreen(int selectedCellIndex)
         {
             _camerasWithPositions = GetCamerasWithPositionsOfCurrentView();
-            var selectedCamera = _camerasWithPositions.Values.ToList().ElementAt(selectedCellIndex);
+            var selectedCamera = _camerasWithPositions.Values.ToList().ElementAtOrDefault(selectedCellIndex);
+            // A blank cell, whose camera is not among the channels, opens nothing.
+            if (selectedCamera == null)
+            {
+                return;
+            }
+
             var previewFrames = CreatePreviews();
 
             _multipictureView.ShowFullscreenView(selectedCamera.CameraId, VideoModeTypes.FullScreenRT, previewFrames, _view);
