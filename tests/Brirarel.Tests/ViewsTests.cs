@@ -227,5 +227,20 @@ namespace Brirarel.Tests
             Assert.Contains(requests, r => r.Path == "/mobile" && r.Params.GetValueOrDefault("oneframeonly") == "true");
             Assert.DoesNotContain(requests, r => r.Path == "/video");
         }
+
+        [Fact]
+        public async Task ATapOnAListCellWhoseCameraIsGoneOpensNothingAndOnACameraOpensItInFullscreen()
+        {
+            var (server, _, _) = await ConnectListViews(new Dictionary<int, Guid> { [0] = Entrance, [1] = Guid.NewGuid() }, new Dictionary<int, Guid>());
+            Phone.OpenMain(server, 3000);
+
+            Driver.Item("cameras_recyclerView", 1);
+            Looper.RunFor(500);
+            Assert.IsType<MainActivity>(ActivityStack.Top);
+
+            Driver.Item("cameras_recyclerView", 0);
+            Looper.RunFor(1000);
+            Assert.IsType<FullscreenActivity>(ActivityStack.Top);
+        }
     }
 }
