@@ -33,10 +33,9 @@ namespace Brirarel.Util.H264
         
         private string CreateOneFrameRequestUrl(ServerConnectionParams serverConnectionParams, Guid cameraGuid, int height, int width)
         {
-            var login = serverConnectionParams.User;
-            var password = serverConnectionParams.Password;
+            // The credentials go with the request itself (ReceiveVideoFrameAsync), not in the query.
             var usertype = serverConnectionParams.GetUserType();
-            return $"{serverConnectionParams.Url}/mobile?login={login}&password={password}&resolutionx={width}&resolutiony={height}&channelid={cameraGuid}&usertype={usertype}&oneframeonly=true";
+            return $"{serverConnectionParams.Url}/mobile?resolutionx={width}&resolutiony={height}&channelid={cameraGuid}&usertype={usertype}&oneframeonly=true";
         }
 
         private string CreateOneArchiveFrameRequestUrl(ServerConnectionParams server, Guid cameraGuid, int height, int width, DateTime archiveTime)
