@@ -30,8 +30,8 @@ namespace Brirarel.Util
 
                 var folder = GetFolder(Strings.ApplicationName);
                 var file = CreateFileInDirectory(folder, fileNamePrefix);
-                // Errors inside the write are logged there and not rethrown, so the notification
-                // below is posted even if the file was not written.
+                // Errors inside the write are logged there and rethrown, so no notification is
+                // posted for a file that was not written.
                 await WriteBitmapToFileAsync(context, file, bitmap);
 
                 var provider = context.PackageName + ".fileprovider";
@@ -44,6 +44,7 @@ namespace Brirarel.Util
             catch (Exception e)
             {
                 ApplicationManager.Log.LogError(e, "86f5b83f-7e28-4b72-8316-fec7bb0b2163", "Unable to save screenshot");
+                ToastFactory.CreateToast(context, Strings.UnableToSaveScreenshot).Show();
             }
         }
 
@@ -91,6 +92,7 @@ namespace Brirarel.Util
                 catch (Exception e)
                 {
                     ApplicationManager.Log.LogError(e, "19D41D9D-1499-4A60-A614-99A4DB54BCA3", "Unable to save screenshot to storage");
+                    throw;
                 }
             });
         }
