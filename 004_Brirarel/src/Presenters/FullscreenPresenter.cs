@@ -103,7 +103,8 @@ namespace Brirarel.Presenters
         {
             CurrentCameraIndex = cameraIndex;
             InitializeAudioAndVideoPlayingParams();
-            RaiseVideoRequested(new VideoRequestedEventArgs(GetConnectionParamsForCurrentCamera(), IsRealtimeAllowed()));
+            var connectionParams = GetConnectionParamsForCurrentCamera();
+            RaiseVideoRequested(connectionParams == null ? null : new VideoRequestedEventArgs(connectionParams, IsRealtimeAllowed()));
         }
 
         public void OnSwitchMode(VideoModeTypes mode)
