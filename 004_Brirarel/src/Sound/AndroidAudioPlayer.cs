@@ -8,8 +8,8 @@ using Manager;
 namespace Brirarel.Sound
 {
     /// <summary>
-    /// Plays 16-bit mono PCM from SoundPacketAccumulator through an AudioTrack on a dedicated
-    /// thread.
+    /// Plays 16-bit PCM (mono, or interleaved stereo for a two-channel source) from
+    /// SoundPacketAccumulator through an AudioTrack on a dedicated thread.
     /// </summary>
     public class AndroidAudioPlayer : AudioPlayer
     {
@@ -182,15 +182,15 @@ namespace Brirarel.Sound
         }
 
         /// <summary>
-        /// The track is always mono 16-bit PCM at the configured SampleRate, with a 4096-byte
-        /// buffer, whatever the source channel count.
+        /// The track is 16-bit PCM at the configured SampleRate, stereo for a two-channel source
+        /// and mono otherwise, with a 4096-byte buffer.
         /// </summary>
         private void CreateAudiotrack()
         {
             _audioTrack = new AudioTrack(
                 Stream.Music,
                 SampleRate,
-                ChannelOut.Mono,
+                AudioFrameInfo.Channels == 2 ? ChannelOut.Stereo : ChannelOut.Mono,
                 Encoding.Pcm16bit,
                 AudioTrackBufferSize,
                 AudioTrackMode.Stream);
