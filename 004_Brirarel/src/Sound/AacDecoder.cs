@@ -87,6 +87,7 @@ namespace Brirarel.Sound
                 ConfigureCodec();
                 _codec.Start();
                 _inputBuffers = _codec.GetInputBuffers();
+                _outputBuffers = _codec.GetOutputBuffers();
 
                 _decoderThread = new Thread(DecoderThreadWorkFunc);
                 _decoderThread.Start();
@@ -202,8 +203,8 @@ namespace Brirarel.Sound
         }
 
         /// <summary>
-        /// The output buffer array is filled only on OutputBuffersChanged. A data index that
-        /// arrives before that event would index a null array, and the catch here only logs it.
+        /// The output buffer array is taken at start and again on OutputBuffersChanged, so a data
+        /// index that arrives without that event still finds its buffer.
         /// </summary>
         private void ProcessOutputBuffers()
         {
@@ -270,14 +271,15 @@ namespace Brirarel.Sound
         }
 
         /// <summary>
-        /// Waits up to 500 ms for a frame. If none arrives, the dequeued input slot is kept and
-        /// never queued back.
+        /// Waits up to 500 ms for a frame. If none arrives, the dequeued input slot is queued back
+        /// empty, so idle pauses use up no slots.
         /// </summary>
         private void PutDataInInputBuffer(int inputBufferIndex)
         {
             var audioFrame = _audioFramesQueue.Dequeue(DequeueFrameQueueTimeoutMs);
             if (audioFrame == null)
             {
+                _codec.QueueInputBuffer(inputBufferIndex, 0, 0, 0, MediaCodecBufferFlags.None);
                 return;
             }
 
