@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Android.Media;
 using Common.Helpers;
 using Common.Sound;
@@ -9,10 +10,12 @@ namespace Brirarel.Sound
 {
     /// <summary>
     /// Turns the asynchronous AacDecoder into a blocking decode: each call queues one frame and
-    /// waits for the next decoded output.
+    /// waits a while for decoded output.
     /// </summary>
     public class AacDecodingStrategy : BaseDecodingStrategy
     {
+        private const int DecodedDataTimeoutMs = 1000;
+
         private readonly AacDecoder _decoder;
         private readonly System.Threading.ManualResetEvent _manualResetEvent;
 
@@ -39,18 +42,23 @@ namespace Brirarel.Sound
         }
 
         /// <summary>
-        /// Pairs one input frame with one decoded output. If the decoder gives no output, WaitOne
-        /// blocks forever. The event is reset after writing, so an output that arrives between
-        /// Write and Reset is lost.
+        /// Writes all output decoded since the last call, waiting up to a second for some; with none
+        /// the call writes nothing. Output is taken and the event reset under one lock, so an output
+        /// that arrives meanwhile is kept for the next call.
         /// </summary>
         protected override void DecodeTo(byte[] data, System.IO.Stream outputStream)
         {
             _decoder.EnqueueAudioFrame(new RawFrame(new ByteDataChunk(data), "audio, aac", DateTime.Now, DateTime.Now));
             try
             {
-                _manualResetEvent.WaitOne();
-                outputStream.Write(_decodedData, 0, _decodedData.Length);
-                _manualResetEvent.Reset();
+                if (!_manualResetEvent.WaitOne(DecodedDataTimeoutMs))
+                    return;
+                lock (_manualResetEvent)
+                {
+                    outputStream.Write(_decodedData, 0, _decodedData.Length);
+                    _decodedData = null;
+                    _manualResetEvent.Reset();
+                }
             }
             catch (ObjectDisposedException ex)
             {
@@ -59,7 +67,7 @@ namespace Brirarel.Sound
         }
 
         /// <summary>
-        /// A null result is ignored, so the waiting DecodeTo call keeps blocking.
+        /// A null result is ignored; other output is added to what the next DecodeTo call writes.
         /// </summary>
         private void AacDecoderOnAudioFrameDecoded(byte[] decodedData)
         {
@@ -70,8 +78,11 @@ namespace Brirarel.Sound
                     return;
                 }
 
-                _decodedData = decodedData;
-                _manualResetEvent.Set();
+                lock (_manualResetEvent)
+                {
+                    _decodedData = _decodedData == null ? decodedData : _decodedData.Concat(decodedData).ToArray();
+                    _manualResetEvent.Set();
+                }
             }
             catch (ObjectDisposedException ex)
             {
