@@ -140,7 +140,11 @@ namespace Brirarel.Util.H264
             H264NalUnit nalUnit = _dataSource.GetNalUnit();
             ReceiverId = nalUnit.ReceiverId;
             if (nalUnit.IsNull || !_streamActiveStatus.StreamActive)
+            {
+                // The dequeued slot goes back empty, so pauses in the stream use up no input buffers.
+                EnqueueInputBufferInCodecQueue(inputBufferIndex, new ByteDataChunk());
                 return;
+            }
             EnqueueInputBufferInCodecQueue(inputBufferIndex, nalUnit.DataChank);
             _frameInfo.SetFrameTimeStamp(nalUnit.TimeStamp);
             _decoderStatictics.AddInputStatictics();
