@@ -67,8 +67,10 @@ namespace Brirarel.Util.H264
 
         public void Clear(bool releaseResources)
         {
-            _decoder?.Stop(releaseResources);
+            // Cancelled first, so the worker leaves its loop when the stopped decoder returns instead of
+            // starting it again. The worker then drops the decoder, so its codec is released either way.
             _decodingCancellationTokenSource?.Cancel();
+            _decoder?.Stop(true);
             _decodingCancellationTokenSource = null;
 
             if (!releaseResources)
@@ -194,6 +196,7 @@ namespace Brirarel.Util.H264
             catch (H264DecoderException exception)
             {
                 ApplicationManager.Log.LogError(exception, "8f4d1a3c-57e4-416c-ba7c-17af59453b0b", "TryCreateH264Decoder");
+                _decoder = null;
             }
             return _decoder != null;
         }
