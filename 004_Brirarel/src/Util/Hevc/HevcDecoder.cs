@@ -147,12 +147,20 @@ namespace Brirarel.Util.Hevc
 			{
 				while (!cancellationToken.IsCancellationRequested)
 				{
-					// Waits up to 1000 microseconds for a free input buffer and sleeps 50 ms when
-					// none is ready.
+					// Waits up to 1000 microseconds for a free input buffer; when none is ready, a
+					// pending output buffer is released to free one, else the loop sleeps 50 ms.
 					var inputBufferIndex = codec.DequeueInputBuffer(1000);
 					if (inputBufferIndex < 0)
 					{
-						Thread.Sleep(50);
+						var pendingOutputBufferIndex = codec.DequeueOutputBuffer(_bufferInfo, 0);
+						if (pendingOutputBufferIndex >= 0)
+						{
+							codec.ReleaseOutputBuffer(pendingOutputBufferIndex, true);
+						}
+						else
+						{
+							Thread.Sleep(50);
+						}
 						continue;
 					}
 
