@@ -34,6 +34,11 @@ namespace Brirarel.Util.H264
 					}
 				}
 			}
+			else
+			{
+				// A fast sample ends the slow period, so the ten seconds must be slow throughout.
+				_indicationTime = DateTime.MinValue;
+			}
 		}
 
 		private bool IsNotEnoughResources(double avgFrameReceiveInterval, double avgFramesRenderingInterval)
