@@ -32,8 +32,9 @@ namespace Brirarel.VideoPlayer
             // afterwards reports archive end.
             if (Camera != null)
                 Camera.ArchiveEnded -= OnArchiveEnded;
-            NoConnectionChecker.WaitingForConnection += OnWaitingForConnection;
-            NoConnectionChecker.ConnectionLost += OnConnectionLost;
+            // The checker's handlers likewise: detached here and attached below, so each Play leaves one of each.
+            NoConnectionChecker.WaitingForConnection -= OnWaitingForConnection;
+            NoConnectionChecker.ConnectionLost -= OnConnectionLost;
             StartCamera();
             Camera.ArchiveEnded += OnArchiveEnded;
             _decoderHelper.SetSurface(_decodedVideoDisplay.Surface);

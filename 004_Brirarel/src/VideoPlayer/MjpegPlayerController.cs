@@ -57,8 +57,11 @@ namespace Brirarel.VideoPlayer
                 }
             };
             _timer.Start();
-            NoConnectionChecker.WaitingForConnection += (sender, args) => RaisePlayerStateChanged(VideoPlayerState.WaitingForFrames);
-            NoConnectionChecker.ConnectionLost += (sender, args) => RaisePlayerStateChanged(VideoPlayerState.NoConnection);
+            // Detached first, so each Play leaves one handler of each.
+            NoConnectionChecker.WaitingForConnection -= OnWaitingForConnection;
+            NoConnectionChecker.ConnectionLost -= OnConnectionLost;
+            NoConnectionChecker.WaitingForConnection += OnWaitingForConnection;
+            NoConnectionChecker.ConnectionLost += OnConnectionLost;
             // The timestamp is reset before Start so the checker does not report a lost connection
             // straight away.
             NoConnectionChecker.LastReceivedFrameTime = DateTime.Now;
@@ -83,6 +86,16 @@ namespace Brirarel.VideoPlayer
             // Frames still buffered would switch the state back to ShowingFrames, as in the H.264 player.
             _timer.Stop();
             RaisePlayerStateChanged(VideoPlayerState.NoArchiveFrames);
+        }
+
+        private void OnWaitingForConnection(object sender, EventArgs args)
+        {
+            RaisePlayerStateChanged(VideoPlayerState.WaitingForFrames);
+        }
+
+        private void OnConnectionLost(object sender, EventArgs args)
+        {
+            RaisePlayerStateChanged(VideoPlayerState.NoConnection);
         }
     }
 }
