@@ -49,6 +49,7 @@ namespace Brirarel.Util
 				if (IsCancelled)
 				{
 					result?.Dispose();
+					result = null;
 				}
 
 				if (_videoPlayerViewWeakReference == null || result == null)
