@@ -132,5 +132,64 @@ namespace Brirarel.Tests
             Assert.Equal(Strings.MobileStream, activity.SupportActionBar.Subtitle);
             Assert.Contains(ViewDump.Walk(CurrentPage(activity)), v => ViewDump.Describe(v).StartsWith("ImageView bitmap 176x144"));
         }
+
+        [Fact]
+        public async Task ScreenshotAsksForTheFrameWithoutThePasswordInTheQueryAndIsSaved()
+        {
+            Permissions.Granted.Add(Android.Manifest.Permission.WriteExternalStorage);
+            var server = await ConnectAsync();
+            Open(server, "Entrance", 500);
+            var toasts = UiLog.Toasts.Count;
+
+            Driver.Tap("realtime_toolbar_screenshot");
+
+            Assert.True(WaitFor(() => UiLog.Toasts.Skip(toasts).Contains(Strings.SaveToGallery)));
+            var request = ServerStandin.Instance.Requests.Single(r => r.Params.TryGetValue("oneframeonly", out var one) && one == "true");
+            Assert.Equal(("admin", 200), (request.User, request.Status));
+            Assert.False(request.Params.ContainsKey("password"));
+        }
+
+        [Fact]
+        public async Task ScreenshotThatCannotBeWrittenIsNotReportedAsSaved()
+        {
+            Permissions.Granted.Add(Android.Manifest.Permission.WriteExternalStorage);
+            var server = await ConnectAsync();
+            Open(server, "Entrance", 500);
+            var pictures = new Java.IO.File(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures), Strings.ApplicationName).AbsolutePath;
+            if (System.IO.Directory.Exists(pictures))
+                System.IO.Directory.Delete(pictures, true);
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(pictures));
+            System.IO.File.WriteAllText(pictures, "");   // the pictures folder cannot be made: the file cannot be written
+            var toasts = UiLog.Toasts.Count;
+            var notifications = Standin.Notifications.Showing.Count;
+            try
+            {
+                Driver.Tap("realtime_toolbar_screenshot");
+
+                Assert.True(WaitFor(() => UiLog.Toasts.Count > toasts));
+                Looper.RunFor(500);
+                Assert.Equal(new[] { Strings.UnableToSaveScreenshot }, UiLog.Toasts.Skip(toasts));
+                Assert.Equal(notifications, Standin.Notifications.Showing.Count);
+            }
+            finally
+            {
+                System.IO.File.Delete(pictures);
+            }
+        }
+
+        [Fact]
+        public async Task SwitchingToAnIndexWithNoCameraShowsTheErrorAndRequestsNoVideo()
+        {
+            var server = await ConnectAsync();
+            var activity = Open(server, "Entrance", 500);
+            var presenter = new Presenters.FullscreenPresenter(activity, new ServersRepository().GetMultipleServersConfig(), null, 0, DateTime.UtcNow);
+            var requested = 0;
+            presenter.VideoRequested += (sender, e) => requested++;
+
+            presenter.OnSwitchCamera(presenter.CamerasCount);
+
+            Assert.Equal(0, requested);
+            Assert.Contains(ViewDump.Walk(UiLog.TopDialog.Window.DecorView).OfType<TextView>(), t => t.Text == Strings.CameraNotFound);
+        }
     }
 }
