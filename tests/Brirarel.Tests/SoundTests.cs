@@ -3,9 +3,11 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Brirarel.Sound;
+using Common.Helpers;
 using Common.Sound;
 using Common.Sound.G711A;
 using Common.Sound.G711U;
+using Common.Util;
 using Manager;
 using Standin;
 using Xunit;
@@ -54,6 +56,36 @@ namespace Brirarel.Tests
             var thread = PlayerThread();
             Driver.Back();
             Assert.True(FullscreenTests.WaitFor(() => !thread.IsAlive && !PlayerThread().IsAlive));
+        }
+
+        static RawFrame AacFrame(ByteDataChunk codecInitData = null) =>
+            new RawFrame(new ByteDataChunk(new byte[] { 0x21, 0x10, 0x05, 0x00 }), codecInitData, "audio, aac", DateTime.Now, DateTime.Now);
+
+        /// <summary>Decodes on another thread; null if the call has not returned within 5 s.</summary>
+        static byte[] DecodeWithin5s(AacDecodingStrategy strategy)
+        {
+            var decode = Task.Run(() => strategy.Decode(AacFrame().Data.GetDataBytesCopy()));
+            return decode.Wait(5000) ? decode.Result : null;
+        }
+
+        [Fact]
+        public void AacDecodingWorksAfterAPauseInTheStream()
+        {
+            using var strategy = new AacDecodingStrategy(new AudioFrameInfo(AacFrame()));
+
+            Thread.Sleep(3000);
+
+            Assert.True(DecodeWithin5s(strategy).Length + DecodeWithin5s(strategy).Length + DecodeWithin5s(strategy).Length > 0);
+        }
+
+        [Fact]
+        public void AacDecodingReturnsWhenTheDecoderGivesNoOutput()
+        {
+            // WAVEFORMATEX of AAC, mono, at 37800 Hz, a rate the decoder is not configured for: it gives no output.
+            var waveFormat = new byte[] { 0xFF, 0x00, 0x01, 0x00, 0xA8, 0x93, 0x00, 0x00, 0, 0, 0, 0, 0, 0, 0x10, 0x00 };
+            using var strategy = new AacDecodingStrategy(new AudioFrameInfo(AacFrame(new ByteDataChunk(waveFormat))));
+
+            Assert.Equal(Array.Empty<byte>(), DecodeWithin5s(strategy));
         }
 
         [Fact]
