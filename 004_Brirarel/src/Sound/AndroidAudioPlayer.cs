@@ -187,6 +187,8 @@ namespace Brirarel.Sound
         /// </summary>
         private void CreateAudiotrack()
         {
+            // The track of an earlier configuration is released before it is replaced.
+            _audioTrack?.Release();
             _audioTrack = new AudioTrack(
                 Stream.Music,
                 SampleRate,
