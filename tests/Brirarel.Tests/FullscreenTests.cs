@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -175,6 +176,27 @@ namespace Brirarel.Tests
             {
                 System.IO.File.Delete(pictures);
             }
+        }
+
+        [Theory]
+        [InlineData("Entrance", "_h264PlayerController")]
+        [InlineData("Parking", "_mjpegPlayerController")]
+        public async Task PlayingAgainLeavesOneConnectionHandlerOfEachKind(string camera, string player)
+        {
+            const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+            var server = await ConnectAsync();
+            var activity = Open(server, camera, 500);
+
+            activity.OnToggleSoundCommand(false);
+            Looper.RunFor(300);
+            activity.OnToggleSoundCommand(true);
+            Looper.RunFor(300);
+
+            var page = ((Presenters.FullscreenPresenter)typeof(FullscreenActivity).GetField("_presenter", Private).GetValue(activity)).CurrentCameraIndex;
+            var controller = ((System.Collections.Generic.List<VideoPlayer.VideoPlayerController>)typeof(FullscreenActivity).GetField("_controllers", Private).GetValue(activity))[page];
+            var checker = typeof(VideoPlayer.PlayerController).GetField("NoConnectionChecker", Private).GetValue(typeof(VideoPlayer.VideoPlayerController).GetField(player, Private).GetValue(controller));
+            foreach (var handlers in new[] { "WaitingForConnection", "ConnectionLost" })
+                Assert.Single(((Delegate)typeof(Models.NoConnectionChecker).GetField(handlers, Private).GetValue(checker)).GetInvocationList());
         }
 
         [Fact]
