@@ -45,7 +45,8 @@ namespace Brirarel.Util.H264
 
         public void Decoding(StreamActiveStatus streamActiveStatus)
         {
-            if (_streamActiveStatus.StreamActive)
+            // A decoder stopped for release does not start again, even when its worker calls it once more.
+            if (_streamActiveStatus.StreamActive || _releaseResources)
                 return;
 
             _releaseResources = false;
