@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -131,6 +132,86 @@ namespace Brirarel.Tests
             Assert.Contains("resolutionX=176&resolutionY=144", LastStreamRequest(server, "Entrance"));
             Assert.Equal(Strings.MobileStream, activity.SupportActionBar.Subtitle);
             Assert.Contains(ViewDump.Walk(CurrentPage(activity)), v => ViewDump.Describe(v).StartsWith("ImageView bitmap 176x144"));
+        }
+
+        [Fact]
+        public async Task ScreenshotAsksForTheFrameWithoutThePasswordInTheQueryAndIsSaved()
+        {
+            Permissions.Granted.Add(Android.Manifest.Permission.WriteExternalStorage);
+            var server = await ConnectAsync();
+            Open(server, "Entrance", 500);
+            var toasts = UiLog.Toasts.Count;
+
+            Driver.Tap("realtime_toolbar_screenshot");
+
+            Assert.True(WaitFor(() => UiLog.Toasts.Skip(toasts).Contains(Strings.SaveToGallery)));
+            var request = ServerStandin.Instance.Requests.Single(r => r.Params.TryGetValue("oneframeonly", out var one) && one == "true");
+            Assert.Equal(("admin", 200), (request.User, request.Status));
+            Assert.False(request.Params.ContainsKey("password"));
+        }
+
+        [Fact]
+        public async Task ScreenshotThatCannotBeWrittenIsNotReportedAsSaved()
+        {
+            Permissions.Granted.Add(Android.Manifest.Permission.WriteExternalStorage);
+            var server = await ConnectAsync();
+            Open(server, "Entrance", 500);
+            var pictures = new Java.IO.File(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures), Strings.ApplicationName).AbsolutePath;
+            if (System.IO.Directory.Exists(pictures))
+                System.IO.Directory.Delete(pictures, true);
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(pictures));
+            System.IO.File.WriteAllText(pictures, "");   // the pictures folder cannot be made: the file cannot be written
+            var toasts = UiLog.Toasts.Count;
+            var notifications = Standin.Notifications.Showing.Count;
+            try
+            {
+                Driver.Tap("realtime_toolbar_screenshot");
+
+                Assert.True(WaitFor(() => UiLog.Toasts.Count > toasts));
+                Looper.RunFor(500);
+                Assert.Equal(new[] { Strings.UnableToSaveScreenshot }, UiLog.Toasts.Skip(toasts));
+                Assert.Equal(notifications, Standin.Notifications.Showing.Count);
+            }
+            finally
+            {
+                System.IO.File.Delete(pictures);
+            }
+        }
+
+        [Theory]
+        [InlineData("Entrance", "_h264PlayerController")]
+        [InlineData("Parking", "_mjpegPlayerController")]
+        public async Task PlayingAgainLeavesOneConnectionHandlerOfEachKind(string camera, string player)
+        {
+            const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+            var server = await ConnectAsync();
+            var activity = Open(server, camera, 500);
+
+            activity.OnToggleSoundCommand(false);
+            Looper.RunFor(300);
+            activity.OnToggleSoundCommand(true);
+            Looper.RunFor(300);
+
+            var page = ((Presenters.FullscreenPresenter)typeof(FullscreenActivity).GetField("_presenter", Private).GetValue(activity)).CurrentCameraIndex;
+            var controller = ((System.Collections.Generic.List<VideoPlayer.VideoPlayerController>)typeof(FullscreenActivity).GetField("_controllers", Private).GetValue(activity))[page];
+            var checker = typeof(VideoPlayer.PlayerController).GetField("NoConnectionChecker", Private).GetValue(typeof(VideoPlayer.VideoPlayerController).GetField(player, Private).GetValue(controller));
+            foreach (var handlers in new[] { "WaitingForConnection", "ConnectionLost" })
+                Assert.Single(((Delegate)typeof(Models.NoConnectionChecker).GetField(handlers, Private).GetValue(checker)).GetInvocationList());
+        }
+
+        [Fact]
+        public async Task SwitchingToAnIndexWithNoCameraShowsTheErrorAndRequestsNoVideo()
+        {
+            var server = await ConnectAsync();
+            var activity = Open(server, "Entrance", 500);
+            var presenter = new Presenters.FullscreenPresenter(activity, new ServersRepository().GetMultipleServersConfig(), null, 0, DateTime.UtcNow);
+            var requested = 0;
+            presenter.VideoRequested += (sender, e) => requested++;
+
+            presenter.OnSwitchCamera(presenter.CamerasCount);
+
+            Assert.Equal(0, requested);
+            Assert.Contains(ViewDump.Walk(UiLog.TopDialog.Window.DecorView).OfType<TextView>(), t => t.Text == Strings.CameraNotFound);
         }
     }
 }

@@ -45,7 +45,8 @@ namespace Brirarel.Util.H264
 
         public void Decoding(StreamActiveStatus streamActiveStatus)
         {
-            if (_streamActiveStatus.StreamActive)
+            // A decoder stopped for release does not start again, even when its worker calls it once more.
+            if (_streamActiveStatus.StreamActive || _releaseResources)
                 return;
 
             _releaseResources = false;
@@ -140,7 +141,11 @@ namespace Brirarel.Util.H264
             H264NalUnit nalUnit = _dataSource.GetNalUnit();
             ReceiverId = nalUnit.ReceiverId;
             if (nalUnit.IsNull || !_streamActiveStatus.StreamActive)
+            {
+                // The dequeued slot goes back empty, so pauses in the stream use up no input buffers.
+                EnqueueInputBufferInCodecQueue(inputBufferIndex, new ByteDataChunk());
                 return;
+            }
             EnqueueInputBufferInCodecQueue(inputBufferIndex, nalUnit.DataChank);
             _frameInfo.SetFrameTimeStamp(nalUnit.TimeStamp);
             _decoderStatictics.AddInputStatictics();
