@@ -87,17 +87,16 @@ namespace Common.Util
                 string fullLogMessage = $"{DateTime.UtcNow:dd/MMM H:mm:ss} {logMessage}";
                 _streamWriter.WriteLine(fullLogMessage);
 
-                // After a rollover the new file is created with the old flag value, so it
-                // overwrites the file currently in use before the flag flips; the flag decides the
-                // name for the next rollover.
+                // On a rollover the flag flips first, so the new file takes the other name and the
+                // full file is kept.
                 if (_streamWriter.BaseStream.Length > 100000)
                 {
                     _streamWriter?.Dispose();
                     // Clearing suppression times lets repeated errors show up at once in the fresh
                     // file.
                     _errorIdAndLastWritingTimeDictionary.Clear();
-                    _streamWriter = CreateNewLogFile();
                     _useFirstLogFile = !_useFirstLogFile;
+                    _streamWriter = CreateNewLogFile();
                 }
             }
             catch
