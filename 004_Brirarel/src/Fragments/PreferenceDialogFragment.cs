@@ -11,13 +11,18 @@ namespace Brirarel.Fragments
     /// </summary>
     public class PreferenceDialogFragment<T> : AppCompatDialogFragment where T : DialogPreference
     {
+        private const string PreferenceKeyArgument = "key";
+
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            // Restored by the system through the parameterless constructor: the preference is found
+            // again by the key kept in the arguments.
+            if (Preference == null)
+                Preference = (TargetFragment as PreferenceFragmentCompat)?.FindPreference(Arguments?.GetString(PreferenceKeyArgument)) as T;
             // No system title bar; the custom layouts draw their own title.
             SetStyle(StyleNoTitle, StyleNormal);
-            // Retained so Preference, which is not saved in the bundle, is still set after
-            // recreation.
+            // Retained so Preference stays set across a configuration change.
             RetainInstance = true;
         }
 
@@ -29,6 +34,8 @@ namespace Brirarel.Fragments
         public PreferenceDialogFragment(T preference)
         {
             Preference = preference;
+            Arguments = new Bundle();
+            Arguments.PutString(PreferenceKeyArgument, preference.Key);
         }
 
         public T Preference { get; set; }
