@@ -57,18 +57,21 @@ namespace Brirarel.UIControls.Adapters
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
             // Inflated without a parent, so the root layout params of the item layout are dropped.
-            var row = convertView ?? LayoutInflater.FromContext(_context)
-                                      .Inflate(Resource.Layout.item_preference_radiobutton, null);
+            var row = convertView;
+            if (row == null)
+            {
+                row = LayoutInflater.FromContext(_context)
+                    .Inflate(Resource.Layout.item_preference_radiobutton, null);
+                // One handler per row view; it reads the position the row is bound to now.
+                if (row.FindViewById(Resource.Id.RadioButton) is AppCompatRadioButton newRadioButton)
+                    newRadioButton.Click += (sender, args) => { CurrentValue = (int) GetItemId((int) newRadioButton.Tag); };
+            }
             
             if (row.FindViewById(Resource.Id.RadioButton) is AppCompatRadioButton radioButton)
             {
                 radioButton.Text = _values.ElementAt(position).Value;
-                // A handler is added every time a row is bound, so reused rows pile up handlers.
-                // The position is stored as the value, which matches an id only when ids equal
-                // positions (keys 0, 1, 2 and so on).
-                radioButton.Click += (sender, args) => { CurrentValue = position; };
-                // Compares position with CurrentValue, which again assumes ids equal positions.
-                radioButton.Checked = position == CurrentValue;
+                radioButton.Tag = position;
+                radioButton.Checked = GetItemId(position) == CurrentValue;
             }
 
             return row;
