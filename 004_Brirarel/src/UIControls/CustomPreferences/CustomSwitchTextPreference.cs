@@ -56,7 +56,8 @@ namespace Brirarel.UIControls.CustomPreferences
         }
 
         /// <summary>
-        /// Runs on every bind, so handlers added here pile up on a reused view.
+        /// Runs on every bind; each handler is removed before it is added, so a rebound view keeps
+        /// one of each.
         /// </summary>
         public override void OnBindViewHolder(PreferenceViewHolder holder)
         {
@@ -69,13 +70,17 @@ namespace Brirarel.UIControls.CustomPreferences
                 return;
 
             _switch.Checked = CurrentValue;
-            _switch.Click += (sender, args) =>
-            {
-                // The switch has already flipped itself on click, so its new state is stored.
-                CurrentValue = _switch.Checked;
-                SwitchToggled?.Invoke(CurrentValue);
-            };
+            _switch.Click -= OnSwitchClick;
+            _switch.Click += OnSwitchClick;
+            _layout.Click -= OnLayoutClick;
             _layout.Click += OnLayoutClick;
+        }
+
+        private void OnSwitchClick(object sender, EventArgs e)
+        {
+            // The switch has already flipped itself on click, so its new state is stored.
+            CurrentValue = _switch.Checked;
+            SwitchToggled?.Invoke(CurrentValue);
         }
 
         protected override Java.Lang.Object OnGetDefaultValue(TypedArray aValue, int index)
