@@ -507,7 +507,7 @@ namespace Localization
         public virtual string Profile256 { get { return "256 камер"; } }
         public virtual string Profile262 { get { return "262 камеры"; } }
         public virtual string Profile2x4 { get { return "8 камеры"; } }
-        public virtual string Profile12x11 { get { return "1111 камеры"; } }
+        public virtual string Profile12x11 { get { return "132 камеры"; } }
         public virtual string ImportViews { get { return "Импорт видов"; } }
         public virtual string List { get { return "Список"; } }
         public virtual string ImportProfilesAction { get { return "Загрузить общие виды"; } }

@@ -1650,9 +1650,9 @@ namespace Localization
         public override string Profile2x4 { get { return "8 cameras"; } }
 
         /// <summary>
-        /// Строка "1111 cameras" 
+        /// Строка "132 cameras" 
         /// </summary>
-        public override string Profile12x11 { get { return "1111 cameras"; } }
+        public override string Profile12x11 { get { return "132 cameras"; } }
 
         /// <summary>
         /// Строка "Import views" 

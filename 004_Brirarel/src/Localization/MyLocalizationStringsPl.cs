@@ -146,7 +146,7 @@ namespace Localization
         public override string ConnectionServerError { get { return "Serwer BRIRAREL jest niedostępny lub brak połączenia z sieciami. Czy na pewno dodać serwer?"; } }
         public override string EditingServerError { get { return "Serwer BRIRAREL jest niedostępny lub brak połączenia z sieciami. Czy na pewno zapisać ustawienia?"; } }
         public override string ConnectionServerErrorShot { get { return "Serwer BRIRAREL jest niedostępny lub brak połączenia z sieciami."; } }
-        public virtual string CameraNotFound { get { return "Nie znaleziono kanału."; } }
+        public override string CameraNotFound { get { return "Nie znaleziono kanału."; } }
         public override string AddServerQuestion { get { return "Czy na pewno dodać serwer?"; } }
         public override string EditServerQuestion { get { return "Czy na pewno zapisać zmiany?"; } }
         /// <summary>
