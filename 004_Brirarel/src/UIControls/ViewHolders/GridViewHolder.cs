@@ -19,7 +19,7 @@ namespace Brirarel.UIControls.ViewHolders
 
         public AppCompatImageButton PopupMenuButton { get; set; }
         public CheckBox Checkbox { get; set; }
-        public bool EditMenuItemEnabled { get; set; }
+        public bool EditMenuItemEnabled { get; set; } = true;
         public bool ChooseMenuItemEnabled { get; set; } = true;
         public bool DeleteMenuItemEnabled { get; set; } = true;
 
@@ -80,7 +80,8 @@ namespace Brirarel.UIControls.ViewHolders
             // present.
             if (ChooseMenuItemEnabled)
                 popup.Menu.Add(0, 1, 0, localization.MenuChooseTitle);
-            popup.Menu.Add(0, 2, 1, localization.MenuEditTitle);
+            if (EditMenuItemEnabled)
+                popup.Menu.Add(0, 2, 1, localization.MenuEditTitle);
             if (DeleteMenuItemEnabled)
                 popup.Menu.Add(0, 3, 2, localization.MenuDeleteTitle);
 
