@@ -102,12 +102,15 @@ namespace Brirarel.Views.ThreeStateCheckbox
 
         public override void Toggle()
         {
-            // Tapping an indeterminate box always checks it rather than toggling.
+            // Tapping an indeterminate box always checks it rather than toggling; SetChecked
+            // reports that change itself.
             if (IsIndeterminate)
+            {
                 SetChecked(true);
-            else
-                base.Toggle();
+                return;
+            }
 
+            base.Toggle();
             RaiseStateChanged();
         }
 
@@ -134,8 +137,8 @@ namespace Brirarel.Views.ThreeStateCheckbox
             var savedState = (IndeterminateSavedState)state;
             base.OnRestoreInstanceState(savedState.SuperState);
 
-            // Set on the field, bypassing the property, so no drawable refresh is requested here.
-            _isIndeterminate = savedState.IsIndeterminate;
+            // Set through the property, so the drawable is refreshed to show the restored state.
+            IsIndeterminate = savedState.IsIndeterminate;
 
             // Restoring an unchecked, determinate box raises no event.
             if (_isIndeterminate || Checked)
