@@ -102,7 +102,7 @@ namespace Core.Helpers.RatingReview
         private void SendRatingAndFeedbackToYandexMetrica(string feedback)
         {
             var eventParams = new Dictionary<string, string>();
-            if (string.IsNullOrEmpty(feedback))
+            if (!string.IsNullOrEmpty(feedback))
             {
                 eventParams.Add("Feedback", feedback);
             }
