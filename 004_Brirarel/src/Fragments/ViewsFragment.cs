@@ -165,6 +165,9 @@ namespace Brirarel.Fragments
 
             _gridsView = view.FindViewById<RecyclerView>(Resource.Id.fragment_views_grids_view);
             _adapter = new ViewsAdapter();
+            // A selection mode kept over a rotation or restored from saved state carries over to
+            // the new adapter; set before ViewsChanged is wired, as the menu may not exist yet.
+            _adapter.ToggleSelectionMode(_isSelectionMode);
             _adapter.GridActionInvoked += OnGridAction;
             _adapter.ViewsChanged += OnViewsChanged;
             _adapter.ViewsSwapped += OnViewsSwapped;
