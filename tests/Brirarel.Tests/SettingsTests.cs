@@ -100,6 +100,40 @@ namespace Brirarel.Tests
         }
 
         [Fact]
+        public void LanguageDialogRestoredBySystemStillSetsTheLanguage()
+        {
+            Driver.Item("recycler_view", LanguageRow);
+            var shown = _host.SupportFragmentManager.Fragments.OfType<CustomListPreferenceDialogFragment>().Single();
+            shown.Dismiss();
+            Looper.RunFor(100);
+
+            // As the system restores it after the process is killed: parameterless constructor, saved arguments and target.
+            var restored = new CustomListPreferenceDialogFragment { Arguments = shown.Arguments };
+            restored.SetTargetFragment(Settings, 0);
+            restored.Show(_host.SupportFragmentManager, shown.Tag);
+            Looper.RunFor(100);
+            Driver.Item("listView", 0);
+
+            Assert.Equal("Ru", CustomLocalization.Strings.Language);
+        }
+
+        [Fact]
+        public void MetricaRowTappedAfterTheRowsAreReboundAsksOnce()
+        {
+            PreferencesHelper.SetIsMetricaEnabled(_host, false);
+            Settings.SetMetricaPreference(false);
+            Driver.Item("recycler_view", LanguageRow);
+            Driver.Item("listView", 1);
+            var row = ((RecyclerView)Driver.Find("recycler_view")).FindViewHolderForLayoutPosition(MetricaRow).ItemView;
+            int dialogs = UiLog.Dialogs.Count;
+
+            Driver.Tap(row.FindViewById(Resource.Id.switchWidgetFrame));
+
+            Assert.Equal(dialogs + 1, UiLog.Dialogs.Count);
+            Assert.True(((SwitchCompat)row.FindViewById(Resource.Id.switchWidget)).Checked);
+        }
+
+        [Fact]
         public void LowRatingWithMetricaOffSendsTheFeedbackEmail()
         {
             YandexMetricaReporter.IsEnabled = false;
@@ -112,6 +146,18 @@ namespace Brirarel.Tests
             var mail = LastExternal();
             Assert.Equal("mailto:" + Rebranding.UxEmail, mail.Data.ToString());
             Assert.Equal(CustomLocalization.Strings.Rating + " 2. too slow", mail.GetStringExtra(Intent.ExtraText));
+        }
+
+        [Fact]
+        public void LowRatingWithMetricaOnReportsTheFeedbackText()
+        {
+            Driver.Item("recycler_view", RatingRow);
+            Driver.Tap("star_2");
+            Driver.Type("feedback", "too slow");
+            Driver.Tap("yesButton");
+
+            var report = YandexMetricaReporter.Events.Last(e => e.Key.EndsWith(" 2"));
+            Assert.Equal("too slow", report.Value["Feedback"]);
         }
 
         [Fact]
