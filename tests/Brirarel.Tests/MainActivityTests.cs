@@ -92,7 +92,8 @@ namespace Brirarel.Tests
             Looper.RunFor(300);
             Assert.IsType<ServersActivity>(ActivityStack.Top);
             Assert.Equal("WasOpenedDueToEmptyActivityStack", ActivityStack.Top.Intent.GetStringExtra(ServersActivity.TransitionTypeExtraKey));
-            Assert.DoesNotContain(new ServersRepository(false).GetAll(), s => s.FindServ == server.FindServ);
+            // The stored server stays for the next try.
+            Assert.Contains(SerializationUtil.ReadServers(), s => s.FindServ == server.FindServ);
             Phone.CloseAll();
         }
 

@@ -140,9 +140,6 @@ namespace Brirarel.Presenters
             else
             {
                 OnConnectionError(serverConnectionState);
-                // Any failed load clears every stored server, so the next launch starts without an
-                // account.
-                _serversRepository.DeleteAll();
             }
         }
 
@@ -170,9 +167,8 @@ namespace Brirarel.Presenters
             foreach (var server in _config.GetServersWithoutMain().OfType<Server>()) 
             {
                 PushSubscriptionCommandResult result;
-                // This loop uses the main server's push flag for every other server, not each
-                // server's own flag.
-                if (mainServer.EnablePushNotification.GetValueOrDefault(false) && server.IsServerSupportPushNotification())
+                // Each server is subscribed by its own push flag.
+                if (server.EnablePushNotification.GetValueOrDefault(false) && server.IsServerSupportPushNotification())
                 {
                     result = await RegisterForPushNotificationsAsync(server);
                 }
