@@ -143,6 +143,45 @@ namespace Brirarel.Tests
             Phone.CloseAll();
         }
 
+        /// <summary>A server stand-in on its own site file: the default site with the given changes.</summary>
+        static Standin.Server.SiteServer SiteWith(Action<System.Text.Json.Nodes.JsonNode> change)
+        {
+            var site = System.Text.Json.Nodes.JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "site.json")),
+                null, new System.Text.Json.JsonDocumentOptions { CommentHandling = System.Text.Json.JsonCommentHandling.Skip, AllowTrailingCommas = true });
+            change(site);
+            var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "site-" + Guid.NewGuid().ToString("N") + ".json");
+            System.IO.File.WriteAllText(path, site.ToJsonString());
+            return Standin.Server.SiteServer.Start("http://127.0.0.1:0", path);
+        }
+
+        [Fact]
+        public async Task EachServerOfTheConfigurationIsSubscribedByItsOwnPushFlag()
+        {
+            Guid withPushId = Guid.NewGuid(), withoutPushId = Guid.NewGuid();
+            using var withPush = SiteWith(s => s["server"]["id"] = withPushId.ToString());
+            using var withoutPush = SiteWith(s => { s["server"]["id"] = withoutPushId.ToString(); s["server"]["mobilePushEnabled"] = false; });
+            using var main = SiteWith(s =>
+            {
+                s["server"]["mobilePushEnabled"] = false;
+                s["attachedServers"] = new System.Text.Json.Nodes.JsonArray(
+                    new System.Text.Json.Nodes.JsonObject { ["id"] = withPushId.ToString(), ["name"] = "With push", ["url"] = withPush.BaseUrl },
+                    new System.Text.Json.Nodes.JsonObject { ["id"] = withoutPushId.ToString(), ["name"] = "Without push", ["url"] = withoutPush.BaseUrl });
+            });
+            var server = (Server)await new ServerConfigLoader(new AndroidHttpClient()).GetAsync(main.BaseUrl, "admin", ServerStandin.Md5("admin123"));
+            server.PasswordNotHesh = "admin123";
+            var repository = new ServersRepository(false);
+            repository.DeleteAll();
+            repository.Save(server);
+
+            Phone.OpenMain(server);
+            for (var i = 0; i < 50 && !withoutPush.Requests.Any(r => r.Path == "/mobilepush"); i++) Looper.RunFor(100);
+
+            Assert.Equal("SubscribeDevice", withPush.Requests.Single(r => r.Path == "/mobilepush").Params["mode"]);
+            Assert.Contains(withPush.Subscriptions, s => s.User == "admin" && s.Token == ApplicationManager.DeviceToken);
+            Assert.Equal("UnsubscribeDevice", withoutPush.Requests.Single(r => r.Path == "/mobilepush").Params["mode"]);
+            Phone.CloseAll();
+        }
+
         [Fact]
         public async Task PushOfAnUnknownServerABadIdOrAServerWithoutPushIsDropped()
         {
