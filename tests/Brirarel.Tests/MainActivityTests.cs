@@ -98,6 +98,20 @@ namespace Brirarel.Tests
         }
 
         [Fact]
+        public async Task ServerViewsStayWhenTheProfilesRequestFails()
+        {
+            var server = await SaveServer("admin123");
+            server.Views[0].IsServerView = true;
+            server.Address = "http://127.0.0.1:1";
+            var repository = new ServersRepository(false);
+            repository.Save(server);
+
+            await new AndroidServerViewsProvider(new AndroidHttpClient(), ApplicationManager.Log, repository.GetMultipleServersConfig(), repository).LoadProfilesAsync();
+
+            Assert.True(SerializationUtil.ReadServers().First(s => s.FindServ == server.FindServ).Views[0].IsServerView);
+        }
+
+        [Fact]
         public async Task ViewsListReordersByDragAndDeletesAView()
         {
             var server = await SaveServer("admin123", Greed.Four, Greed.One, Greed.Two);

@@ -62,7 +62,8 @@ namespace Core.Helpers.Profiles
             catch (Exception e)
             {
                 _logger.LogError(e, "0109FA09-DF68-4CCE-9EFF-2582F97B40F7", "Error while parsing profiles JSON");
-                return new List<Profile>();
+                // A failed request is no empty list: the caller keeps its views as they are.
+                throw;
             }
         }
 
