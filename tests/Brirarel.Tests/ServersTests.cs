@@ -139,6 +139,46 @@ namespace Brirarel.Tests
             Assert.Equal(("root", "admin123", ServerStandin.Md5("admin123")), (edited.UserName, edited.PasswordNotHesh, edited.Password));
         }
 
+        /// <summary>The app's HTTP client, with the configuration the server answers edited as another server version writes it.</summary>
+        class EditedConfiguration : Core.Network.IHttpClient
+        {
+            readonly Brirarel.AndroidHttpClient _client = new Brirarel.AndroidHttpClient();
+            readonly Func<string, string> _edit;
+            public EditedConfiguration(Func<string, string> edit) { _edit = edit; }
+            public string Platform => _client.Platform;
+            public TimeSpan Timeout { get => _client.Timeout; set => _client.Timeout = value; }
+            public bool WasConnectedWithSsl { get => _client.WasConnectedWithSsl; set => _client.WasConnectedWithSsl = value; }
+            public string SslAddress { get => _client.SslAddress; set => _client.SslAddress = value; }
+            public async System.Threading.Tasks.Task<string> GetStringAsync(string url, System.Threading.CancellationToken token, string login, string password, bool isActiveDirectory, Core.Network.MimeType mimeType) =>
+                _edit(await _client.GetStringAsync(url, token, login, password, isActiveDirectory, mimeType));
+            public async System.Threading.Tasks.Task<string> GetStringAsync(string url, string login, string password, bool isActiveDirectory, Core.Network.MimeType mimeType) =>
+                _edit(await _client.GetStringAsync(url, login, password, isActiveDirectory, mimeType));
+            public System.Threading.Tasks.Task<byte[]> GetDataAsync(string url, string login, string password, bool isActiveDirectory) =>
+                _client.GetDataAsync(url, login, password, isActiveDirectory);
+        }
+
+        static System.Threading.Tasks.Task<Core.Helpers.Helpers.IServer> Load(Func<string, string> edit) =>
+            new Brirarel.Network.ServerConfigLoader(new EditedConfiguration(edit)).GetAsync(ServerStandin.Url, "admin", ServerStandin.Md5("admin123"));
+
+        [Fact]
+        public async System.Threading.Tasks.Task AConfigurationWithoutMobileServerInfoIsTheMobileServerOff()
+        {
+            var error = await Assert.ThrowsAsync<Brirarel.ConfigLoadingException>(() =>
+                Load(c => System.Text.RegularExpressions.Regex.Replace(c, "<MobileServerInfo.*</MobileServerInfo>", "", System.Text.RegularExpressions.RegexOptions.Singleline)));
+
+            Assert.Equal(Core.Helpers.Servers.ServerConnectionState.MobilServerOff, error.ServerConnectionState);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task SecurityObjectsWithoutChildObjectsKeepTheirChannels()
+        {
+            var server = (Server)await Load(c => c.Replace("<ChildSecurityObjects />", ""));
+
+            string[] Names(Core.Helpers.ChannelsTree.XmlSecObjectInfo o) => o.ChildChannels.Select(id => server.ActiveChannels.Single(c => c.Id == id).Name).ToArray();
+            Assert.Equal(new[] { "Entrance" }, Names(server.SecObjectInfo));
+            Assert.Equal(new[] { "Parking", "Lobby" }, Names(server.SecObjectInfo.ChildSecObjects.Single()));
+        }
+
         [Fact]
         public void PopupTogglesAutoconnectAndDeletesTheServer()
         {

@@ -544,10 +544,14 @@ namespace Brirarel.Network
             {
                 s.EnablePushNotification = IsPushEnabledOnMobileServer(mobInfoElement);
             }
+            else
+            {
+                return false;
+            }
 
             var enabled = true;
-            // A missing MobileServerInfo element throws here despite the null check above; a
-            // missing IsEnabled attribute means enabled.
+            // A missing MobileServerInfo element counts as the mobile server off; a missing
+            // IsEnabled attribute means enabled.
             var isEnaledAttr = mobInfoElement.Attributes().FirstOrDefault(a => a.Name == "IsEnabled");
             if (isEnaledAttr != null)
             {
@@ -720,10 +724,12 @@ namespace Brirarel.Network
         {
             var curObjInfo = objects.Pop();
 
-            var currentNode = XmlReader.Create(new System.IO.StringReader(strInfos.Pop()));
+            var currentString = strInfos.Pop();
+            var currentNode = XmlReader.Create(new System.IO.StringReader(currentString));
 
             // Only the first ChildSecurityObjects found in document order is read, then
-            // ChildChannels is searched after it.
+            // ChildChannels is searched after it; without ChildSecurityObjects it is searched
+            // from the start.
             if (currentNode.ReadToFollowing("ChildSecurityObjects"))
             {
                 XmlReader childReader = XmlReader.Create(new System.IO.StringReader(currentNode.ReadOuterXml().Trim(' ', '\n')));
@@ -744,6 +750,10 @@ namespace Brirarel.Network
                     objects.Push(childObjInfo);
                     strInfos.Push(childSecObjSrt);
                 }
+            }
+            else
+            {
+                currentNode = XmlReader.Create(new System.IO.StringReader(currentString));
             }
 
             if (currentNode.ReadToFollowing("ChildChannels"))
