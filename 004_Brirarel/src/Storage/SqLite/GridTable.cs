@@ -172,57 +172,69 @@ namespace Brirarel.Storage.SqLite
         /// </summary>
         public void SwapGrids(SQLiteDatabase db, UserView firstGrid, UserView secondGrid, Guid serverId)
         {
-            // The early returns below leave the opened cursors unclosed.
-            var firstGridCursor = GetGridCursorById(db, firstGrid.Id, serverId);
-            if (firstGridCursor.Count == 0)
+            ICursor firstGridCursor = null;
+            ICursor secondGridCursor = null;
+            ICursor serverCursor = null;
+
+            try
             {
-                return;
-            }
+                firstGridCursor = GetGridCursorById(db, firstGrid.Id, serverId);
+                if (firstGridCursor.Count == 0)
+                {
+                    return;
+                }
 
-            var secondGridCursor = GetGridCursorById(db, secondGrid.Id, serverId);
-            if (secondGridCursor.Count == 0)
-            {
-                return;
-            }
+                secondGridCursor = GetGridCursorById(db, secondGrid.Id, serverId);
+                if (secondGridCursor.Count == 0)
+                {
+                    return;
+                }
 
-            var serverCursor = _serverTable.GetServerCursorById(db, serverId);
-            if (serverCursor.Count == 0)
-            {
-                return;
-            }
+                serverCursor = _serverTable.GetServerCursorById(db, serverId);
+                if (serverCursor.Count == 0)
+                {
+                    return;
+                }
 
-            var firstGridDbId = GetId(firstGridCursor, ColumnId);
-            var secondGridDbId = GetId(secondGridCursor, ColumnId);
-            var serverDbId = GetId(serverCursor, ServerTable.ColumnId);
+                var firstGridDbId = GetId(firstGridCursor, ColumnId);
+                var secondGridDbId = GetId(secondGridCursor, ColumnId);
+                var serverDbId = GetId(serverCursor, ServerTable.ColumnId);
 
-            var firstContentValues = GetGridContentValues(firstGrid, serverDbId);
-            var secondContentValues = GetGridContentValues(secondGrid, serverDbId);
+                var firstContentValues = GetGridContentValues(firstGrid, serverDbId);
+                var secondContentValues = GetGridContentValues(secondGrid, serverDbId);
 
-            var whereStatement = $"{ColumnId} = ?";
+                var whereStatement = $"{ColumnId} = ?";
 
-            // The first grid's values are written into the second grid's row, and the second
-            // grid's values into the first grid's row.
-            var firstStatement = new[] {secondGridDbId.ToString()};
-            var secondStatement = new[] {firstGridDbId.ToString()};
+                // The first grid's values are written into the second grid's row, and the second
+                // grid's values into the first grid's row.
+                var firstStatement = new[] {secondGridDbId.ToString()};
+                var secondStatement = new[] {firstGridDbId.ToString()};
 
-            db.Update(DatabaseName, firstContentValues, whereStatement, firstStatement);
-            db.Update(DatabaseName, secondContentValues, whereStatement, secondStatement);
+                db.Update(DatabaseName, firstContentValues, whereStatement, firstStatement);
+                db.Update(DatabaseName, secondContentValues, whereStatement, secondStatement);
 
-            // The camera rows are deleted after the swap, while each Guid is found again in its
-            // new row.
-            _cameraTable.DeleteGridCameras(db, serverId, firstGrid);
-            _cameraTable.DeleteGridCameras(db, serverId, secondGrid);
+                // The camera rows are deleted after the swap, while each Guid is found again in its
+                // new row.
+                _cameraTable.DeleteGridCameras(db, serverId, firstGrid);
+                _cameraTable.DeleteGridCameras(db, serverId, secondGrid);
 
-            foreach (var cameraPosition in firstGrid.Cameras)
-            {
-                _cameraTable.InsertCamera(db, serverId, firstGrid.Id, cameraPosition.Key,
-                    cameraPosition.Value);
-            }
+                foreach (var cameraPosition in firstGrid.Cameras)
+                {
+                    _cameraTable.InsertCamera(db, serverId, firstGrid.Id, cameraPosition.Key,
+                        cameraPosition.Value);
+                }
             
-            foreach (var cameraPosition in secondGrid.Cameras)
+                foreach (var cameraPosition in secondGrid.Cameras)
+                {
+                    _cameraTable.InsertCamera(db, serverId, secondGrid.Id, cameraPosition.Key,
+                        cameraPosition.Value);
+                }
+            }
+            finally
             {
-                _cameraTable.InsertCamera(db, serverId, secondGrid.Id, cameraPosition.Key,
-                    cameraPosition.Value);
+                firstGridCursor?.Close();
+                secondGridCursor?.Close();
+                serverCursor?.Close();
             }
         }
 
