@@ -206,9 +206,10 @@ namespace Brirarel.Storage.SqLite
                     return;
                 }
 
-                // Deletes by camera Guid alone, so the matching camera is removed under every
-                // server. The server check only gates the call.
-                db.ExecSQL($"delete from {DatabaseName} where {ColumnGuid} = \"{cameraId}\"");
+                var serverDbId = GetId(serverCursor, ServerTable.ColumnId);
+
+                // Only the camera's row under this server is deleted.
+                db.Delete(DatabaseName, $"{ColumnGuid} = ? and {ColumnServerId} = ?", new[] { cameraId.ToString(), serverDbId.ToString() });
             }
             finally
             {
