@@ -122,13 +122,15 @@ namespace Brirarel.Storage
         {
             try
             {
-                // FileMode.Create truncates the file; a failed write is logged only, so the old
-                // data may already be lost.
-                using (var fs = new FileStream(GetPath(fileType), FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
+                // The object is written to a temporary file first, which then replaces the file,
+                // so a failed write is logged only and leaves the old data in place.
+                var path = GetPath(fileType);
+                using (var fs = new FileStream(path + ".tmp", FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
                 {
                     var binaryFormatter = new BinaryFormatter();
                     binaryFormatter.Serialize(fs, serializeObj);
                 }
+                File.Move(path + ".tmp", path, true);
             }
             catch (Exception ex)
             {
