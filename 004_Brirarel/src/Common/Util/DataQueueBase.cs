@@ -381,6 +381,10 @@ namespace Common.Util
 
             lock (SyncObj)
             {
+                if (_isDisposed)
+                {
+                    return list;
+                }
                 if (_Count > 0)
                 {
                     list = new List<T>();
