@@ -99,7 +99,7 @@ public class RecyclerViewPushLogAdapter : RecyclerView.Adapter, PusLogItemTouchH
         public void AddMessage(INotificationMessage message)
         {
             _pushLogModel.Messages.Add(message);
-            NotifyItemInserted(0);
+            NotifyItemInserted(_pushLogModel.Messages.Count - 1);
         }
 
         public void AddMessages(INotificationMessage[] messages)
