@@ -180,6 +180,7 @@ namespace Brirarel.Tests
             Assert.Contains(withPush.Subscriptions, s => s.User == "admin" && s.Token == ApplicationManager.DeviceToken);
             Assert.Equal("UnsubscribeDevice", withoutPush.Requests.Single(r => r.Path == "/mobilepush").Params["mode"]);
             Phone.CloseAll();
+            repository.DeleteAll();
         }
 
         [Fact]
