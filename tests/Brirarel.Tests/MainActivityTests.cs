@@ -92,8 +92,23 @@ namespace Brirarel.Tests
             Looper.RunFor(300);
             Assert.IsType<ServersActivity>(ActivityStack.Top);
             Assert.Equal("WasOpenedDueToEmptyActivityStack", ActivityStack.Top.Intent.GetStringExtra(ServersActivity.TransitionTypeExtraKey));
-            Assert.DoesNotContain(new ServersRepository(false).GetAll(), s => s.FindServ == server.FindServ);
+            // The stored server stays for the next try.
+            Assert.Contains(SerializationUtil.ReadServers(), s => s.FindServ == server.FindServ);
             Phone.CloseAll();
+        }
+
+        [Fact]
+        public async Task ServerViewsStayWhenTheProfilesRequestFails()
+        {
+            var server = await SaveServer("admin123");
+            server.Views[0].IsServerView = true;
+            server.Address = "http://127.0.0.1:1";
+            var repository = new ServersRepository(false);
+            repository.Save(server);
+
+            await new AndroidServerViewsProvider(new AndroidHttpClient(), ApplicationManager.Log, repository.GetMultipleServersConfig(), repository).LoadProfilesAsync();
+
+            Assert.True(SerializationUtil.ReadServers().First(s => s.FindServ == server.FindServ).Views[0].IsServerView);
         }
 
         [Fact]
