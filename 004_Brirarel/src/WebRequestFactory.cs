@@ -25,7 +25,7 @@ namespace Brirarel
         public static HttpWebRequest CreateRequestWithParameterAuth(string url, int timeout, MimeType mimeType, string login, string password)
         {
             var separator = url.Contains("?") ? "&" : "?";
-            return CreateRequest($"{url}{separator}login={login}&password={password}", timeout, mimeType);
+            return CreateRequest($"{url}{separator}login={WebUtility.UrlEncode(login)}&password={WebUtility.UrlEncode(password)}", timeout, mimeType);
         }
 
         /// <summary>

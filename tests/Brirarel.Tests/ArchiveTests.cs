@@ -128,6 +128,12 @@ namespace Brirarel.Tests
                 Assert.All(new[] {window["fromtime"], window["totime"]}, t => DateTime.ParseExact(t, "dd.MM.yyyy H:mm:ss.fff", CultureInfo.InvariantCulture));
                 var fragments = ViewDump.Walk(activity.Window.DecorView).OfType<TimelineStripView>().Single().Fragments;
                 Assert.Equal(new[] {Recorded.Date.AddHours(8), Recorded.Date.AddHours(10)}, fragments.Select(f => f.FromTime));
+
+                Permissions.Granted.Add(Android.Manifest.Permission.WriteExternalStorage);
+                Driver.Tap("archive_toolbar_screenshot");
+                Assert.True(FullscreenTests.WaitFor(() => ServerStandin.Instance.Requests.Any(r => r.Params.GetValueOrDefault("oneframeonly") == "true" && r.Params.ContainsKey("starttime"))));
+                var frame = ServerStandin.Instance.Requests.Last(r => r.Params.GetValueOrDefault("oneframeonly") == "true" && r.Params.ContainsKey("starttime")).Params;
+                DateTime.ParseExact(frame["starttime"].Trim(), "dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             }
             finally
             {

@@ -145,7 +145,7 @@ namespace Brirarel.Tests
             Driver.Tap("realtime_toolbar_screenshot");
 
             Assert.True(WaitFor(() => UiLog.Toasts.Skip(toasts).Contains(Strings.SaveToGallery)));
-            var request = ServerStandin.Instance.Requests.Single(r => r.Params.TryGetValue("oneframeonly", out var one) && one == "true");
+            var request = ServerStandin.Instance.Requests.Last(r => r.Params.TryGetValue("oneframeonly", out var one) && one == "true");
             Assert.Equal(("admin", 200), (request.User, request.Status));
             Assert.False(request.Params.ContainsKey("password"));
         }

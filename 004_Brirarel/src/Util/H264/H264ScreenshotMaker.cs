@@ -41,7 +41,7 @@ namespace Brirarel.Util.H264
         private string CreateOneArchiveFrameRequestUrl(ServerConnectionParams server, Guid cameraGuid, int height, int width, DateTime archiveTime)
         {
             var commonPartOfRequestUrl = CreateOneFrameRequestUrl(server, cameraGuid, height, width);
-            return $"{commonPartOfRequestUrl}&mode=archive&startTime={archiveTime: dd.MM.yyyy HH:mm:ss}";
+            return $"{commonPartOfRequestUrl}&mode=archive&startTime={archiveTime.ToString(" dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)}";
         }
 
         private Task<byte[]> ReceiveVideoFrameAsync(string url, ServerConnectionParams connectionParams)
