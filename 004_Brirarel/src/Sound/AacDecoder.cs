@@ -107,13 +107,12 @@ namespace Brirarel.Sound
 
         /// <summary>
         /// The loop checks _terminated only between passes, so the thread may still be in a codec
-        /// call when Stop runs; such a call fails, is logged, and the loop ends. The codec is released.
+        /// call when Stop runs.
         /// </summary>
         public void StopDecoder()
         {
             _terminated = true;
             _codec.Stop();
-            _codec.Release();
             Started = false;
         }
 
