@@ -45,11 +45,16 @@ namespace Brirarel.Util.H264
 
         public void Decoding(StreamActiveStatus streamActiveStatus)
         {
-            // A decoder stopped for release does not start again, even when its worker calls it once more.
-            if (_streamActiveStatus.StreamActive || _releaseResources)
+            if (_streamActiveStatus.StreamActive)
                 return;
 
-            _releaseResources = false;
+            // A decoder stopped for release before its worker started it is released, not started.
+            if (_releaseResources)
+            {
+                ReleaseResources();
+                return;
+            }
+
             _streamActiveStatus = streamActiveStatus;
 
             while (_streamActiveStatus.StreamActive)
