@@ -20,8 +20,7 @@ namespace Core.Network
 
                 var respStream = response.GetResponseStream();
                 var streamReader = new StreamReader(respStream);
-                var responseString = streamReader.ReadToEnd();
-                return responseString;
+                return streamReader.ReadToEnd();
             }
             catch
             {
