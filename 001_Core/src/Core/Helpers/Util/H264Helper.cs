@@ -25,9 +25,9 @@ namespace Core.Helpers.Util
             return new Size(spsHelper.Width, spsHelper.Height);
         }
 
-        public static NalUnitType GetNalUnitType(byte byteСontainingTypeOfNalUnit)
+        public static NalUnitType GetNalUnitType(byte byteContainingTypeOfNalUnit)
         {
-            switch (byteСontainingTypeOfNalUnit & 0x1F)
+            switch (byteContainingTypeOfNalUnit & 0x1F)
             {
                 case 1:
                 case 5: return NalUnitType.Frame;
