@@ -107,7 +107,7 @@ namespace Core.Helpers.Util
                             var url = GetWebRequestString(_url);
                             var isHttps = url.Contains("https://");
                             HttpResponseMessage response;
-                            if (_videoRequestType == "mobile" && !isHttps)
+                            if (_videoRequestType == ChannelConnectionParams.StreamTypeMobile && !isHttps)
                             {
                                 response = await _httpClient.GetAsync(url, _connectionParams.ServerParams);
                             }
