@@ -25,18 +25,18 @@ namespace Core.Helpers.Helpers
         /// </summary>
         public static Dictionary<string, string> ParseQuery(string query)
         {
-            var r = new Dictionary<string, string>();
+            var parameters = new Dictionary<string, string>();
             try
             {
                 var index = query.IndexOf('?');
                 if (index == -1)
                 {
-                    return r;
+                    return parameters;
                 }
                 query = query.Substring(index + 1, query.Length - index - 1);
                 if (string.IsNullOrEmpty(query))
                 {
-                    return r;
+                    return parameters;
                 }
 
                 if (query.Contains("&") || query.Contains("="))
@@ -46,28 +46,28 @@ namespace Core.Helpers.Helpers
                     {
                         if (part.Contains("="))
                         {
-                            var p = part.Split(new[] { '=' }, 2);
-                            var key = ProcessParam(p[0]).ToLowerInvariant();
-                            if (!r.ContainsKey(key))
+                            var keyAndValue = part.Split(new[] { '=' }, 2);
+                            var key = ProcessParam(keyAndValue[0]).ToLowerInvariant();
+                            if (!parameters.ContainsKey(key))
                             {
                                 string val = null;
-                                if (p.Length > 1)
-                                    val = ProcessParam(p[1]);
-                                r.Add(key, val);
+                                if (keyAndValue.Length > 1)
+                                    val = ProcessParam(keyAndValue[1]);
+                                parameters.Add(key, val);
                             }
                         }
                     }
                 }
                 else
                 {
-                    r.Add(ProcessParam(query), null);
+                    parameters.Add(ProcessParam(query), null);
                 }
             }
             catch (Exception)
             {
 
             }
-            return r;
+            return parameters;
         }
     }
 }
