@@ -77,7 +77,7 @@ namespace Core.Helpers.Profiles
         {
             // This is a working list of server views. Each one matched to a profile is removed, so
             // what remains at the end are views the server no longer has.
-            var views = _server.ViewsList.Where(prof => prof.IsServerView).ToList();
+            var views = _server.ViewsList.Where(view => view.IsServerView).ToList();
 
             foreach (var profile in profiles)
             {
@@ -94,7 +94,7 @@ namespace Core.Helpers.Profiles
             }
 
             // Views missing from the server become editable local views.
-            foreach (var profile in views) MakeViewEditable(profile.ViewId);
+            foreach (var view in views) MakeViewEditable(view.ViewId);
 
             // Only the leftover views are passed to SaveServer, not the matched ones.
             SaveServer(views);
@@ -104,7 +104,7 @@ namespace Core.Helpers.Profiles
         {
             var url = serverConnectionParams.Url;
             var usertype = serverConnectionParams.GetUserType();
-            return $"{url}/command?type=getprofiles{$"&usertype={usertype}"}&withgrids=true&responsetype=json";
+            return $"{url}/command?type=getprofiles&usertype={usertype}&withgrids=true&responsetype=json";
         }
     }
 }
