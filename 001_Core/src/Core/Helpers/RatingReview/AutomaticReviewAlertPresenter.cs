@@ -82,9 +82,9 @@ namespace Core.Helpers.RatingReview
             }
 
             var lastFeedbackVersion = _feedbackDialogPropertiesProvider.GetLastVersionWithFeedback();
-            var appHadUpgraded = _appVersion == lastFeedbackVersion;
+            var isSameVersionAsLastFeedback = _appVersion == lastFeedbackVersion;
 
-            if (countOfMonthsSinceLastFeedback < MinimumCountOfMonthAfterLastFeedbackForNextFeedback || appHadUpgraded)
+            if (countOfMonthsSinceLastFeedback < MinimumCountOfMonthAfterLastFeedbackForNextFeedback || isSameVersionAsLastFeedback)
             {
                 // The start counter is reset while the wait has not passed, so the five starts are
                 // counted only after it.
