@@ -233,7 +233,7 @@ namespace Core.Helpers.ScrollableMultipicture
             }
         }
 
-        private void ShowImageIfPossible(int cameraIndex, IImageWrapper<TImage> bitmap)
+        private void ShowImageIfPossible(int cameraIndex, IImageWrapper<TImage> imageWrapper)
         {
             // Frames for cells outside the visible range are cached but not drawn.
             if (!(cameraIndex >= _currentFirstVisibleIndex && cameraIndex <= _currentLastVisibleIndex))
@@ -241,7 +241,7 @@ namespace Core.Helpers.ScrollableMultipicture
                 return;
             }
 
-            var cellImage = bitmap.GetImage(FpsInScrollingState);
+            var cellImage = imageWrapper.GetImage();
             if (cellImage == null)
             {
                 return;
