@@ -11,7 +11,7 @@ namespace Core.Helpers.ArchiveTimeline.ArchiveFragments
     public class FragmentsList
     {
         /// <summary>
-        /// Not read anywhere in the shown code.
+        /// Not read anywhere.
         /// </summary>
         public DateTime FragmentsRequestTime { get; set; }
 
