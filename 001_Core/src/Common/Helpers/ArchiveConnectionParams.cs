@@ -20,7 +20,7 @@ namespace Common.Helpers
 
         protected override string CreateQuery(string requestType)
         {
-            var user = ServerParams.GetUserType();
+            var userType = ServerParams.GetUserType();
             var result = string.Format("{0}/{1}?" +
                                                         "mode=archive&" +
                                                         "startTime={2}&" +
@@ -34,7 +34,7 @@ namespace Common.Helpers
                                                         ServerParams.Url, requestType, 
                                                         ArchivePlayingParams.StartTime.ToString(DateTimeFormat, CultureInfo.InvariantCulture), 
                                                         ArchivePlayingParams.GetSpeedAsString(), Id,
-                                                        user, FrameSize.Width, FrameSize.Height, Fps,
+                                                        userType, FrameSize.Width, FrameSize.Height, Fps,
                                                         ArchivePlayingParams.IsArchiveForward);
 
             if (ArchivePlayingParams.Speed == ArchiveSpeedValue.Speed1 && IsSoundSupport)

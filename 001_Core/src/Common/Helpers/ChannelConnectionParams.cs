@@ -51,8 +51,8 @@ namespace Common.Helpers
 
         protected virtual string CreateQuery(string requestType)
         {
-            var user = ServerParams.GetUserType();
-            var result = $"{ServerParams.Url}/{requestType}?channelid={Id}&usertype={user}&streamtype={VideoStreamType}";
+            var userType = ServerParams.GetUserType();
+            var result = $"{ServerParams.Url}/{requestType}?channelid={Id}&usertype={userType}&streamtype={VideoStreamType}";
             var isSoundSupport = IsSoundSupport;
             var isFullscreen = (VideoMode == VideoModeTypes.FullScreenRT || VideoMode == VideoModeTypes.Ptz);
             
