@@ -85,17 +85,17 @@ namespace Common.Parsers
 
                     if (headerLine.StartsWith("timestamp", StringComparison.OrdinalIgnoreCase))
                     {
-                        var tokens = Regex.Match(headerLine, @"\d*.\d*.\d* \d*:\d*:\d*.\d*");
+                        var timeStampMatch = Regex.Match(headerLine, @"\d*.\d*.\d* \d*:\d*:\d*.\d*");
                         
                         if (EndArchive == false)
-                            FrameTimeStamp = tokens.ToString();
+                            FrameTimeStamp = timeStampMatch.ToString();
                     }
 
                     if (headerLine.StartsWith("boundary", StringComparison.OrdinalIgnoreCase))
                     {
-                        var tokens = Regex.Match(headerLine, @"\d*.\d*.\d* \d*:\d*:\d*.\d*");
+                        var timeStampMatch = Regex.Match(headerLine, @"\d*.\d*.\d* \d*:\d*:\d*.\d*");
                         if (EndArchive == false)
-                            FrameTimeStamp = tokens.ToString();
+                            FrameTimeStamp = timeStampMatch.ToString();
                     }
 
                     if (headerLine.StartsWith("BinaryTimestamp", StringComparison.OrdinalIgnoreCase))
