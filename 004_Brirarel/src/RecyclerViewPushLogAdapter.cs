@@ -47,7 +47,7 @@ public class RecyclerViewPushLogAdapter : RecyclerView.Adapter, PusLogItemTouchH
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
         {
             _holder = holder;
-            var h = holder as PushLogItemViewHolder;
+            var pushLogHolder = holder as PushLogItemViewHolder;
 
             // The adapter itself handles clicks and passes the row view on to the event
             // subscribers.
@@ -56,24 +56,24 @@ public class RecyclerViewPushLogAdapter : RecyclerView.Adapter, PusLogItemTouchH
             
             var item = _pushLogModel.Messages[position];
 
-            h.messageBodyView.Text = item.Body;
-            h.messageSenderView.Text = item.SenderName;
+            pushLogHolder.messageBodyView.Text = item.Body;
+            pushLogHolder.messageSenderView.Text = item.SenderName;
             // 24-hour time and day-first date, both zero-padded, such as 09:05.
-            h.messageTimeView.Text = item.Timestamp.ToString("HH:mm");
-            h.messageDateView.Text = item.Timestamp.ToString("dd.MM.yyyy");
-            h.messageChannelView.Text = _pushLogModel.Messages[position].SubjectName;
+            pushLogHolder.messageTimeView.Text = item.Timestamp.ToString("HH:mm");
+            pushLogHolder.messageDateView.Text = item.Timestamp.ToString("dd.MM.yyyy");
+            pushLogHolder.messageChannelView.Text = _pushLogModel.Messages[position].SubjectName;
 
             // Both branches set the icon and the color because a recycled holder keeps the
             // previous item's state.
             if (item.IsViewed)
             {
-                h.viewedIndicator.SetImageResource(Resource.Drawable.logo_grey_eye_opened_small);
-                h.messageBodyView.SetTextColor(Color.LightGray);
+                pushLogHolder.viewedIndicator.SetImageResource(Resource.Drawable.logo_grey_eye_opened_small);
+                pushLogHolder.messageBodyView.SetTextColor(Color.LightGray);
             }
             else
             {
-                h.viewedIndicator.SetImageResource(Resource.Drawable.logo_small);
-                h.messageBodyView.SetTextColor(new Color(232, 77, 48));
+                pushLogHolder.viewedIndicator.SetImageResource(Resource.Drawable.logo_small);
+                pushLogHolder.messageBodyView.SetTextColor(new Color(232, 77, 48));
             }
         }
 
@@ -81,9 +81,7 @@ public class RecyclerViewPushLogAdapter : RecyclerView.Adapter, PusLogItemTouchH
         {
             var itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.push_log_item, parent, false);
             
-            var viewHolder = new PushLogItemViewHolder(itemView);
-                
-            return viewHolder;
+            return new PushLogItemViewHolder(itemView);
         }
 
         public override int ItemCount => _pushLogModel.Messages.Count;
