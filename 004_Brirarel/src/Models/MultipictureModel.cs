@@ -139,8 +139,7 @@ namespace Brirarel.Models
             var videoParams = new VideoPlayingParams(StreamType.Secondary, VideoStreamFormat.Mjpeg,
                 new CustomSize(resolution.Width, resolution.Height), Fps, RotationMode.Original);
             var audioParams = new AudioPlayingParams(false);
-            var connParams = new ChannelConnectionParams(playingParams, serverConnParams, videoParams, audioParams);
-            return connParams;
+            return new ChannelConnectionParams(playingParams, serverConnParams, videoParams, audioParams);
         }
 
         /// <summary>
