@@ -80,9 +80,9 @@ namespace Common.Util
                 int count = 0;
                 if (Items != null)
                 {
-                    foreach (T u in Items)
+                    foreach (T item in Items)
                     {
-                        if (predicate(u))
+                        if (predicate(item))
                             count++;
                     }
                 }
