@@ -43,12 +43,12 @@ namespace Common.Util
 		/// </summary>
 		public Point NormalizeOffset(PointF offset, double maxOffset)
 		{
-			var div = _stepParams ? maxOffset * 0.1 : maxOffset * 0.075;
-			if (Math.Abs(offset.X) < div)
+			var deadZone = _stepParams ? maxOffset * 0.1 : maxOffset * 0.075;
+			if (Math.Abs(offset.X) < deadZone)
 			{
 				offset.X = 0;
 			}
-			if (Math.Abs(offset.Y) < div)
+			if (Math.Abs(offset.Y) < deadZone)
 			{
 				offset.Y = 0;
 			}
