@@ -224,14 +224,14 @@ namespace Brirarel
         /// </summary>
         private byte[] ReadStream(Stream input)
         {
-	        var res = new byte[65536];
+	        var buffer = new byte[65536];
 
              using (var ms = new MemoryStream())
              {
                  int read;
-                 while ((read = input.Read(res, 0, res.Length)) > 0)
+                 while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
                  {
-                     ms.Write(res, 0, read);
+                     ms.Write(buffer, 0, read);
                  }
                  return ms.ToArray();
              }
