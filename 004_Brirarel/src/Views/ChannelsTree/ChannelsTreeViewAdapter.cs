@@ -61,9 +61,7 @@ namespace Brirarel.Views.ChannelsTree
 
         private void SetMenuItemsVisibility(bool visible)
         {
-            // Raw generated resource IDs; they only match while the resource table does not
-            // change.
-            var mayBeHiddenMenuItemIds = new[] {2131296285, 2131296272};
+            var mayBeHiddenMenuItemIds = new[] {Resource.Id.tree_menu_sort, Resource.Id.tree_menu_save};
 
             for (var i = 0; i < _menu.Size(); i++)
             {
@@ -249,55 +247,55 @@ namespace Brirarel.Views.ChannelsTree
                 new GridDescription
                 {
                     Capacity = 1,
-                    ImageRes = 2131230965,
+                    ImageRes = Resource.Drawable.grid_1,
                     Type = Greed.One
                 },
                 new GridDescription
                 {
                     Capacity = 2,
-                    ImageRes = 2131230967,
+                    ImageRes = Resource.Drawable.grid_2,
                     Type = Greed.Two
                 },
                 new GridDescription
                 {
                     Capacity = 4,
-                    ImageRes = 2131230968,
+                    ImageRes = Resource.Drawable.grid_4,
                     Type = Greed.Four
                 },
                 new GridDescription
                 {
                     Capacity = 6,
-                    ImageRes = 2131230970,
+                    ImageRes = Resource.Drawable.grid_6_custom,
                     Type = Greed.SixCustom
                 },
                 new GridDescription
                 {
                     Capacity = 6,
-                    ImageRes = 2131230969,
+                    ImageRes = Resource.Drawable.grid_6,
                     Type = Greed.Six
                 },
                 new GridDescription
                 {
                     Capacity = 8,
-                    ImageRes = 2131230972,
+                    ImageRes = Resource.Drawable.grid_8_custom,
                     Type = Greed.EightCustom
                 },
                 new GridDescription
                 {
                     Capacity = 8,
-                    ImageRes = 2131230971,
+                    ImageRes = Resource.Drawable.grid_8,
                     Type = Greed.Eight
                 },
                 new GridDescription
                 {
                     Capacity = 15,
-                    ImageRes = 2131230966,
+                    ImageRes = Resource.Drawable.grid_15,
                     Type = Greed.Fifteen
                 },
                 new GridDescription
                 {
                     Capacity = int.MaxValue,
-                    ImageRes = 2131230913,
+                    ImageRes = Resource.Drawable.grid_list,
                     Type = Greed.List
                 }
             };
@@ -313,55 +311,55 @@ namespace Brirarel.Views.ChannelsTree
                 new GridDescription
                 {
                     Capacity = 1,
-                    ImageRes = 2131230905,
+                    ImageRes = Resource.Drawable.grid_contour_1,
                     Type = Greed.One
                 },
                 new GridDescription
                 {
                     Capacity = 2,
-                    ImageRes = 2131230907,
+                    ImageRes = Resource.Drawable.grid_contour_2,
                     Type = Greed.Two
                 },
                 new GridDescription
                 {
                     Capacity = 4,
-                    ImageRes = 2131230908,
+                    ImageRes = Resource.Drawable.grid_contour_4,
                     Type = Greed.Four
                 },
                 new GridDescription
                 {
                     Capacity = 6,
-                    ImageRes = 2131230910,
+                    ImageRes = Resource.Drawable.grid_contour_6_custom,
                     Type = Greed.SixCustom
                 },
                 new GridDescription
                 {
                     Capacity = 6,
-                    ImageRes = 2131230909,
+                    ImageRes = Resource.Drawable.grid_contour_6,
                     Type = Greed.Six
                 },
                 new GridDescription
                 {
                     Capacity = 8,
-                    ImageRes = 2131230912,
+                    ImageRes = Resource.Drawable.grid_contour_8_custom,
                     Type = Greed.EightCustom
                 },
                 new GridDescription
                 {
                     Capacity = 8,
-                    ImageRes = 2131230911,
+                    ImageRes = Resource.Drawable.grid_contour_8,
                     Type = Greed.Eight
                 },
                 new GridDescription
                 {
                     Capacity = 15,
-                    ImageRes = 2131230906,
+                    ImageRes = Resource.Drawable.grid_contour_15,
                     Type = Greed.Fifteen
                 },
                 new GridDescription
                 {
                     Capacity = int.MaxValue,
-                    ImageRes = 2131230914,
+                    ImageRes = Resource.Drawable.grid_contour_list,
                     Type = Greed.List
                 }
             };
