@@ -77,7 +77,7 @@ namespace Brirarel.Views.ThreeStateCheckbox
         {
             // On API 23 and later the drawable is used as is; older versions get it tinted by
             // TintDrawable.
-            if ((int)Build.VERSION.SdkInt >= 23)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 SetButtonDrawable(Resource.Drawable.instruction_pattern_checkbox_selected);
             }
