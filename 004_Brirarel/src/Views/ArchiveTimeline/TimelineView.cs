@@ -245,8 +245,7 @@ namespace Brirarel.Views.ArchiveTimeline
         private double GetPositionForTime(DateTime time)
         {
             // Example: one-day scale, 6 h after FromTime gives 21,600,000 / 12,342.86 = 1750 px.
-            var position = (time - FromTime).TotalMilliseconds * (1 / MillisecondsPerPixel(TimeScale.TotalMilliseconds));
-            return position;
+            return (time - FromTime).TotalMilliseconds * (1 / MillisecondsPerPixel(TimeScale.TotalMilliseconds));
         }
         private void TimelineStripOnLongPressBegan()
         {
@@ -255,21 +254,21 @@ namespace Brirarel.Views.ArchiveTimeline
             RaiseLongPressBegan();
         }
 
-        private void TimelineStripOnLongPressEnded(float f)
+        private void TimelineStripOnLongPressEnded(float x)
         {
             _longPressBegan = false;
             TimeTextView.Visibility = ViewStates.Invisible;
             // During a long press the strip gets this view's own events, so x is view-relative and
             // needs ScrollX.
-            var position = GetTimeForPosition(f + ScrollX);
+            var position = GetTimeForPosition(x + ScrollX);
             RaiseLongPressEnded(position);
         }
 
-        private void TimelineStripOnTapped(float f)
+        private void TimelineStripOnTapped(float x)
         {
             // Taps reach the strip through normal child dispatch, so x is already a strip
             // coordinate.
-            var position = GetTimeForPosition(f);
+            var position = GetTimeForPosition(x);
             RaiseOnTapped(position);
         }
 
@@ -298,8 +297,8 @@ namespace Brirarel.Views.ArchiveTimeline
         {
             var position = ScrollX + Width / 2;
             var time = GetTimeForPosition(position);
-            var std = time.ToLocalTime();
-            var timeAsString = std.ToString(DateFormat);
+            var localTime = time.ToLocalTime();
+            var timeAsString = localTime.ToString(DateFormat);
             CurrentDateTextView.Text = timeAsString;
 
             var nowUtc = DateTime.UtcNow;
@@ -308,15 +307,15 @@ namespace Brirarel.Views.ArchiveTimeline
             // midnight's UTC instant.
             double offsetInHours = (nowUtc - now).TotalHours;
 
-            var tommorowDateTime = new DateTime(std.Year, std.Month, std.Day, 0, 0, 0);
-            var tommorowPosition = GetPositionForTime(tommorowDateTime.AddHours(offsetInHours));
+            var dayStartDateTime = new DateTime(localTime.Year, localTime.Month, localTime.Day, 0, 0, 0);
+            var dayStartPosition = GetPositionForTime(dayStartDateTime.AddHours(offsetInHours));
             // Shown while that midnight lies on the strip and the label has not fully scrolled off
             // the left edge.
-            if (tommorowPosition > 0 && 
-                tommorowPosition + PreviousDateTextView.Width > ScrollX)
+            if (dayStartPosition > 0 && 
+                dayStartPosition + PreviousDateTextView.Width > ScrollX)
             {
-                PreviousDateTextView.SetX((float) (tommorowPosition - ScrollX - PreviousDateTextView.Width / 2));
-                PreviousDateTextView.Text = std.AddDays(-1).ToString(DateFormat);
+                PreviousDateTextView.SetX((float) (dayStartPosition - ScrollX - PreviousDateTextView.Width / 2));
+                PreviousDateTextView.Text = localTime.AddDays(-1).ToString(DateFormat);
                 PreviousDateTextView.Visibility = ViewStates.Visible;
             }
             else
@@ -324,17 +323,17 @@ namespace Brirarel.Views.ArchiveTimeline
                 PreviousDateTextView.Visibility = ViewStates.Invisible;
             }
 
-            var yesterDayDateTime = new DateTime(std.Year, std.Month, std.Day, 0, 0, 0);
-            yesterDayDateTime = yesterDayDateTime.AddDays(1);
-            var yesterDayPosition = GetPositionForTime(yesterDayDateTime.AddHours(offsetInHours));
-            if (yesterDayPosition < WidthInPixels &&
-                ScrollX + Width + PreviousDateTextView.Width > yesterDayPosition)
+            var nextDayStartDateTime = new DateTime(localTime.Year, localTime.Month, localTime.Day, 0, 0, 0);
+            nextDayStartDateTime = nextDayStartDateTime.AddDays(1);
+            var nextDayStartPosition = GetPositionForTime(nextDayStartDateTime.AddHours(offsetInHours));
+            if (nextDayStartPosition < WidthInPixels &&
+                ScrollX + Width + PreviousDateTextView.Width > nextDayStartPosition)
             {
                 // Equals position - ScrollX - width/2, which centres the label on the next
                 // midnight in view coordinates.
                 NextDateTextView.SetX((float)(Width - NextDateTextView.Width / 2 -
-                                               (ScrollX + Width - yesterDayPosition)));
-                NextDateTextView.Text = std.AddDays(1).ToString(DateFormat);
+                                               (ScrollX + Width - nextDayStartPosition)));
+                NextDateTextView.Text = localTime.AddDays(1).ToString(DateFormat);
                 NextDateTextView.Visibility = ViewStates.Visible;
             }
             else
