@@ -161,8 +161,7 @@ namespace Brirarel.Views.ArchiveTimeline
             // The first label shows the time at the central pixel, so labels stay anchored to that
             // position rather than to round clock times.
             var timeOfFirstLabel = FromTime.AddMilliseconds(MillisecondsPerPixel * centralX);
-            var drawCalculatedLines = timeLabelPixelInterval;
-            for (int i = 0; drawCalculatedLines*(float)i <= Width; i++)
+            for (int i = 0; timeLabelPixelInterval*(float)i <= Width; i++)
             {
                 if (i == 0)
                 {
