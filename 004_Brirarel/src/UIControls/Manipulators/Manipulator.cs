@@ -36,15 +36,13 @@ namespace Brirarel.UIControls.Manipulators
 		}
 
 		/// <summary>
-		/// Unsubscribes the model from the track point's events. This assumes the model is an
-		/// ITouchListener, or a null reference will throw.
+		/// Unsubscribes the model from the track point's events.
 		/// </summary>
 		public void Clear()
 		{
-			var manipulatorModel = Model as ITouchListener;
-			_trackPoint.Model.StartMoving -= manipulatorModel.TrackPointStartedMoving;
-			_trackPoint.Model.Move -= manipulatorModel.TrackPointMoved;
-			_trackPoint.Model.Stop -= manipulatorModel.TrackPointFinishedMoving;
+			_trackPoint.Model.StartMoving -= Model.TrackPointStartedMoving;
+			_trackPoint.Model.Move -= Model.TrackPointMoved;
+			_trackPoint.Model.Stop -= Model.TrackPointFinishedMoving;
 		}
 
 		public abstract void UpdateSize(Size displaySize);
@@ -72,10 +70,9 @@ namespace Brirarel.UIControls.Manipulators
 
 		private void SetHandlers()
 		{
-			var manipulatorModel = Model as ITouchListener;
-			_trackPoint.Model.StartMoving += manipulatorModel.TrackPointStartedMoving;
-			_trackPoint.Model.Move += manipulatorModel.TrackPointMoved;
-			_trackPoint.Model.Stop += manipulatorModel.TrackPointFinishedMoving;
+			_trackPoint.Model.StartMoving += Model.TrackPointStartedMoving;
+			_trackPoint.Model.Move += Model.TrackPointMoved;
+			_trackPoint.Model.Stop += Model.TrackPointFinishedMoving;
 		}
 	}
 }
