@@ -24,7 +24,7 @@ namespace Brirarel.UIControls.Manipulators
         /// </summary>
         protected override int GetLocationX(Point offset)
         {
-            return (((View)(Parent as Manipulator)).LayoutParameters.Width - LayoutParameters.Width) / 2;
+            return ((Parent as Manipulator).LayoutParameters.Width - LayoutParameters.Width) / 2;
         }
     }
 
@@ -98,13 +98,13 @@ namespace Brirarel.UIControls.Manipulators
             // Zero height with weight 15 gives the image 15/17 of the leftover space. A 518 px
             // column at density 2 leaves 390 px, so the image gets about 344 px and each button
             // about 87 px.
-            var buttonLayoutParams = new LinearLayout.LayoutParams(
+            var imageLayoutParams = new LinearLayout.LayoutParams(
                 width: ViewGroup.LayoutParams.MatchParent,
                 height: 0,
                 weight: 15F);
             var imageView = new ImageView(c)
             {
-                LayoutParameters = buttonLayoutParams
+                LayoutParameters = imageLayoutParams
             };
             imageView.SetImageResource(imgId);
             imageView.SetScaleType(ImageView.ScaleType.FitXy);
