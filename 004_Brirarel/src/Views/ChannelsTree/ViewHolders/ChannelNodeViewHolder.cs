@@ -35,7 +35,7 @@ namespace Brirarel.Views.ChannelsTree.ViewHolders
             itemView.LongClickable = true;
             itemView.Click += ItemViewOnClick;
             itemView.LongClick += ItemViewOnLongClick;
-            CheckBox.Click += CheckBoxOnCheckedChange;
+            CheckBox.Click += CheckBoxOnClick;
             CollapseIconImage.Click += CollapseIconImageOnClick;
             // The node-type icon also toggles collapse, giving a larger touch target.
             ChannelNodeTypeImage.Click += CollapseIconImageOnClick;
@@ -136,7 +136,7 @@ namespace Brirarel.Views.ChannelsTree.ViewHolders
             RaiseViewLongClicked();
         }
 
-        private void CheckBoxOnCheckedChange(object sender, System.EventArgs state)
+        private void CheckBoxOnClick(object sender, System.EventArgs eventArgs)
         {
             RaiseCheckBoxClicked();
         }
