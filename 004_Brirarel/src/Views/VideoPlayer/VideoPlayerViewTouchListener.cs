@@ -36,8 +36,7 @@ namespace Brirarel.Views.VideoPlayer
                 if (isEventProcessed)
                     return true;
 
-                isEventProcessed = _scaleGestureDetector.OnTouchEvent(e);
-                return isEventProcessed;
+                return _scaleGestureDetector.OnTouchEvent(e);
             }
             catch (ObjectDisposedException exception) // Так быть не должно
             {
