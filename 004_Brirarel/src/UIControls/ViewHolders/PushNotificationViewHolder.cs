@@ -101,16 +101,16 @@ namespace Brirarel.UIControls.ViewHolders
             var initialHeight = DetailsView.MeasuredHeight;
             // One millisecond per quarter dp of height keeps the speed constant: 300 px at density
             // 2 is 150 dp, so 600 ms.
-            var durationMultiplier = (int) (initialHeight / itemView.Context.Resources.DisplayMetrics.Density * 4);
+            var duration = (int) (initialHeight / itemView.Context.Resources.DisplayMetrics.Density * 4);
 
             _expandAnimation = new DetailsExpandAnimation(DetailsView, initialHeight, DeleteButton, SwipeLayout)
             {
-                Duration = durationMultiplier
+                Duration = duration
             };
 
             _collapseAnimation = new DetailsCollapseAnimation(DetailsView, initialHeight, DeleteButton, SwipeLayout)
             {
-                Duration = durationMultiplier
+                Duration = duration
             };
         }
 
