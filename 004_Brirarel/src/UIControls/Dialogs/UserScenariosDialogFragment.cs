@@ -154,9 +154,9 @@ namespace Brirarel.UIControls.Dialogs
             var connParams = new ServerConnectionParams(server.IpAddress,
                 server.User, server.PasswordHash, Guid.NewGuid(), server.IsActiveDirectoryUser);
             var userScenario = _userScenariosAdapter.UserScenarios[id];
-            var pulseComandSender = new UserScenarioActivator(Context, connParams);
+            var scenarioActivator = new UserScenarioActivator(Context, connParams);
 
-            pulseComandSender.ActivateUserScenarioWithAlert(userScenario, _connectedCameraId);
+            scenarioActivator.ActivateUserScenarioWithAlert(userScenario, _connectedCameraId);
 
             // Closes once the confirmation is shown; the scenario runs when it is accepted.
             Dismiss();
