@@ -234,17 +234,18 @@ namespace Brirarel.Tests
                 Directory.Delete(folder, true);
             var activity = FullscreenTests.Open(server, "Entrance", 1000);
             var before = ServerStandin.Instance.Requests.Count;
+            var toasts = UiLog.Toasts.Count;
 
             Driver.Tap("realtime_toolbar_screenshot");
             Driver.DialogButton(allow ? "positive" : "negative");
 
             if (!allow)
             {
-                Assert.True(WaitFor(() => UiLog.Toasts.Contains(Strings.StoragePermissionDenied)));
+                Assert.True(WaitFor(() => UiLog.Toasts.Skip(toasts).Contains(Strings.StoragePermissionDenied)));
                 Assert.Empty(RequestsSince(before, "/mobile"));
                 return;
             }
-            Assert.True(WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder, "*.jpg").Length == 1 && UiLog.Toasts.Contains(Strings.SaveToGallery)));
+            Assert.True(WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder, "*.jpg").Length == 1 && UiLog.Toasts.Skip(toasts).Contains(Strings.SaveToGallery)));
             var request = RequestsSince(before, "/mobile").Single().Params;
             Assert.Equal("true", request["oneframeonly"]);
             var file = Directory.GetFiles(folder).Single();
