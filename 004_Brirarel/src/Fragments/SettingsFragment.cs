@@ -47,7 +47,7 @@ namespace Brirarel.Fragments
                 return;
 
             // Clears any subtitle left by the previous screen before the title is set.
-            actionBar.Subtitle = (string)null;
+            actionBar.Subtitle = null;
             actionBar.Title = CustomLocalization.Strings.Settings;
         }        
 
@@ -254,28 +254,28 @@ namespace Brirarel.Fragments
 
             // Every key below must exist in Resource.Xml.settings, because a missing key throws on
             // the title assignment.
-            var pref = (Preference) FindPreference("pref_video_settings");
+            var pref = FindPreference("pref_video_settings");
             pref.Title = strings.PrefCategoryImage;
 
             var category = (PreferenceCategory) FindPreference("pref_other_settings");
             category.Title = strings.PrefCategoryOther;
 
-            pref = (Preference)FindPreference("pref_about");
+            pref = FindPreference("pref_about");
             pref.Title = strings.PrefCategoryAbout;
 
-            pref = (Preference)FindPreference("pref_fps_multipicture");
+            pref = FindPreference("pref_fps_multipicture");
             pref.Title = strings.PrefFpsMultipictureTitle;
             pref.Summary = strings.PrefFpsMultipictureSummary;
 
-            pref = (Preference) FindPreference("pref_fps_fullscreen");
+            pref = FindPreference("pref_fps_fullscreen");
             pref.Title = strings.PrefFpFullscreenTitle;
             pref.Summary = strings.PrefFpsFullscreenSummary;
 
-            pref = (Preference)FindPreference("pref_use_h264");
+            pref = FindPreference("pref_use_h264");
             pref.Title = strings.PrefTranscodingTitle;
             pref.Summary = strings.PrefTranscodingSummary;
 
-            pref = (Preference) FindPreference("pref_proportions");
+            pref = FindPreference("pref_proportions");
             pref.Title = strings.PrefProportionsTitle;
 
             if (pref is CustomListPreference prefAsList)
@@ -291,15 +291,15 @@ namespace Brirarel.Fragments
             pref = FindPreference("pref_screen_orient");
             pref.Title = strings.Orientation;
 
-            pref = (Preference)FindPreference("pref_hide_bar");
+            pref = FindPreference("pref_hide_bar");
             pref.Title = strings.PrefHideBarTitle;
             pref.Summary = strings.PrefHideBarSummary;
 
-            pref = (Preference)FindPreference("pref_wakelock");
+            pref = FindPreference("pref_wakelock");
             pref.Title = strings.PrefWakeLockTitle;
             pref.Summary = strings.PrefWakeLockSummary;
 
-            pref = (Preference)FindPreference("pref_reset");
+            pref = FindPreference("pref_reset");
             pref.Title = strings.PrefResetTitle;
             pref.Summary = strings.PrefResetSummary;
 
@@ -315,15 +315,15 @@ namespace Brirarel.Fragments
             pref.Title = strings.PrefMetricaTitle;
             pref.Summary = strings.PrefMetricaSummary;
 
-            pref = (Preference)FindPreference("pref_feedback");
+            pref = FindPreference("pref_feedback");
             pref.Title = strings.PrefFeedbackTitle;
             pref.Summary = strings.PrefFeedbackSummary;
 
-            pref = (Preference) FindPreference("pref_version");
+            pref = FindPreference("pref_version");
             pref.Title = strings.PrefVersionTitle;
             pref.Summary = strings.PrefVersionNumber;
 
-            pref = (Preference)FindPreference("pref_rating_review");
+            pref = FindPreference("pref_rating_review");
             pref.Title = strings.RateApp;
             pref.Summary = strings.RateAppDescription;
 
