@@ -498,8 +498,8 @@ namespace Brirarel.Fragments
 			_multipictureView.CellLongPressed += OnCellLongPressed;
 			_multipictureView.CellsSwapped    += OnCellsSwapped;
 
-			// -1 and -1 are MatchParent, so the grid fills the container in both directions.
-			_multipictureView.LayoutParameters = new ViewGroup.LayoutParams(-1, -1);
+			// The grid fills the container in both directions.
+			_multipictureView.LayoutParameters = new ViewGroup.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 			_multipictureView.ReinitializeGestureDetectors();
 
 			_multipictureViewContainer.AddView(_multipictureView);
@@ -733,7 +733,7 @@ namespace Brirarel.Fragments
 		/// </summary>
 		public void OnGlobalLayout()
 		{
-			if ((int)Build.VERSION.SdkInt < 16)
+			if (Build.VERSION.SdkInt < BuildVersionCodes.JellyBean)
 			{
 				_multipictureView.ViewTreeObserver.RemoveGlobalOnLayoutListener(this);
 			}
