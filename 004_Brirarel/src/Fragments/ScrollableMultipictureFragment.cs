@@ -187,9 +187,8 @@ namespace Brirarel.Fragments
             // once.
             _presenter.StopReceivingFrames();
 
-            // Despite the variable name, this holds the server id, not an IP address.
-            String gridServerIp = _connectedServerId.ToString();
-            intent.PutExtra(FullscreenActivity.ServerIdBundleKey, gridServerIp);
+            String serverId = _connectedServerId.ToString();
+            intent.PutExtra(FullscreenActivity.ServerIdBundleKey, serverId);
             intent.PutExtra(FullscreenActivity.CameraIdBundleKey, cameraId.ToString());
             intent.PutExtra(FullscreenActivity.ViewIdBundleKey, grid.ViewId.ToString());
 
@@ -552,11 +551,9 @@ namespace Brirarel.Fragments
             IdlingStateFrameReceiver<Bitmap> onPauseFrameReceiver = new IdlingStateFrameReceiver<Bitmap>(logger, this, factory, androidBitmapFactoryFromBody);
 
             ServersRepository serversStorage = new ServersRepository(false);
-            ContextDependentConfigurationProvider configurationProvider1 = new ContextDependentConfigurationProvider(Context);
 
-            AndroidScrollableMultipicturePresenter scrollableMultipicturePresenter = new AndroidScrollableMultipicturePresenter(framesReceiver, onPauseFrameReceiver, this, bitmapCache,
-                                                        config, _currentGrid.Id, logger, serversStorage, configurationProvider1, mutipictureFps);
-            return scrollableMultipicturePresenter;
+            return new AndroidScrollableMultipicturePresenter(framesReceiver, onPauseFrameReceiver, this, bitmapCache,
+                                                        config, _currentGrid.Id, logger, serversStorage, configurationProvider, mutipictureFps);
         }
 
         private void OnCellClicked(Object sender, EventArgs eventArgs)
@@ -609,8 +606,7 @@ namespace Brirarel.Fragments
             Single toolbarSize = ToolbarSizeInDp * displayDensity;
             // The fractional part is truncated.
             Int32 recyclerHeight = (Int32)(displaySize.Height - toolbarSize);
-            Size size = new Size(displaySize.Width, recyclerHeight);
-            return size;
+            return new Size(displaySize.Width, recyclerHeight);
         }
 
         private void ReinitializeFragment()
@@ -648,8 +644,8 @@ namespace Brirarel.Fragments
             try
             {
                 // Failures in the rating prompt are logged and must not break opening the grid.
-                RatingReviewInteractor presenter = new RatingReviewInteractor(this);
-                presenter.ShowRatingReviewControllerIfNeeded(onDashboard: true);
+                RatingReviewInteractor interactor = new RatingReviewInteractor(this);
+                interactor.ShowRatingReviewControllerIfNeeded(onDashboard: true);
             }
             catch (System.Exception e)
             {
