@@ -91,15 +91,15 @@ namespace Brirarel.Fragments
                         var orange = new Android.Graphics.Color(picketItemTextColor);
 
                         // Sets the paint used to draw the wheel numbers.
-                        Field f = picker.Class.GetDeclaredField("mSelectorWheelPaint");
-                        f.Accessible = true;
-                        ((Android.Graphics.Paint)f.Get(_picker)).Color = orange;
+                        Field selectorWheelPaintField = picker.Class.GetDeclaredField("mSelectorWheelPaint");
+                        selectorWheelPaintField.Accessible = true;
+                        ((Android.Graphics.Paint)selectorWheelPaintField.Get(_picker)).Color = orange;
 
                         // The divider drawable is tinted with SrcAtop, so its shape is kept and
                         // only its color changes.
-                        Field f2 = picker.Class.GetDeclaredField("mSelectionDivider");
-                        f2.Accessible = true;
-                        ((Drawable)f2.Get(_picker)).SetColorFilter(blue, PorterDuff.Mode.SrcAtop);
+                        Field selectionDividerField = picker.Class.GetDeclaredField("mSelectionDivider");
+                        selectionDividerField.Accessible = true;
+                        ((Drawable)selectionDividerField.Get(_picker)).SetColorFilter(blue, PorterDuff.Mode.SrcAtop);
 
                         // Forces a redraw so the new paint and divider colors take effect.
                         picker.Invalidate();
