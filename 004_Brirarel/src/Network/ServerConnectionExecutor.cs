@@ -66,7 +66,7 @@ namespace Brirarel.Network
                         server.UserName,
                         server.Password,
                         UserSessionHelper.DeviceId, server.UseActiveDirectory ?? false);
-                    var state2 = await _configLoader.ConnectToServer(server, reqParams);
+                    var connectionState = await _configLoader.ConnectToServer(server, reqParams);
                     
                     // A cancelled attempt raises no event, so subscribers hear nothing for it.
                     if (tokenSource.IsCancellationRequested)
@@ -74,7 +74,7 @@ namespace Brirarel.Network
                         return;
                     }
 
-                    RaiseFinishedLoadingConfig(new ServerConnectionEventArgs(state2, server));
+                    RaiseFinishedLoadingConfig(new ServerConnectionEventArgs(connectionState, server));
                 }
                 catch (Exception e)
                 {
