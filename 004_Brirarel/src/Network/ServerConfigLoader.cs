@@ -484,7 +484,7 @@ namespace Brirarel.Network
                 isTurnedOn = true;
             }
 
-            return isTurnedOn; ;
+            return isTurnedOn;
         }
 
         private void ParseUserGroupParams(Server s, XDocument doc, string xmlns)
@@ -562,9 +562,9 @@ namespace Brirarel.Network
                 return false;
 
             // mobile server additional stream
-            foreach (var subEl0 in mobInfoElement.Elements())
+            foreach (var subEl in mobInfoElement.Elements())
             {
-                foreach (var element in subEl0.Elements())
+                foreach (var element in subEl.Elements())
                 {
                     var tAttr = element.Attribute("Type");
                     if (tAttr == null)
