@@ -94,8 +94,7 @@ namespace Brirarel.Notifications
             intent.PutExtra(FullscreenActivity.ArchiveTimestampBundleKey, message.Timestamp.ToBinary());
             // Request code 0 with UpdateCurrent reuses a single PendingIntent and overwrites its
             // extras, so only the newest alert's camera and time are opened.
-            var activity = PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.UpdateCurrent);
-            return activity;
+            return PendingIntent.GetActivity(this, 0, intent, PendingIntentFlags.UpdateCurrent);
         }
     }
 }
