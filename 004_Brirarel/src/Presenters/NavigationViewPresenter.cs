@@ -191,14 +191,14 @@ namespace Brirarel.Presenters
         {
             // The user type string sent to the push service depends only on UseActiveDirectory. A
             // null value counts as an internal user.
-            var user = s.UseActiveDirectory.GetValueOrDefault(false) ? UserTypeActiveDirectory : UserTypeBrirarel;
-            return _subscriptionExecutor.TrySubscribeAsync(s.Address, s.UserName, s.Password, user);
+            var userType = s.UseActiveDirectory.GetValueOrDefault(false) ? UserTypeActiveDirectory : UserTypeBrirarel;
+            return _subscriptionExecutor.TrySubscribeAsync(s.Address, s.UserName, s.Password, userType);
         }
 
         private Task<PushSubscriptionCommandResult> UnRegisterForPushNotificationsAsync(Server s)
         {
-            var user = s.UseActiveDirectory.GetValueOrDefault(false) ? UserTypeActiveDirectory : UserTypeBrirarel;
-            return _subscriptionExecutor.TryUnsubscribeAsync(s.Address, s.UserName, s.Password, user);
+            var userType = s.UseActiveDirectory.GetValueOrDefault(false) ? UserTypeActiveDirectory : UserTypeBrirarel;
+            return _subscriptionExecutor.TryUnsubscribeAsync(s.Address, s.UserName, s.Password, userType);
         }
 
         private void LogPushSubscriptionResult(PushSubscriptionCommandResult result)
