@@ -118,8 +118,8 @@ namespace Brirarel.Presenters
             var modeChoosed = modesAvailability.GetValueOrDefault(mode, true);
             // Only modes other than Live and Archive are blocked when unavailable. Modes missing
             // from the map count as available.
-            var isBaseMode = mode != VideoModeTypes.Live && mode != VideoModeTypes.Archive;
-            if (!modeChoosed && isBaseMode)
+            var isNonBaseMode = mode != VideoModeTypes.Live && mode != VideoModeTypes.Archive;
+            if (!modeChoosed && isNonBaseMode)
             {
                 return;
             }
