@@ -303,9 +303,9 @@ namespace Brirarel.Sound
             return (MediaCodecInfoState) _codec.DequeueOutputBuffer(_bufferInfo, 0);
         }
 
-        private void RaiseAudioFrameDecoded(byte[] obj)
+        private void RaiseAudioFrameDecoded(byte[] decodedData)
         {
-            AudioFrameDecoded?.Invoke(obj);
+            AudioFrameDecoded?.Invoke(decodedData);
         }
     }
 }
