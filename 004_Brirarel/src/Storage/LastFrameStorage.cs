@@ -43,9 +43,9 @@ namespace Brirarel.Storage
                 wrapper.AddFrame(greedType, frame);
                 return;
             }
-            var wrapper2 = new MultipictureFrameWrapper();
-            wrapper2.AddFrame(greedType, frame);
-            _lastFrames.Add(channel, wrapper2);
+            var newWrapper = new MultipictureFrameWrapper();
+            newWrapper.AddFrame(greedType, frame);
+            _lastFrames.Add(channel, newWrapper);
         }
 
         public MultipictureFrameWrapper GetFrameForChannel(Guid channel)

@@ -311,10 +311,8 @@ namespace Brirarel.Storage.SqLite
                 }
 
                 var gridDbId = GetId(gridCursor, GridTable.ColumnId);
-                var camerasCursor = db.RawQuery($"select * from {GridsAndCamerasPivotTable.DatabaseName} " +
-                                                $"where {GridsAndCamerasPivotTable.ColumnGridId} = {gridDbId}", null);
-
-                return camerasCursor;
+                return db.RawQuery($"select * from {GridsAndCamerasPivotTable.DatabaseName} " +
+                                   $"where {GridsAndCamerasPivotTable.ColumnGridId} = {gridDbId}", null);
             }
             finally
             {
@@ -339,9 +337,7 @@ namespace Brirarel.Storage.SqLite
                 }
 
                 var serverDbId = GetId(serverCursor, ServerTable.ColumnId);
-                var camerasCursor = db.RawQuery($"select * from {DatabaseName} where {ColumnServerId} = {serverDbId}", null);
-                
-                return camerasCursor;
+                return db.RawQuery($"select * from {DatabaseName} where {ColumnServerId} = {serverDbId}", null);
             }
             finally
             {
@@ -366,10 +362,8 @@ namespace Brirarel.Storage.SqLite
                 }
 
                 var serverDbId = GetId(serverCursor, ServerTable.ColumnId);
-                var cameraCursor = db.RawQuery($"select * from {DatabaseName} where {ColumnServerId} = {serverDbId} " +
-                                               $"and {ColumnGuid} = \"{cameraId}\"", null);
-                
-                return cameraCursor;
+                return db.RawQuery($"select * from {DatabaseName} where {ColumnServerId} = {serverDbId} " +
+                                   $"and {ColumnGuid} = \"{cameraId}\"", null);
             }
             finally
             {

@@ -131,10 +131,8 @@ namespace Brirarel.Storage.SqLite
                 }
 
                 var serverDbId = GetId(serverCursor, ServerTable.ColumnId);
-                var gridsCursor = db.RawQuery($"select * from {DatabaseName} where {ColumnServerId} = {serverDbId}",
+                return db.RawQuery($"select * from {DatabaseName} where {ColumnServerId} = {serverDbId}",
                     null);
-
-                return gridsCursor;
             }
             finally
             {
