@@ -1,6 +1,5 @@
 using System;
 using Common.Helpers;
-using Core.Helpers.Logger;
 using Core.Helpers.Util;
 using Brirarel.Models;
 using Manager;
@@ -31,7 +30,7 @@ namespace Brirarel.VideoPlayer
                 // same instance and its event subscribers.
                 if (Camera == null)
                 {
-                    Camera = new ActiveCamera(ApplicationManager.AudioPlayerKeeper, System.Text.Encoding.ASCII, (ILogger)ApplicationManager.Log, Core.Helpers.SharedLogic.HttpClient);
+                    Camera = new ActiveCamera(ApplicationManager.AudioPlayerKeeper, System.Text.Encoding.ASCII, ApplicationManager.Log, Core.Helpers.SharedLogic.HttpClient);
                 }
 
                 // Any failure here is logged and swallowed, so callers get no exception and Camera
