@@ -38,10 +38,10 @@ namespace Brirarel.Util
             try
             {
                 Bitmap scaledImage = Bitmap.CreateBitmap(wantedWidth, wantedHeight, Bitmap.Config.Argb8888);
-                Canvas can = new Canvas(scaledImage);
-                Matrix m = new Matrix();
-                m.SetScale((float)wantedWidth / originalImage.Width, (float)wantedHeight / originalImage.Height);
-                can.DrawBitmap(originalImage, m, _paint);
+                Canvas canvas = new Canvas(scaledImage);
+                Matrix matrix = new Matrix();
+                matrix.SetScale((float)wantedWidth / originalImage.Width, (float)wantedHeight / originalImage.Height);
+                canvas.DrawBitmap(originalImage, matrix, _paint);
                 return scaledImage;
             }
             catch (Exception e)

@@ -53,8 +53,8 @@ namespace Brirarel.Util
             // The format begins with a space, so the prefix "Cam" gives a name like "Cam
             // 05-03-2024 14-07-09.jpg". Names clash when two shots fall within one second, and the
             // later one overwrites the earlier.
-            var timestamp = $"{fileNamePrefix}{DateTime.Now: dd-MM-yyyy HH-mm-ss}.jpg";
-            return new Java.IO.File(directory, timestamp);
+            var fileName = $"{fileNamePrefix}{DateTime.Now: dd-MM-yyyy HH-mm-ss}.jpg";
+            return new Java.IO.File(directory, fileName);
         }
 
         private Java.IO.File GetFolder(string name)
