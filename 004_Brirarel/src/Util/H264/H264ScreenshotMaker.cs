@@ -90,7 +90,7 @@ namespace Brirarel.Util.H264
 
                     if (valueFound)
                     {
-                        headerLength = readByteIndex + +separatorBytes.Length;
+                        headerLength = readByteIndex + separatorBytes.Length;
                         break;
                     }
                 }
