@@ -172,13 +172,13 @@ namespace Brirarel.Util
 							var attachedServersCount = _serversPreferences.GetInt(AttachedServersCountKey, 0);
 							for (var attachedServerIndex = 0; attachedServerIndex < attachedServersCount; attachedServerIndex++)
 							{
-								var servGuidStringAtt = _serversPreferences.GetString(AttachedServerIdKey + i + attachedServerIndex, senderId);
-								var serNameAtt = _serversPreferences.GetString(AttachedServerNameKey + i + attachedServerIndex, serName);
+								var attachedServerIdString = _serversPreferences.GetString(AttachedServerIdKey + i + attachedServerIndex, senderId);
+								var attachedServerName = _serversPreferences.GetString(AttachedServerNameKey + i + attachedServerIndex, serName);
 								// A missing id falls back to senderId, which must then parse as a
 								// Guid. A duplicate id makes Add throw. Either case ends the loop
 								// through the catch below, keeping the entries added so far.
-								var gViewIdAtt = Guid.Parse(servGuidStringAtt);
-								serversIdDictionary.Add(gViewIdAtt, serNameAtt);
+								var attachedServerId = Guid.Parse(attachedServerIdString);
+								serversIdDictionary.Add(attachedServerId, attachedServerName);
 							}
 						}
 						catch (Exception e)
@@ -256,27 +256,27 @@ namespace Brirarel.Util
 						server.Views.Clear();
 						for (int i = 0; i < servCountView; i++)
 						{
-							var dictGridId = new Dictionary<int, Guid>();
+							var cameraIdsByPosition = new Dictionary<int, Guid>();
 
 							var nameView = _viewsPreferences.GetString("ViewName" + j + i, string.Empty);
-							var viewK = _viewsPreferences.GetString("ViewId" + j + i, string.Empty);
+							var viewIdString = _viewsPreferences.GetString("ViewId" + j + i, string.Empty);
 							var viewGuidFromStorage = Guid.NewGuid();
 							// TryParse writes Guid.Empty on failure, so a bad stored id becomes
 							// Empty, not the new Guid assigned above.
-							Guid.TryParse(viewK, out viewGuidFromStorage);
+							Guid.TryParse(viewIdString, out viewGuidFromStorage);
 							var gridView = (Greed)_viewsPreferences.GetInt("ViewGreed" + j + i, 0);
 							// Slot keys look like "Dict" + j + i + "Pos" + x, e.g. "Dict01Pos3".
 							// Empty slots are left out of the dictionary.
 							for (int x = 0; x < global::Common.Helpers.GridTypesHelper.GetCapacityForGridType(gridView); x++)
 							{
-								var gridIdString = _viewsPreferences.GetString("Dict" + j + i + "Pos" + x, string.Empty);
-								if (!string.IsNullOrEmpty(gridIdString))
+								var cameraIdString = _viewsPreferences.GetString("Dict" + j + i + "Pos" + x, string.Empty);
+								if (!string.IsNullOrEmpty(cameraIdString))
 								{
-									dictGridId.Add(x, new Guid(gridIdString));
+									cameraIdsByPosition.Add(x, new Guid(cameraIdString));
 								}
 							}
 
-							server.Views.Add(new UserView { Id = viewGuidFromStorage, Dict = dictGridId, GreedView = gridView, Name = nameView });
+							server.Views.Add(new UserView { Id = viewGuidFromStorage, Dict = cameraIdsByPosition, GreedView = gridView, Name = nameView });
 						}
 					}
 				}
