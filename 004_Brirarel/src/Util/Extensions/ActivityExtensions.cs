@@ -28,8 +28,7 @@ namespace Brirarel.Util.Extensions
 
 			var width = displayMetrics.WidthPixels;
 			var height = displayMetrics.HeightPixels;
-			var displaySize = new Size(width, height);
-			return displaySize;
+			return new Size(width, height);
 		}
 
 		public static Size GetDisplaySizeInDp(this Activity activity)
@@ -41,8 +40,7 @@ namespace Brirarel.Util.Extensions
 			// density is 0, which gives infinity or NaN.
 			var widthInDp = displaySize.Width / density;
 			var heightInDp = displaySize.Height / density;
-			var displaySizeInDp = new Size((int)widthInDp, (int)heightInDp);
-			return displaySizeInDp;
+			return new Size((int)widthInDp, (int)heightInDp);
 		}
 
 		public static float GetDisplayDensity(this Activity activity)

@@ -94,10 +94,7 @@ namespace Brirarel.Util.UIHelpers
         {
             var notificationChannelTitle = context.GetString(Resource.String.notification_channel_title);
 
-            var notificationChannel
-                = new NotificationChannel(channelName, notificationChannelTitle, NotificationImportance.High);
-
-            return notificationChannel;
+            return new NotificationChannel(channelName, notificationChannelTitle, NotificationImportance.High);
         }
 
         public static CustomProgressDialog CreateProgressDialog(Context context, string title, string message)
@@ -114,9 +111,7 @@ namespace Brirarel.Util.UIHelpers
             notificationIntent.PutExtra(FullscreenActivity.ServerIdBundleKey, message.ServerId.ToString());
             notificationIntent.PutExtra(FullscreenActivity.CameraIdBundleKey, message.SubjectId.ToString());
             notificationIntent.PutExtra(FullscreenActivity.ArchiveTimestampBundleKey, message.Timestamp.ToBinary());
-            var notifycationPenIntent = PendingIntent.GetActivity(context, 0, notificationIntent, PendingIntentFlags.CancelCurrent);
-
-            return notifycationPenIntent;
+            return PendingIntent.GetActivity(context, 0, notificationIntent, PendingIntentFlags.CancelCurrent);
         }
     }
 }

@@ -14,12 +14,11 @@ namespace Brirarel.Util.UIHelpers
             var textView = layout.FindViewById<TextView>(Resource.Id.textView);
             textView.Text = text;
 
-            Toast toast = new Toast(context)
+            return new Toast(context)
             {
                 Duration = ToastLength.Short,
                 View = layout
             };
-            return toast;
         }
 
         public static Toast CreateToast(Context context, string text, int imageId)
