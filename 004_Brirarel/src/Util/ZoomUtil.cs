@@ -324,15 +324,15 @@ namespace Brirarel.Util
             return centrePolygon;
         }
 
-        void CalculateZoomCoef(double dl)
+        void CalculateZoomCoef(double deltaLen)
         {
             if (_displayDiagonal <= 0) return;
             // Spreading fingers (positive delta) shrinks the factor, i.e. zooms in. Example: a
             // 100-pixel spread on a 2000-pixel diagonal multiplies the zoom by 1 - 0.05 * 8 = 0.6.
-            _zoomKf *= 1.0f - (dl / _displayDiagonal) * _zoomSpeedKoef;
+            _zoomKf *= 1.0f - (deltaLen / _displayDiagonal) * _zoomSpeedKoef;
 
             if (_mjpegMode ? (_zoomLimeter * _zoomKf < 80.0) : ((_zoomKf) < (_zoomLimeter)))
-                _zoomKf /= 1.0f - (dl / _displayDiagonal) * _zoomSpeedKoef;
+                _zoomKf /= 1.0f - (deltaLen / _displayDiagonal) * _zoomSpeedKoef;
         }
 
         double CalculateMaxLengthBetweenPointers(MotionEvent e)
