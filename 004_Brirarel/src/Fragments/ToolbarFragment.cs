@@ -45,7 +45,7 @@ namespace Brirarel.Fragments
             // The button stays visible and only stops taking input.
             ToolbarButtons[button].Enabled = isEnabled;
         }
-    
+
         /// <summary>
         /// The toggle shows only for a camera with sound; checked means sound is on, its text names what a tap does.
         /// </summary>
